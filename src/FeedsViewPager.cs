@@ -1,0 +1,43 @@
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using Android.Util;
+using Android.Support.V4.View;
+
+namespace Telmezo.Droid
+{
+    /// <summary>
+    /// A ViewPager whose swipe to change page can be turned off. Page changes made from code still
+    /// work.
+    /// </summary>
+    public class FeedsViewPager : ViewPager
+    {
+
+        bool SwipePagingEnabled;
+
+        public FeedsViewPager(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            SwipePagingEnabled = true;
+        }
+
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            if (SwipePagingEnabled) {
+                
+                return base.OnInterceptTouchEvent(ev);
+            }
+               
+            // When swiping is off, the pager never intercepts, so every touch goes to the child
+            // pages.
+            return false;
+        }
+
+        public void SetSwipePagingEnabled(bool enabled)
+        {
+            SwipePagingEnabled = enabled;
+        }
+
+    }
+}
