@@ -22,8 +22,6 @@ using Android.Text.Method;
 using Android.Text.Style;
 using Android.Views.InputMethods;
 
-using Telmezo.Droid.Resources;
-using Telmezo.Shared;
 using Android.Graphics;
 using Android.Database;
 using Android.Graphics.Drawables;
@@ -284,7 +282,7 @@ namespace Telmezo.Droid
             // Guards against adding the category tabs a second time, which would duplicate every
             // page in the adapter.
             if (FeedsBuilt) { Android.Util.Log.Debug("Telmezo", "FEEDS ALREADY BUILT"); return false; } // don't build twice
-            UserCategoryCollectionView CategoryRequest = await Telmezo.Shared.Service.Instance.UserCategories(token);
+            UserCategoryCollectionView CategoryRequest = await Service.Instance.UserCategories(token);
 
             int tabindex = 0;
             int tabindextoset = 0;

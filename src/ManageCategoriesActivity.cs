@@ -79,7 +79,7 @@ namespace Telmezo.Droid
 			CategoryOrderFrag = new CategoriesOrderFragment(token);
 
 			Android.Support.V4.App.FragmentTransaction fragmentTx = this.SupportFragmentManager.BeginTransaction();
-			fragmentTx.Replace(Telmezo.Resource.Id.Fragment, CategoryOrderFrag);
+			fragmentTx.Replace(Resource.Id.Fragment, CategoryOrderFrag);
 			fragmentTx.Commit();
 		}
 		/// <summary>

@@ -118,7 +118,7 @@ namespace Telmezo.Droid
 			// On a network error the screen stays without tabs or adapter.
 			if (CategoryRequest == null || CategoryRequest.NetworkError)
 			{
-				Toast toast = Toast.MakeText(Application.Context, Telmezo.Resource.String.NetworkError, ToastLength.Long);
+				Toast toast = Toast.MakeText(Application.Context, Resource.String.NetworkError, ToastLength.Long);
 				toast.View.SetBackgroundResource(Resource.Color.toast);
 				toast.Show();
 				return;

@@ -24,7 +24,7 @@ namespace Telmezo.Droid {
         /// <summary>
         /// Every request URL is built from this base. Changing it changes every endpoint at once.
         /// </summary>
-        string BaseURL { get { return "https://telmezo.example/api"; } }
+        string BaseURL { get { return System.Environment.GetEnvironmentVariable("TELMEZO_API_URL") ?? "https://telmezo.example/api"; } }
         
         string Version { get { return "v1"; } }
 

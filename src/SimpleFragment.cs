@@ -3,7 +3,6 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.OS;
 using Android.Runtime;
-using Telmezo;
 
 
 namespace Telmezo.Droid

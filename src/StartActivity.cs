@@ -16,7 +16,6 @@ using static Android.Support.Design.Widget.TabLayout;
 
 using System;
 using Android.Text;
-using Telmezo.Droid.Helpers;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Telmezo.Droid

@@ -19,81 +19,97 @@ using Android.Support.V4.Graphics.Drawable;
 
 namespace Telmezo.Droid
 {
-    public class UserCategoryDraggableListAdapter : BaseAdapter
+    /// <summary>
+    /// Adapter for the reorderable category list; Items order is the order the user sees and
+    /// submits.
+    /// </summary>
+    public partial class UserCategoryDraggableListAdapter : BaseAdapter, IDraggableListAdapter
     {
-        public List<UserCategoryViewDraggable> Items = new List<UserCategoryViewDraggable>();
-        private CategoriesOrderFragment CurrentFragment;
-
-        private string token;
-
-        private Activity context;
+        public List<UserCategoryViewDraggable> Items { get; set; }
+        CategoriesOrderFragment CurrentFragment;
+        Activity context;
+        private string token { get; set; }
         private float popupx, popupy;
 
         /// <summary>
-        /// These are the item IDs in their current list order, joined with commas. This string is
-        /// sent to the server and compared with the fetched order.
+        /// Category IDs joined with commas in current list order, e.g. three rows give
+        /// "id1,id2,id3"; a null ID becomes an empty entry.
         /// </summary>
         public string AllUserCategoriesInOrderDelimited
         {
             get
             {
-                List<Guid?> CategoryIDOrder = new List<Guid?>();
-                if (Items != null)
+                List<Guid?> allCategoriesIDs = new List<Guid?>();
+                foreach (var UserCategoryViewDraggable in Items)
                 {
-                    foreach (var C in Items)
-                    {
-                        CategoryIDOrder.Add(C.ID);
-                    }
+                    allCategoriesIDs.Add(UserCategoryViewDraggable.ID);
                 }
-
-                return string.Join(",", CategoryIDOrder.Select(g => g.ToString()).ToArray());
+                return string.Join(",", allCategoriesIDs.Select(g => g.ToString()).ToArray());
             }
         }
+        /// <summary>
+        /// Row being dragged; int.MinValue means no drag, since it never matches a position.
+        /// </summary>
+        public int mMobileCellPosition { get; set; }
 
         public UserCategoryDraggableListAdapter(Activity context, CategoriesOrderFragment CurrentFragment, string token)
+            : base()
         {
+            Items = new List<UserCategoryViewDraggable>();
             this.context = context;
             this.CurrentFragment = CurrentFragment;
+            mMobileCellPosition = int.MinValue;
             this.token = token;
         }
-
-        public override int Count { get { return Items.Count; } }
-
         public override Java.Lang.Object GetItem(int position)
         {
-            // This assumes every item has an ID; a null ID throws here.
-            return Items[position].ID.Value.ToString();
+            // Returns the position itself, so callers read data from Items, not from this.
+            return position;
         }
 
         public override long GetItemId(int position)
         {
             return position;
         }
-
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            // The view is kept in a field, so it always points to the most recent row bound.
-            view = convertView; // re-use an existing view, if one is available
-            if (view == null) // otherwise create a new one
-                view = context.LayoutInflater.Inflate(Resource.Layout.ManageCategoriesDraggableRow, parent, false);
+            UserCategoryViewDraggable item = Items[position];
+            // Each item keeps the view it was last bound to; recycled views get new click
+            // listeners every bind so they act on the current item.
+            item.CategoryView = convertView;
 
-            var titleLabel = view.FindViewById<TextView>(Resource.Id.textCategoryTitle);
-            titleLabel.Text = Items[position].Title;
+            if (item.CategoryView == null)
+            {
+                item.CategoryView = context.LayoutInflater.Inflate(Resource.Layout.manage_category_row, parent, false);
+            }
+            ImageButton edit = item.CategoryView.FindViewById<ImageButton>(Resource.Id.manage_category_row_ImageButtonEdit);
+            edit.SetOnClickListener(new CategoryEditClickListener(token, item, this.context, this.CurrentFragment));
 
-            // The ID named "Edit" is wired to delete and the ID named "Delete" to rename, so the
-            // listeners follow the layout as it stands.
-            var deleteButton = view.FindViewById<ImageButton>(Resource.Id.buttonManageCategoryEdit);
-            // A new listener is attached each time the row is bound, so a recycled view acts on
-            // the item at its current position.
-            deleteButton.SetOnClickListener(new DeleteClickListener(token, Items[position], this.context, CurrentFragment));
+            ImageButton delete = item.CategoryView.FindViewById<ImageButton>(Resource.Id.manage_category_row_ImageButtonRemove);
+            delete.SetOnClickListener(new DeleteClickListener(token, item, this.context, this.CurrentFragment));
 
-            var renameButton = view.FindViewById<ImageButton>(Resource.Id.buttonManageCategoryDelete);
-            renameButton.SetOnClickListener(new RenameClickListener(token, Items[position], this.context, CurrentFragment, 
-                                                                    titleLabel, new Point((int)popupx, (int)popupy)));
+            TextView categoryhorizontaltitle = item.CategoryView.FindViewById<TextView>(Resource.Id.manage_category_row_CategoryHorizontalTitle);
+            categoryhorizontaltitle.Text = Items[position].Title;
 
-            Items[position].CategoryView = view;
+            // The dragged row is hidden because a floating copy is drawn in its place.
+            if (mMobileCellPosition == position)
+            {
+                item.CategoryView.Visibility = ViewStates.Invisible;
+            }
+            else
+            {
+                item.CategoryView.Visibility = ViewStates.Visible;
+            }
 
-            return view;
+            // Recycled views may keep a drag offset, so it is reset before reuse.
+            item.CategoryView.TranslationY = 0;
+            Log.Debug("Telmezo", "Getting View");
+            return item.CategoryView;
+        }
+
+        public override int Count
+        {
+            get { return Items.Count; }
         }
 
         public void ReleaseItems()
@@ -126,6 +142,22 @@ namespace Telmezo.Droid
                 if (Items[i].CategoryView != null)
                     Items[i].CategoryView.SetZ(0);
             }
+        }
+
+        /// <summary>
+        /// Swaps two rows and moves the hidden "mobile" position to indexTwo, so the dragged row
+        /// stays hidden at its new place.
+        /// </summary>
+        public void SwapItems(int indexOne, int indexTwo)
+        {
+            // grab a temp variable of one of the items
+            UserCategoryViewDraggable tempItem = Items[indexOne];
+            UserCategoryViewDraggable tempItemTwo = Items[indexTwo];
+
+            Items[indexOne] = Items[indexTwo];
+            Items[indexTwo] = tempItem;
+            mMobileCellPosition = indexTwo;
+            NotifyDataSetChanged();
         }
     }
 }

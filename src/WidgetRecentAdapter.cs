@@ -37,7 +37,7 @@ namespace Telmezo.Droid
         {
 
 
-            string token = await Global.GetToken();
+            string token = await Global.GetToken(false);
 
             string UserFeedID = "ec62f7cc-0187-48ad-adeb-4b3af537806f";
 

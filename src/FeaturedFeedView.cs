@@ -1,0 +1,24 @@
+using System;
+
+namespace Telmezo.Droid
+{
+	#region RESTObject Classes
+	// ==================================================
+	// RESTObject Classes
+	// ==================================================
+	public class FeaturedFeedView
+	{
+		// Constructors
+		public FeaturedFeedView() {}
+
+		// Public Property Declarations
+		public Guid ID { get; set; }
+		public string Title { get; set; }
+		public string FavIconLargeURL { get; set; }
+		public string Description { get; set; }
+		public int NumberOfReaders { get; set; }
+		public string Url { get; set; }
+		public int AverageArticlesPerWeek { get; set; }
+	}
+	#endregion
+}

@@ -1,0 +1,100 @@
+// Part of the Android stand-in: the Java object model as Xamarin.Android binds it (Java.Lang), only what the app uses.
+using System;
+
+namespace Java.Lang
+{
+    public interface ICharSequence
+    {
+        int Length();
+        char CharAt(int index);
+    }
+
+    public interface IRunnable
+    {
+        void Run();
+    }
+
+    /// <summary>Base of every bound Java type; here a plain managed object.</summary>
+    public class Object : IDisposable, Android.Runtime.IJavaObject
+    {
+        public Object() { }
+
+        public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
+
+        public IntPtr Handle => IntPtr.Zero;
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing) { }
+    }
+
+    public sealed class String : Object, ICharSequence
+    {
+        readonly string value;
+
+        public String(string value)
+        {
+            this.value = value ?? "";
+        }
+
+        public int Length() => value.Length;
+
+        public char CharAt(int index) => value[index];
+
+        public override string ToString() => value;
+    }
+
+    public class Runnable : Object, IRunnable
+    {
+        readonly Action action;
+
+        public Runnable(Action action)
+        {
+            this.action = action;
+        }
+
+        public virtual void Run() => action?.Invoke();
+    }
+}
+
+namespace Android.Runtime
+{
+    public interface IJavaObject : IDisposable
+    {
+        IntPtr Handle { get; }
+    }
+
+    public enum JniHandleOwnership
+    {
+        DoNotTransfer = 0,
+        TransferLocalRef = 1,
+        TransferGlobalRef = 2,
+    }
+
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class ResourceDesignerAttribute : Attribute
+    {
+        public ResourceDesignerAttribute(string fullName)
+        {
+            FullName = fullName;
+        }
+
+        public string FullName { get; }
+
+        public bool IsApplication { get; set; }
+    }
+}
+
+namespace Android.Util
+{
+    /// <summary>The attributes of an element being inflated.</summary>
+    public interface IAttributeSet
+    {
+        int AttributeCount { get; }
+
+        string GetAttributeValue(string namespaceUri, string name);
+    }
+}
