@@ -69,10 +69,10 @@ namespace Telmezo.Droid
             var fragment = (ArticleViewPagerFragment)objectValue;
 
             // PositionNone makes the pager drop pages that are no longer in the list. Kept pages
-            // stay in place.
+            // move to their index in the list, which AddPrevFragment shifts by one.
             if (_fragmentList.Contains(fragment))
             {
-                return (int)PositionUnchanged;
+                return _fragmentList.IndexOf(fragment);
             }
             else
                 return (int)PositionNone;
@@ -106,10 +106,11 @@ namespace Telmezo.Droid
 
         public void AddPrevFragment(Android.Support.V4.App.Fragment fragment)
         {
-            // Actually... Add fragment to beginning of _fragmentList
-            // No need to DestroyItem as the new frag is going to replace 
-            //   the old
+            // Adds the fragment to the beginning of _fragmentList. The pages shown keep their
+            // fragments at their new positions; the base class's fragments and saved states, kept
+            // by position, are cleared so that position 0 gets the new fragment.
             this._fragmentList.Insert(0, fragment);
+            RestoreState(new Android.OS.Bundle(), null);
             try
             {
                 this.NotifyDataSetChanged();

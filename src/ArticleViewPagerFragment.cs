@@ -155,14 +155,14 @@ namespace Telmezo.Droid
                 feedSourceIconImage = null;
             }
             // Both image views are cleared before their old drawables are disposed, so the views
-            // never draw a disposed drawable.
+            // never draw a disposed drawable. A view with no image or favicon has none to dispose.
             var image = articleFadeImage.Drawable;
             articleFadeImage.SetImageBitmap(null);
-            image.Dispose();
+            image?.Dispose();
 
             var image2 = articleFeedSourceIcon.Drawable;
             articleFeedSourceIcon.SetImageBitmap(null);
-            image2.Dispose();
+            image2?.Dispose();
 
             outState.PutString("FeedItemID", FeedItemID.ToString());
             outState.PutString("NextItemID", NextItemID.ToString());

@@ -3,57 +3,40 @@
 // time zones, profile and account deletion.
 using System.Globalization;
 using System.Net.Mail;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 
 namespace Telmezo.Server;
 
 static partial class Endpoints
 {
-    public static readonly Dictionary<string, Func<ApiContext, Task<Reply>>> Handlers = new()
+    // Endpoint name = handler name in lower case. Synchronous handlers run under the state's lock.
+    static readonly string[] SyncNames =
     {
-        ["authenticate"] = Sync(Authenticate),
-        ["authenticatetoken"] = Sync(AuthenticateToken),
-        ["authenticategooglesignin"] = Sync(AuthenticateGoogleSignIn),
-        ["register"] = Sync(Register),
-        ["forgotpassword"] = Sync(ForgotPassword),
-        ["resetpassword"] = Sync(ResetPassword),
-        ["updateanalytics"] = Sync(UpdateAnalytics),
-        ["timezones"] = Sync(Timezones),
-        ["userprofile"] = Sync(UserProfile),
-        ["updateuserprofile"] = Sync(UpdateUserProfile),
-        ["deleteaccount"] = Sync(DeleteAccount),
-        ["userfeed"] = Sync(UserFeed),
-        ["userfeeds"] = Sync(UserFeeds),
-        ["edituserfeedorder"] = Sync(EditUserFeedOrder),
-        ["mergeuserfeeds"] = Sync(MergeUserFeeds),
-        ["removeuserfeeds"] = Sync(RemoveUserFeeds),
-        ["splituserfeed"] = Sync(SplitUserFeed),
-        ["edituserfeed"] = Sync(EditUserFeed),
-        ["feedsearch"] = Sync(FeedSearch),
-        ["featuredfeeds"] = Sync(FeaturedFeeds),
-        ["feedcategories"] = Sync(FeedCategories),
-        ["addfeed"] = AddFeed,
-        ["addexistingfeed"] = Sync(AddExistingFeed),
-        ["usercategories"] = Sync(UserCategories),
-        ["editusercategoryorder"] = Sync(EditUserCategoryOrder),
-        ["addusercategory"] = Sync(AddUserCategory),
-        ["editusercategory"] = Sync(EditUserCategory),
-        ["removeusercategories"] = Sync(RemoveUserCategories),
-        ["userfeeditems"] = Sync(UserFeedItems),
-        ["userfeeditem"] = Sync(UserFeedItem),
-        ["markuserfeeditemsread"] = Sync(MarkUserFeedItemsRead),
-        ["markuserfeeditemread"] = Sync(MarkUserFeedItemRead),
-        ["markuserfeeditemunread"] = Sync(MarkUserFeedItemUnread),
-        ["feeditemfulltext"] = FeedItemFullText,
-        ["savefeeditem"] = Sync(SaveFeedItem),
-        ["removesavedfeeditem"] = Sync(RemoveSavedFeedItem),
-        ["savedfeeditems"] = Sync(SavedFeedItems),
-        ["savedfeeditem"] = Sync(SavedFeedItem),
-        ["recentlyreadfeeditems"] = Sync(RecentlyReadFeedItems),
-        ["recentlyreadfeeditem"] = Sync(RecentlyReadFeedItem),
+        nameof(Authenticate), nameof(AuthenticateToken), nameof(AuthenticateGoogleSignIn), nameof(Register),
+        nameof(ForgotPassword), nameof(ResetPassword), nameof(UpdateAnalytics), nameof(Timezones), nameof(UserProfile),
+        nameof(UpdateUserProfile), nameof(DeleteAccount), nameof(UserFeed), nameof(UserFeeds), nameof(EditUserFeedOrder),
+        nameof(MergeUserFeeds), nameof(RemoveUserFeeds), nameof(SplitUserFeed), nameof(EditUserFeed), nameof(FeedSearch),
+        nameof(FeaturedFeeds), nameof(FeedCategories), nameof(AddExistingFeed), nameof(UserCategories),
+        nameof(EditUserCategoryOrder), nameof(AddUserCategory), nameof(EditUserCategory), nameof(RemoveUserCategories),
+        nameof(UserFeedItems), nameof(UserFeedItem), nameof(MarkUserFeedItemsRead), nameof(MarkUserFeedItemRead),
+        nameof(MarkUserFeedItemUnread), nameof(SaveFeedItem), nameof(RemoveSavedFeedItem), nameof(SavedFeedItems),
+        nameof(SavedFeedItem), nameof(RecentlyReadFeedItems), nameof(RecentlyReadFeedItem)
     };
+
+    public static readonly Dictionary<string, Func<ApiContext, Task<Reply>>> Handlers = BuildTable();
+
+    static Dictionary<string, Func<ApiContext, Task<Reply>>> BuildTable()
+    {
+        var table = new Dictionary<string, Func<ApiContext, Task<Reply>>> { ["addfeed"] = AddFeed, ["feeditemfulltext"] = FeedItemFullText };
+        foreach (var name in SyncNames)
+        {
+            var f = typeof(Endpoints).GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic).CreateDelegate<Func<ApiContext, Reply>>();
+            table[name.ToLowerInvariant()] = ctx => { lock (ctx.State.Gate) return Task.FromResult(f(ctx)); };
+        }
+        return table;
+    }
 
     // The lists each reply class carries, sent empty (never null) when a request fails.
     static readonly Dictionary<string, string[]> ListsOf = new()
@@ -81,12 +64,6 @@ static partial class Endpoints
             foreach (var l in lists) reply[l] = new List<object>();
         return reply;
     }
-
-    // Synchronous handlers run under the state's lock, one at a time.
-    static Func<ApiContext, Task<Reply>> Sync(Func<ApiContext, Reply> f) => ctx =>
-    {
-        lock (ctx.State.Gate) return Task.FromResult(f(ctx));
-    };
 
     static Reply Ok() => new Reply { ["Success"] = true };
 
@@ -161,24 +138,12 @@ static partial class Endpoints
     }
 
     // Google sign-in: both ends are stand-ins. Google cannot be asked to verify a token offline, so
-    // the token is read as the Play services stand-in issues it, "google:<email>"; an unsigned JWT
-    // whose payload holds "email" is read too (its signature is not checked).
+    // the token is read in the form the Play services stand-in issues: "google:<email>".
     static Reply AuthenticateGoogleSignIn(ApiContext ctx)
     {
         string token = ctx.S("Token")?.Trim() ?? "";
         string email = null;
         if (token.StartsWith("google:", StringComparison.OrdinalIgnoreCase)) email = token[7..].Trim();
-        else if (token.Count(c => c == '.') == 2)
-        {
-            try
-            {
-                string part = token.Split('.')[1].Replace('-', '+').Replace('_', '/');
-                part += new string('=', (4 - part.Length % 4) % 4);
-                using var doc = JsonDocument.Parse(Convert.FromBase64String(part));
-                email = doc.RootElement.GetProperty("email").GetString();
-            }
-            catch (Exception e) when (e is FormatException or JsonException or KeyNotFoundException or InvalidOperationException) { }
-        }
         if (!ValidEmail(email)) return Fail("Google sign-in failed: the token could not be read");
         var user = FindByEmail(ctx, email);
         if (user == null)

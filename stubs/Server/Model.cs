@@ -109,7 +109,7 @@ sealed class SaveMark
     public DateTime DateSaved;
 }
 
-sealed class ServerState
+sealed class ServerState : IDisposable
 {
     public const int PageSize = 10;
     public static readonly TimeSpan SessionLife = TimeSpan.FromDays(30);
@@ -202,6 +202,8 @@ sealed class ServerState
         double weeks = Math.Max(1.0, span.TotalDays / 7.0);
         return (int)Math.Round(feed.Items.Count / weeks);
     }
+
+    public void Dispose() => Http.Dispose();
 
     public void DeleteUser(User user)
     {

@@ -24,7 +24,9 @@ public static class ServerHost
         });
         string dataDir = FindDataDir();
         builder.Services.AddSingleton(_ => new ServerState(dataDir));
+        builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         var app = builder.Build();
+        app.Services.GetRequiredService<ServerState>();   // loads the catalogue now, not on the first request
         bool returnResetToken = app.Configuration.GetValue<bool>("ReturnResetToken");
         var log = app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("Telmezo.Server");
         var json = new JsonSerializerOptions { PropertyNamingPolicy = null };
@@ -57,8 +59,6 @@ public static class ServerHost
             ServeData(http, "feeds", name, name.EndsWith(".atom") ? "application/atom+xml" : "application/rss+xml"));
         app.MapGet("/articles/{name}", (HttpContext http, string name) => ServeData(http, "articles", name, "text/html; charset=utf-8"));
         app.MapGet("/images/{name}", (string name) => Results.File(Swatch(name), "image/png"));
-        app.MapGet("/", (HttpContext http) => Results.Text(
-            $"Telmezo server replacement. API: POST {http.Request.Scheme}://{http.Request.Host}/api/v1/<endpoint>\n"));
         return app;
     }
 

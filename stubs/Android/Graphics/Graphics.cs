@@ -1,0 +1,280 @@
+// Part of the Android stand-in: Android.Graphics drawing types (Canvas, Paint, Matrix, Rect, Typeface...): they keep values and draw nothing.
+using System;
+
+namespace Android.Graphics
+{
+    public enum TypefaceStyle
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldItalic = 3,
+    }
+
+    [Flags]
+    public enum PaintFlags
+    {
+        AntiAlias = 1,
+        FilterBitmap = 2,
+        Dither = 4,
+        UnderlineText = 8,
+        StrikeThruText = 16,
+        FakeBoldText = 32,
+    }
+
+    public partial class Typeface : Java.Lang.Object
+    {
+        public static readonly Typeface Default = new Typeface("sans-serif", TypefaceStyle.Normal);
+        public static readonly Typeface DefaultBold = new Typeface("sans-serif", TypefaceStyle.Bold);
+        public static readonly Typeface SansSerif = new Typeface("sans-serif", TypefaceStyle.Normal);
+        public static readonly Typeface Serif = new Typeface("serif", TypefaceStyle.Normal);
+        public static readonly Typeface Monospace = new Typeface("monospace", TypefaceStyle.Normal);
+
+        Typeface(string family, TypefaceStyle style)
+        {
+            FamilyName = family;
+            Style = style;
+        }
+
+        /// <summary>Stand-in: the family this typeface was made from.</summary>
+        public string FamilyName { get; }
+
+        public TypefaceStyle Style { get; }
+
+        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
+
+        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
+
+        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface((family ?? Default).FamilyName, style);
+
+        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName ?? "sans-serif", style);
+
+        public static Typeface DefaultFromStyle(TypefaceStyle style) => new Typeface("sans-serif", style);
+    }
+
+    public partial class Paint : Java.Lang.Object
+    {
+        Style style = Style.Fill;
+
+        public Paint() { }
+
+        public Paint(PaintFlags flags)
+        {
+            Flags = flags;
+        }
+
+        public PaintFlags Flags { get; set; }
+
+        public bool AntiAlias
+        {
+            get => (Flags & PaintFlags.AntiAlias) != 0;
+            set => Flags = value ? Flags | PaintFlags.AntiAlias : Flags & ~PaintFlags.AntiAlias;
+        }
+
+        public virtual Color Color { get; set; } = Color.Black;
+
+        public float StrokeWidth { get; set; }
+
+        public float TextSize { get; set; } = 12;
+
+        public Typeface Typeface { get; set; }
+
+        public Shader Shader { get; private set; }
+
+        public Shader SetShader(Shader shader) => Shader = shader;
+
+        public Typeface SetTypeface(Typeface typeface) => Typeface = typeface;
+
+        public Style GetStyle() => style;
+
+        public void SetStyle(Style value)
+        {
+            style = value;
+        }
+
+        /// <summary>Stand-in: half the text size per character.</summary>
+        public float MeasureText(string text) => (text ?? "").Length * TextSize / 2;
+
+        public float Descent() => TextSize / 4;
+
+        public float Ascent() => -TextSize * 3 / 4;
+
+        public sealed partial class Style : Java.Lang.Object
+        {
+            public static readonly Style Fill = new Style(), Stroke = new Style(), FillAndStroke = new Style();
+        }
+    }
+
+    public partial class Shader : Java.Lang.Object
+    {
+    }
+
+    public partial class SweepGradient : Shader
+    {
+        public SweepGradient(float cx, float cy, int[] colors, float[] positions) { }
+
+        public SweepGradient(float cx, float cy, int color0, int color1) { }
+    }
+
+    public partial class LinearGradient : Shader
+    {
+        public LinearGradient(float x0, float y0, float x1, float y1, int[] colors, float[] positions, Shader.TileMode tile) { }
+
+        public LinearGradient(float x0, float y0, float x1, float y1, int color0, int color1, Shader.TileMode tile) { }
+    }
+
+    public partial class Shader
+    {
+        public sealed partial class TileMode : Java.Lang.Object
+        {
+            public static readonly TileMode Clamp = new TileMode(), Mirror = new TileMode(), Repeat = new TileMode();
+        }
+    }
+
+    public partial class PorterDuff : Java.Lang.Object
+    {
+        public sealed partial class Mode : Java.Lang.Object
+        {
+            public static readonly Mode Clear = new Mode(), Src = new Mode(), SrcOver = new Mode(), SrcIn = new Mode(),
+                SrcAtop = new Mode(), Multiply = new Mode(), Screen = new Mode(), Add = new Mode();
+        }
+    }
+
+    public partial class Canvas : Java.Lang.Object
+    {
+        public Canvas() { }
+
+        public Canvas(Bitmap bitmap)
+        {
+            Use(bitmap);
+            Width = bitmap.Width;
+            Height = bitmap.Height;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+
+        static void Use(Bitmap bitmap)
+        {
+            if (bitmap != null && bitmap.IsRecycled)
+            {
+                throw new Java.Lang.RuntimeException("Canvas: trying to use a recycled bitmap");
+            }
+        }
+
+        public int Save() => 1;
+
+        public void Restore() { }
+
+        public void Translate(float dx, float dy) { }
+
+        public void Scale(float sx, float sy) { }
+
+        public void Rotate(float degrees) { }
+
+        public void DrawColor(Color color) { }
+
+        public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
+
+        public void DrawRect(Rect r, Paint paint) { }
+
+        public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
+
+        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { }
+
+        public void DrawText(string text, float x, float y, Paint paint) { }
+
+        public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Use(bitmap);
+
+        public void DrawBitmap(Bitmap bitmap, Matrix matrix, Paint paint) => Use(bitmap);
+    }
+
+    public partial class Matrix : Java.Lang.Object
+    {
+        float scaleX = 1, scaleY = 1, transX, transY;
+
+        public void Reset()
+        {
+            scaleX = scaleY = 1;
+            transX = transY = 0;
+        }
+
+        public void SetScale(float sx, float sy)
+        {
+            Reset();
+            scaleX = sx;
+            scaleY = sy;
+        }
+
+        public void SetTranslate(float dx, float dy)
+        {
+            Reset();
+            transX = dx;
+            transY = dy;
+        }
+
+        public bool PostScale(float sx, float sy)
+        {
+            scaleX *= sx;
+            scaleY *= sy;
+            transX *= sx;
+            transY *= sy;
+            return true;
+        }
+
+        public bool PostTranslate(float dx, float dy)
+        {
+            transX += dx;
+            transY += dy;
+            return true;
+        }
+
+        /// <summary>The nine values: scale and translation; no skew or perspective.</summary>
+        public void GetValues(float[] values)
+        {
+            Array.Clear(values, 0, 9);
+            values[0] = scaleX;
+            values[2] = transX;
+            values[4] = scaleY;
+            values[5] = transY;
+            values[8] = 1;
+        }
+
+        public const int MscaleX = 0, MtransX = 2, MscaleY = 4, MtransY = 5;
+    }
+
+    public partial class Rect : Java.Lang.Object
+    {
+        public int Left, Top, Right, Bottom;
+
+        public Rect() { }
+
+        public Rect(int left, int top, int right, int bottom)
+        {
+            Set(left, top, right, bottom);
+        }
+
+        public void Set(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public int Width() => Right - Left;
+
+        public int Height() => Bottom - Top;
+
+        public int CenterX() => (Left + Right) / 2;
+
+        public int CenterY() => (Top + Bottom) / 2;
+
+        public bool IsEmpty => Left >= Right || Top >= Bottom;
+
+        public bool Contains(int x, int y) => x >= Left && x < Right && y >= Top && y < Bottom;
+
+        public override string ToString() => "Rect(" + Left + ", " + Top + " - " + Right + ", " + Bottom + ")";
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using Android.StandIn;
+using Microsoft.AspNetCore.Builder;
+using Telmezo.Droid;
+using Telmezo.Server;
+using Xunit;
+
+namespace Telmezo.Tests
+{
+    /// <summary>A test's world: the server replacement on a free local port and a fresh stand-in device running the app.</summary>
+    public sealed class TestApp : IDisposable
+    {
+        public readonly string Url;
+        readonly WebApplication server;
+        Device device;
+
+        public TestApp()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = "http://127.0.0.1:" + port;
+            server = ServerHost.Start(Url);
+            Environment.SetEnvironmentVariable("TELMEZO_API_URL", Url + "/api");
+            foreach (var key in new[] { "TokenRecentlyChecked", "UserProfile", "ArticlesUnsaved" })
+                MemoryCache.Cache.Remove(key);
+        }
+
+        public Device Device => device ?? (device = Device.Start(typeof(GlobalApplication).Assembly));
+
+        /// <summary>Registers a user through the app's own Service client and returns the session token.</summary>
+        public string Register(string email, string password = "secret1")
+        {
+            var result = Service.Instance.Register(email, password, password).Result;
+            Assert.True(result.Success);
+            return result.Token;
+        }
+
+        /// <summary>Adds one of the server's catalogue feeds for the user, as the app's add-feed job does.</summary>
+        public AddFeedView AddFeed(string token, string path, Guid? category = null)
+        {
+            var result = Service.Instance.AddFeed(token, Url + path, false, category).Result;
+            Assert.True(result.FeedAdded);
+            return result;
+        }
+
+        public void Dispose()
+        {
+            device?.Stop();
+            server.StopAsync().Wait();
+            server.DisposeAsync().AsTask().Wait();
+        }
+    }
+}
