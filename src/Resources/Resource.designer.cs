@@ -94,6 +94,7 @@ namespace Telmezo.Droid
 			public const int UserCategoryListParentLayout = 0x7f040026;
 			public const int UserFeedGridCell = 0x7f040027;
 			public const int widget_recent_row = 0x7f040028;
+			public const int activity_article = 0x7f040029;
 			private Layout() { }
 		}
 		public partial class Array
@@ -330,6 +331,7 @@ namespace Telmezo.Droid
 			public const int widget_recent_list_title = 0x7f0800a2;
 			public const int widget_recent_row_layout = 0x7f0800a3;
 			public const int YMD = 0x7f0800a4;
+			public const int action_savearticle = 0x7f0800a5;
 			private Id() { }
 		}
 		public partial class Menu
@@ -340,6 +342,7 @@ namespace Telmezo.Droid
 			public const int manage_category_feeds_menu = 0x7f090003;
 			public const int RecentItemContextMenu = 0x7f090004;
 			public const int SavedItemContextMenu = 0x7f090005;
+			public const int ArticleMenu = 0x7f090006;
 			private Menu() { }
 		}
 		public partial class String

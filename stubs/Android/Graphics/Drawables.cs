@@ -155,8 +155,6 @@ namespace Android.Graphics.Drawables
     {
         public GradientDrawable() { }
 
-        public GradientDrawable(Orientation orientation, int[] colors) { }
-
         /// <summary>Stand-in: the fill colour last set.</summary>
         public int StandInColor { get; private set; }
 
@@ -167,11 +165,6 @@ namespace Android.Graphics.Drawables
         public void SetCornerRadius(float radius) => CornerRadius = radius;
 
         public void SetStroke(int width, Color color) { }
-
-        public sealed partial class Orientation : Java.Lang.Object
-        {
-            public static readonly Orientation TopBottom = new Orientation(), LeftRight = new Orientation();
-        }
     }
 
     public partial class ShapeDrawable : Drawable
@@ -223,14 +216,6 @@ namespace Android.Graphics.Drawables
 namespace Android.Graphics.Drawables.Shapes
 {
     public abstract partial class Shape : Java.Lang.Object
-    {
-    }
-
-    public partial class RectShape : Shape
-    {
-    }
-
-    public partial class OvalShape : RectShape
     {
     }
 }

@@ -116,21 +116,6 @@ namespace Android.Graphics
         public SweepGradient(float cx, float cy, int color0, int color1) { }
     }
 
-    public partial class LinearGradient : Shader
-    {
-        public LinearGradient(float x0, float y0, float x1, float y1, int[] colors, float[] positions, Shader.TileMode tile) { }
-
-        public LinearGradient(float x0, float y0, float x1, float y1, int color0, int color1, Shader.TileMode tile) { }
-    }
-
-    public partial class Shader
-    {
-        public sealed partial class TileMode : Java.Lang.Object
-        {
-            public static readonly TileMode Clamp = new TileMode(), Mirror = new TileMode(), Repeat = new TileMode();
-        }
-    }
-
     public partial class PorterDuff : Java.Lang.Object
     {
         public sealed partial class Mode : Java.Lang.Object

@@ -29,6 +29,20 @@ namespace Java.Lang
         }
 
         protected virtual void Dispose(bool disposing) { }
+
+        public static implicit operator Object(int value) => new Boxed(value);
+    }
+
+    sealed class Boxed : Object
+    {
+        readonly object value;
+
+        public Boxed(object value)
+        {
+            this.value = value;
+        }
+
+        public override string ToString() => value.ToString();
     }
 
     public sealed class String : Object, ICharSequence

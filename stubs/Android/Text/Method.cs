@@ -40,11 +40,4 @@ namespace Android.Text.Method
 
         public static PasswordTransformationMethod Instance => instance ??= new PasswordTransformationMethod();
     }
-
-    public partial class HideReturnsTransformationMethod : ReplacementTransformationMethod
-    {
-        static HideReturnsTransformationMethod instance;
-
-        public static HideReturnsTransformationMethod Instance => instance ??= new HideReturnsTransformationMethod();
-    }
 }

@@ -40,18 +40,6 @@ namespace Android.Text.Style
         public abstract void OnClick(View widget);
     }
 
-    public partial class URLSpan : ClickableSpan
-    {
-        public URLSpan(string url)
-        {
-            URL = url;
-        }
-
-        public virtual string URL { get; }
-
-        public override void OnClick(View widget) { }
-    }
-
     public partial class StyleSpan : MetricAffectingSpan
     {
         public StyleSpan(TypefaceStyle style)
@@ -80,16 +68,6 @@ namespace Android.Text.Style
         }
 
         public virtual int ForegroundColor { get; }
-    }
-
-    public partial class BackgroundColorSpan : CharacterStyle, IUpdateAppearance
-    {
-        public BackgroundColorSpan(int color)
-        {
-            BackgroundColor = color;
-        }
-
-        public virtual int BackgroundColor { get; }
     }
 
     public partial class BulletSpan : Java.Lang.Object, ILeadingMarginSpan

@@ -11,6 +11,8 @@ namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
+    public enum DrawingCacheQuality { Auto = 0, Low = 524288, High = 1048576 }
+
     public interface IViewParent
     {
         IViewParent Parent { get; }
@@ -74,6 +76,8 @@ namespace Android.Views
         public float ScaleX { get; set; } = 1f;
         public float ScaleY { get; set; } = 1f;
         public bool NestedScrollingEnabled { get; set; }
+        public bool DrawingCacheEnabled { get; set; }
+        public DrawingCacheQuality DrawingCacheQuality { get; set; }
         public Drawable Background { get; set; }
         public virtual Drawable Foreground { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
@@ -169,6 +173,8 @@ namespace Android.Views
         }
 
         public bool GetGlobalVisibleRect(Rect r) => GetLocalVisibleRect(r);
+
+        public void GetHitRect(Rect outRect) { outRect?.Set(Left, Top, Right, Bottom); }
 
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
 

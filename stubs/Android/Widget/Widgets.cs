@@ -45,7 +45,7 @@ namespace Android.Widget
                 var old = text?.ToString() ?? "";
                 text = value ?? new Java.Lang.String("");
                 var now = text.ToString();
-                if (old != now) TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text, 0, old.Length, now.Length));
+                if (old != now) TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(now, 0, old.Length, now.Length));
             }
         }
 
@@ -321,6 +321,7 @@ namespace Android.Widget
         public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         public ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool Indeterminate { get; set; } = true;
+        public Drawable IndeterminateDrawable { get; set; }
         public int Progress { get; set; }
         public int Max { get; set; } = 100;
     }

@@ -24,7 +24,7 @@ namespace Android.App
 
     public partial class Activity : ContextThemeWrapper
     {
-        internal bool StandInCreated, StandInStarted, StandInResumed, StandInDestroyed;
+        internal bool StandInCreating, StandInCreated, StandInStarted, StandInResumed, StandInDestroyed;
         internal View StandInContent;
         internal IMenu StandInOptionsMenu;
         internal Activity StandInResultTo;

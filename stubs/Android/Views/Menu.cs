@@ -37,6 +37,16 @@ namespace Android.Views
         void RemoveItem(int id);
     }
 
+    public static partial class IMenuItemExtensions
+    {
+        public static IMenuItem SetTitle(this IMenuItem menuItem, string title) => menuItem.SetTitle(new Java.Lang.String(title));
+    }
+
+    public static partial class IMenuExtensions
+    {
+        public static IMenuItem Add(this IMenu menu, string title) => menu.Add(new Java.Lang.String(title));
+    }
+
     [Flags]
     public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 

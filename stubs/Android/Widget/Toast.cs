@@ -114,6 +114,7 @@ namespace Android.Widget
 
 namespace Android.Support.V7.Widget
 {
+    using View = Android.Views.View;
     using Android.Widget;
 
     public partial class PopupMenu : Java.Lang.Object

@@ -1,0 +1,407 @@
+// Part of the Android stand-in: Android.Support.V7.Widget (RecyclerView with a window of bound rows, LinearLayoutManager, Toolbar, CardView, SearchView).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.Support.V7.Widget
+{
+    using View = Android.Views.View;
+
+    public partial class RecyclerView : ViewGroup
+    {
+        public const int TouchSlopDefault = 0;
+        public const int TouchSlopPaging = 1;
+        public const int TouchSlopPagingFlag = 1;
+        public const int ScrollStateIdle = 0;
+        public const int ScrollStateDragging = 1;
+        public const int ScrollStateSettling = 2;
+        public const int NoPosition = -1;
+        public const int RowHeight = AdapterView.RowHeight;
+
+        /// <summary>How many rows are bound at a time (the rows "on screen").</summary>
+        public static int WindowSize { get; set; } = 5;
+
+        Adapter adapter;
+        LayoutManager layout;
+        readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
+        readonly List<ViewHolder> bound = new List<ViewHolder>();
+        readonly Dictionary<int, Stack<ViewHolder>> pool = new Dictionary<int, Stack<ViewHolder>>();
+        int first;
+        bool layoutPosted;
+        int lastFirst = -1, lastCount = -1;
+
+        public RecyclerView(Context context) : base(context) { }
+        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
+        public RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public int ScrollState { get; private set; }
+        public bool HasFixedSize { get; set; }
+        public void SetHasFixedSize(bool hasFixedSize) { HasFixedSize = hasFixedSize; }
+        public virtual void SetScrollingTouchSlop(int slopConstant) { }
+        public void SetItemAnimator(ItemAnimator animator) { }
+        public void SetItemViewCacheSize(int size) { }
+        public void AddItemDecoration(ItemDecoration decor) { }
+        public void RemoveItemDecoration(ItemDecoration decor) { }
+        public void AddOnScrollListener(OnScrollListener listener) { scrollListeners.Add(listener); }
+        public void RemoveOnScrollListener(OnScrollListener listener) { scrollListeners.Remove(listener); }
+        public void ClearOnScrollListeners() { scrollListeners.Clear(); }
+        public void SetOnScrollListener(OnScrollListener listener) { scrollListeners.Clear(); if (listener != null) scrollListeners.Add(listener); }
+
+        public Adapter GetAdapter() => adapter;
+
+        public virtual void SetAdapter(Adapter newAdapter)
+        {
+            adapter?.StandInViews.Remove(this);
+            RecycleAll();
+            pool.Clear();
+            adapter = newAdapter;
+            adapter?.StandInViews.Add(this);
+            first = 0;
+            RequestStandInLayout();
+        }
+
+        public void SwapAdapter(Adapter newAdapter, bool removeAndRecycleExistingViews) => SetAdapter(newAdapter);
+
+        public LayoutManager GetLayoutManager() => layout;
+
+        public virtual void SetLayoutManager(LayoutManager manager)
+        {
+            layout = manager;
+            if (manager != null) manager.StandInView = this;
+            RequestStandInLayout();
+        }
+
+        internal int StandInFirst => bound.Count == 0 ? NoPosition : first;
+        internal IReadOnlyList<ViewHolder> StandInBound => bound;
+
+        void RecycleAll()
+        {
+            foreach (var h in bound)
+            {
+                RemoveView(h.ItemView);
+                Recycle(h);
+            }
+            bound.Clear();
+        }
+
+        void Recycle(ViewHolder h)
+        {
+            adapter?.OnViewRecycled(h);
+            h.StandInPosition = NoPosition;
+            if (!pool.TryGetValue(h.ItemViewType, out var stack)) pool[h.ItemViewType] = stack = new Stack<ViewHolder>();
+            stack.Push(h);
+        }
+
+        internal void RequestStandInLayout()
+        {
+            if (layoutPosted) return;
+            layoutPosted = true;
+            Android.StandIn.ViewTree.Post(() => { if (layoutPosted) StandInLayout(); });
+        }
+
+        /// <summary>Binds the rows of the window [first, first + WindowSize) and calls OnScrolled(0, 0) when the window changed.</summary>
+        internal void StandInLayout()
+        {
+            layoutPosted = false;
+            RecycleAll();
+            if (adapter == null || layout == null) { NotifyWindow(); return; }
+            int count = adapter.ItemCount;
+            first = Math.Max(0, Math.Min(first, count - WindowSize));
+            for (int p = first; p < count && p < first + WindowSize; p++)
+            {
+                int type = adapter.GetItemViewType(p);
+                ViewHolder h = pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : null;
+                if (h == null)
+                {
+                    h = adapter.OnCreateViewHolder(this, type);
+                    h.ItemViewType = type;
+                }
+                h.StandInPosition = p;
+                h.ItemId = adapter.HasStableIds ? adapter.GetItemId(p) : NoPosition;
+                if (h.ItemView.parent != null) h.ItemView.parent.RemoveView(h.ItemView);
+                h.ItemView.Top = (p - first) * RowHeight;
+                bound.Add(h);
+                AddView(h.ItemView);
+                adapter.OnBindViewHolder(h, p);
+            }
+            NotifyWindow();
+        }
+
+        void NotifyWindow()
+        {
+            int f = StandInFirst;
+            if (f == lastFirst && bound.Count == lastCount) return;
+            lastFirst = f; lastCount = bound.Count;
+            foreach (var l in scrollListeners.ToArray()) l.OnScrolled(this, 0, 0);
+        }
+
+        internal void StandInLayoutIfPending()
+        {
+            if (layoutPosted) StandInLayout();
+        }
+
+        /// <summary>The device's scroll: moves the window by rows and tells the scroll listeners.</summary>
+        internal void StandInScroll(int rows)
+        {
+            StandInLayoutIfPending();
+            int count = adapter?.ItemCount ?? 0;
+            int target = Math.Max(0, Math.Min(first + rows, count - WindowSize));
+            int moved = target - first;
+            var listeners = scrollListeners.ToArray();
+            ScrollState = ScrollStateDragging;
+            foreach (var l in listeners) l.OnScrollStateChanged(this, ScrollStateDragging);
+            first = target;
+            scrollListeners.Clear();
+            try { StandInLayout(); } finally { scrollListeners.InsertRange(0, listeners); }
+            bool horizontal = layout != null && layout.CanScrollHorizontally();
+            foreach (var l in listeners) l.OnScrolled(this, horizontal ? moved * RowHeight : 0, horizontal ? 0 : moved * RowHeight);
+            ScrollState = ScrollStateIdle;
+            foreach (var l in scrollListeners.ToArray()) l.OnScrollStateChanged(this, ScrollStateIdle);
+        }
+
+        public void ScrollToPosition(int position)
+        {
+            first = Math.Max(0, position);
+            RequestStandInLayout();
+        }
+
+        public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
+
+        public ViewHolder FindViewHolderForAdapterPosition(int position) => bound.FirstOrDefault(h => h.StandInPosition == position);
+        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
+        public ViewHolder GetChildViewHolder(View child) => bound.FirstOrDefault(h => h.ItemView == child);
+        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.StandInPosition ?? NoPosition;
+        public int GetChildLayoutPosition(View child) => GetChildAdapterPosition(child);
+
+        public abstract partial class Adapter : Java.Lang.Object
+        {
+            internal readonly List<RecyclerView> StandInViews = new List<RecyclerView>();
+
+            protected Adapter() { }
+            protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+            public abstract int ItemCount { get; }
+            public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
+            public abstract void OnBindViewHolder(ViewHolder holder, int position);
+            public virtual int GetItemViewType(int position) => 0;
+            public virtual long GetItemId(int position) => NoPosition;
+            public virtual bool HasStableIds { get; set; }
+            public virtual void OnViewRecycled(Java.Lang.Object holder) { }
+            public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
+
+            void Changed() { foreach (var v in StandInViews.ToArray()) v.RequestStandInLayout(); }
+
+            public void NotifyDataSetChanged() => Changed();
+            public void NotifyItemChanged(int position) => Changed();
+            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed();
+            public void NotifyItemInserted(int position) => Changed();
+            public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed();
+            public void NotifyItemRemoved(int position) => Changed();
+            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed();
+            public void NotifyItemMoved(int fromPosition, int toPosition) => Changed();
+        }
+
+        public abstract partial class ViewHolder : Java.Lang.Object
+        {
+            protected ViewHolder(View itemView)
+            {
+                if (itemView == null) throw new ArgumentException("itemView may not be null");
+                ItemView = itemView;
+            }
+
+            protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+            public View ItemView { get; set; }
+            internal int StandInPosition = NoPosition;
+            public int LayoutPosition => StandInPosition;
+            public int AdapterPosition => StandInPosition;
+            public int Position => StandInPosition;
+            public int OldPosition => NoPosition;
+            public int ItemViewType { get; internal set; }
+            public long ItemId { get; internal set; } = NoPosition;
+            public bool IsRecyclable { get; set; } = true;
+            public void SetIsRecyclable(bool recyclable) { IsRecyclable = recyclable; }
+        }
+
+        public abstract partial class OnScrollListener : Java.Lang.Object
+        {
+            protected OnScrollListener() { }
+            public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
+            public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
+        }
+
+        public abstract partial class LayoutManager : Java.Lang.Object
+        {
+            internal RecyclerView StandInView;
+            public virtual bool CanScrollHorizontally() => false;
+            public virtual bool CanScrollVertically() => false;
+            public int ChildCount => StandInView?.ChildCount ?? 0;
+            public View GetChildAt(int index) => StandInView?.GetChildAt(index);
+            public int ItemCount => StandInView?.GetAdapter()?.ItemCount ?? 0;
+
+            public virtual IParcelable OnSaveInstanceState()
+            {
+                var state = new Bundle();
+                state.PutInt("first", StandInView?.first ?? 0);
+                return state;
+            }
+
+            public virtual void OnRestoreInstanceState(IParcelable state)
+            {
+                if (state is Bundle b && StandInView != null) { StandInView.first = b.GetInt("first"); StandInView.RequestStandInLayout(); }
+            }
+
+            public virtual void RemoveAllViews()
+            {
+                StandInView?.RecycleAll();
+                StandInView?.RequestStandInLayout();
+            }
+
+            public virtual void ScrollToPosition(int position) => StandInView?.ScrollToPosition(position);
+        }
+
+        public abstract partial class ItemDecoration : Java.Lang.Object { }
+
+        public abstract partial class ItemAnimator : Java.Lang.Object { }
+    }
+
+    public partial class LinearLayoutManager : RecyclerView.LayoutManager
+    {
+        public const int Horizontal = 0;
+        public const int Vertical = 1;
+
+        public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
+        public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
+        public LinearLayoutManager(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context) { }
+
+        public int Orientation { get; set; }
+        public bool ReverseLayout { get; set; }
+        public bool StackFromEnd { get; set; }
+        public override bool CanScrollHorizontally() => Orientation == Horizontal;
+        public override bool CanScrollVertically() => Orientation == Vertical;
+
+        public int FindFirstVisibleItemPosition() => StandInView?.StandInFirst ?? RecyclerView.NoPosition;
+        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
+        public int FindLastVisibleItemPosition() => StandInView == null || StandInView.StandInFirst < 0 ? RecyclerView.NoPosition : StandInView.StandInFirst + StandInView.StandInBound.Count - 1;
+        public int FindLastCompletelyVisibleItemPosition() => FindLastVisibleItemPosition();
+        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
+    }
+
+    public partial class GridLayoutManager : LinearLayoutManager
+    {
+        public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
+        public int SpanCount { get; set; }
+    }
+
+    public partial class DividerItemDecoration : RecyclerView.ItemDecoration
+    {
+        public const int Horizontal = 0;
+        public const int Vertical = 1;
+        public DividerItemDecoration(Context context, int orientation) { }
+        public void SetDrawable(Drawable drawable) { }
+    }
+
+    public partial class DefaultItemAnimator : RecyclerView.ItemAnimator { }
+
+    public partial class CardView : FrameLayout
+    {
+        public CardView(Context context) : base(context) { }
+        public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public CardView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+        public float CardElevation { get; set; }
+        public float Radius { get; set; }
+        public float MaxCardElevation { get; set; }
+        public bool UseCompatPadding { get; set; }
+        public bool PreventCornerOverlap { get; set; }
+        public void SetCardBackgroundColor(Color color) { }
+        public void SetContentPadding(int left, int top, int right, int bottom) { }
+    }
+
+    public partial class Toolbar : ViewGroup
+    {
+        public Toolbar(Context context) : base(context) { }
+        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public Toolbar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public string Title { get; set; }
+        public string Subtitle { get; set; }
+        public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
+        public Drawable NavigationIcon { get; set; }
+        public Drawable Logo { get; set; }
+        public void SetTitleTextColor(Color color) { }
+        public void SetSubtitleTextColor(Color color) { }
+        public void SetNavigationIcon(int resId) { }
+        public void SetNavigationIcon(Drawable icon) { NavigationIcon = icon; }
+        public void SetLogo(int resId) { }
+        public void SetContentInsetsAbsolute(int contentInsetLeft, int contentInsetRight) { }
+        public event EventHandler<NavigationClickEventArgs> NavigationClick;
+
+        public class NavigationClickEventArgs : EventArgs { }
+
+        internal void StandInNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
+
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
+
+        public new partial class LayoutParams : MarginLayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height) { }
+            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
+            public int Gravity { get; set; }
+        }
+    }
+
+    public partial class SearchView : LinearLayout
+    {
+        public SearchView(Context context) : base(context) { }
+        public SearchView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public SearchView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public class QueryTextSubmitEventArgs : EventArgs
+        {
+            public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; }
+            public bool Handled { get; set; }
+            public string Query { get; }
+        }
+
+        public class QueryTextChangeEventArgs : EventArgs
+        {
+            public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; }
+            public bool Handled { get; set; }
+            public string NewText { get; }
+        }
+
+        public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
+        public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
+        public string Query { get; private set; } = "";
+        public string QueryHint { get; set; }
+        public bool Iconified { get; set; }
+
+        public void SetQuery(string query, bool submit)
+        {
+            Query = query ?? "";
+            QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, Query));
+            if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
+        }
+
+        public void SetIconifiedByDefault(bool iconified) { }
+    }
+}
+
+namespace Android.Support.V7.Widget.Helper
+{
+    public partial class ItemTouchHelper : RecyclerView.ItemDecoration
+    {
+        public void AttachToRecyclerView(RecyclerView recyclerView) { }
+    }
+}
