@@ -40,7 +40,7 @@ namespace Android.StandIn
         public UiThread Ui { get; private set; }
         public bool Online { get; set; } = true;
         public string GoogleAccount { get; set; }
-        public bool HasExited => started && Ui.Invoke(() => stack.Count == 0 && pending.Count == 0);
+        public bool HasExited => Current != this || started && Ui.Invoke(() => stack.Count == 0 && pending.Count == 0);
         public Activity TopActivity => Ui.Invoke(() => stack.LastOrDefault());
         public IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
         public IReadOnlyList<Intent> OpenedIntents { get { lock (opened) return opened.ToList(); } }
@@ -55,11 +55,12 @@ namespace Android.StandIn
         }
 
         /// <summary>Boots the app: the UI thread, resources, the [Application] class, then the MainLauncher activity.</summary>
-        public static Device Start(Assembly app)
+        public static Device Start(Assembly app, Action<Device> before = null)
         {
             Current?.Stop();
             var d = new Device();
             Current = d;
+            before?.Invoke(d);
             d.Ui = new UiThread();
             d.Ui.Invoke(() =>
             {
@@ -286,7 +287,9 @@ namespace Android.StandIn
         // ---- screen ----
 
         /// <summary>Text of the top window: title, menu, dialog, popup, new toasts and intents, then the visible views.</summary>
-        public string Screen() => Ui.Invoke(() =>
+        public string Screen() => Render(true);
+
+        string Render(bool consume) => Current != this ? "(device stopped)" : Ui.Invoke(() =>
         {
             var sb = new StringBuilder();
             var a = stack.LastOrDefault();
@@ -311,8 +314,8 @@ namespace Android.StandIn
                 sb.AppendLine("[/dialog]");
             }
             if (Popup != null) sb.AppendLine("[popup] " + Popup.Menu.Describe());
-            lock (toasts) { foreach (var t in newToasts) sb.AppendLine("[toast] " + t); newToasts.Clear(); }
-            lock (opened) { foreach (var o in newOpened) sb.AppendLine("[" + o + "]"); newOpened.Clear(); }
+            lock (toasts) { foreach (var t in newToasts) sb.AppendLine("[toast] " + t); if (consume) newToasts.Clear(); }
+            lock (opened) { foreach (var o in newOpened) sb.AppendLine("[" + o + "]"); if (consume) newOpened.Clear(); }
             if (a?.StandInContent != null) ViewTree.Describe(a.StandInContent, sb, 0);
             return sb.ToString();
         });
@@ -435,7 +438,7 @@ namespace Android.StandIn
             while (true)
             {
                 Ui.Invoke(() => { var root = TopRoot(); if (root != null) ViewTree.RaisePreDraw(root); });
-                if (Screen().Contains(text)) return true;
+                if (Render(false).Contains(text)) return true;
                 if (DateTime.UtcNow > end) return false;
                 Thread.Sleep(100);
             }

@@ -321,7 +321,7 @@ namespace Android.Widget
         public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         public ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool Indeterminate { get; set; } = true;
-        public Drawable IndeterminateDrawable { get; set; }
+        public Drawable IndeterminateDrawable { get; set; } = new Android.Graphics.Drawables.ShapeDrawable();
         public int Progress { get; set; }
         public int Max { get; set; } = 100;
     }
