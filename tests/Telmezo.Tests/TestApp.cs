@@ -47,6 +47,16 @@ namespace Telmezo.Tests
             return result;
         }
 
+        /// <summary>Signs the user in on the sign-in screen, as a user does, and waits for the Feeds screen.</summary>
+        public Device SignIn(string email, string password = "secret1")
+        {
+            Device.Type("UserEmailAddress", email);
+            Device.Type("UserPassword", password);
+            Device.Tap("LoginButton");
+            Assert.True(Device.WaitFor("[FeedsActivity]"), Device.Screen());
+            return Device;
+        }
+
         public void Dispose()
         {
             device?.Stop();
