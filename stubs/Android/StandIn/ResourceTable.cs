@@ -13,7 +13,7 @@ namespace Android.StandIn
     {
         static readonly object gate = new object();
         static Dictionary<int, string> names = new Dictionary<int, string>();
-        static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static Dictionary<string, int> ids = new Dictionary<string, int>();
         static Dictionary<string, int> androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         static Dictionary<string, XElement> values;
 
@@ -24,7 +24,7 @@ namespace Android.StandIn
             lock (gate)
             {
                 names = new Dictionary<int, string>();
-                ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                ids = new Dictionary<string, int>();
                 androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                 values = null;
                 AppDirectory = Path.GetDirectoryName(app.Location);
@@ -43,7 +43,7 @@ namespace Android.StandIn
                 {
                     if (f.FieldType != typeof(int) || !(f.IsLiteral || f.IsInitOnly || f.IsStatic)) continue;
                     int id = (int)f.GetValue(null);
-                    into[kind.Name + "/" + f.Name] = id;
+                    into[kind.Name.ToLowerInvariant() + "/" + f.Name] = id;
                     if (app || !names.ContainsKey(id)) names[id] = f.Name;
                 }
         }
@@ -58,7 +58,9 @@ namespace Android.StandIn
             lock (gate)
             {
                 if (kind == null || name == null) return 0;
-                return ids.TryGetValue(kind + "/" + name, out var id) ? id : 0;
+                // Names are case-sensitive (Id.Title and Id.title differ); other case only when no exact match.
+                if (ids.TryGetValue(kind.ToLowerInvariant() + "/" + name, out var id)) return id;
+                return ids.FirstOrDefault(p => string.Equals(p.Key, kind + "/" + name, StringComparison.OrdinalIgnoreCase)).Value;
             }
         }
 
