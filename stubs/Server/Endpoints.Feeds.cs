@@ -200,8 +200,9 @@ static partial class Endpoints
 
     // In order: an exact URL match subscribes to the known feed (even with the check on, since a
     // suggestion accepted is posted back that way); else the URL is fetched and must be RSS or Atom;
-    // with DoSimilarityCheck a known feed on the same host (or with the same title) that the user
-    // lacks is offered instead, the one sharing most title words first; otherwise the new feed is stored and subscribed.
+    // with DoSimilarityCheck a known feed that the user lacks, on the same host and sharing a title word
+    // (the catalogue feeds all share the server's host), or with the same title, is offered instead,
+    // the one sharing most title words first; otherwise the new feed is stored and subscribed.
     static async Task<Reply> AddFeed(ApiContext ctx)
     {
         string url, key;
@@ -237,7 +238,7 @@ static partial class Endpoints
             {
                 var similar = ctx.State.Feeds
                     .Where(f => ctx.State.UserFeedHolding(ctx.User.ID, f) == null)
-                    .Where(f => SameHost(ctx.Expand(f.Url), uri) || string.Equals(f.Title, parsed.Title, StringComparison.OrdinalIgnoreCase))
+                    .Where(f => SameHost(ctx.Expand(f.Url), uri) && SharedWords(f.Title, parsed.Title) > 0 || string.Equals(f.Title, parsed.Title, StringComparison.OrdinalIgnoreCase))
                     .OrderByDescending(f => SharedWords(f.Title, parsed.Title)).ThenByDescending(f => CommonPrefix(ctx.Expand(f.Url), url))
                     .FirstOrDefault();
                 if (similar != null)
