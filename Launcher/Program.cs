@@ -37,6 +37,7 @@ namespace Telmezo.Launcher
                         case "scroll": device.Scroll(args[0], int.Parse(args[1])); break;
                         case "drag": device.Drag(args[0], int.Parse(args[1]), int.Parse(args[2])); break;
                         case "doubletap": device.DoubleTap(args[0]); break;
+                        case "touch": device.Touch(float.Parse(args[0]), float.Parse(args[1])); break;
                         case "refresh": device.Refresh(args[0]); break;
                         case "link": device.Link(args[0], args.Length > 1 ? int.Parse(args[1]) : 0); break;
                         case "tab": device.Tab(rest); break;

@@ -307,7 +307,7 @@ namespace Telmezo.Droid
                     Android.Util.Log.Debug("Telmezo", "Saved Feed Order: " + OrderResult.Success);
 
                     if (OrderResult.Success)
-                        this.UserFeedCollection = await Service.Instance.UserFeeds(this.token, null);
+                        this.UserFeedCollection = await Service.Instance.UserFeeds(this.token, this.UserCategoryID);
 
                     if (OrderResult.Errors != null)
                     {

@@ -366,6 +366,8 @@ namespace Android.StandIn
         public void Scroll(string id, int rows) => Do(() => ViewTree.Scroll(FindView(id, 0), rows));
         public void Drag(string id, int from, int to) => Do(() => ViewTree.Drag(FindView(id, 0), from, to));
         public void DoubleTap(string id) => Do(() => ViewTree.DoubleTap(FindView(id, 0)));
+        /// <summary>A touch (down, up) at x,y on the top window's content view, e.g. a dialog's drawn view.</summary>
+        public void Touch(float x, float y) => Do(() => ViewTree.Touch(TopRoot() ?? throw new InvalidOperationException("nothing on the screen"), x, y));
         public void Refresh(string id) => Do(() => ViewTree.Refresh(FindView(id, 0)));
         public void Link(string id, int n) => Do(() => ViewTree.Link(FindView(id, 0), n));
 

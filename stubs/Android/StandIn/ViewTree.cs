@@ -283,6 +283,13 @@ namespace Android.StandIn
             view.DispatchTouchEvent(Touch(down, MotionEventActions.Up, 10, RowY(view, to)));
         }
 
+        public static void Touch(View view, float x, float y)
+        {
+            long down = clock + 20;
+            view.DispatchTouchEvent(Touch(down, MotionEventActions.Down, x, y));
+            view.DispatchTouchEvent(Touch(down, MotionEventActions.Up, x, y));
+        }
+
         public static void DoubleTap(View view)
         {
             float x = view.Width / 2f, y = view.Height / 2f;
