@@ -364,7 +364,12 @@ namespace Android.StandIn
         public void Item(string id, int position) => Do(() => ViewTree.Item(FindView(id, 0), position));
         public void LongItem(string id, int position) => Do(() => ViewTree.LongItem(FindView(id, 0), position));
         public void Scroll(string id, int rows) => Do(() => ViewTree.Scroll(FindView(id, 0), rows));
-        public void Drag(string id, int from, int to) => Do(() => ViewTree.Drag(FindView(id, 0), from, to));
+        public void Drag(string id, int from, int to)
+        {
+            View view = null;
+            Do(() => view = FindView(id, 0));
+            foreach (var step in ViewTree.Drag(view, from, to)) Do(step);
+        }
         public void DoubleTap(string id) => Do(() => ViewTree.DoubleTap(FindView(id, 0)));
         /// <summary>A touch (down, up) at x,y on the top window's content view, e.g. a dialog's drawn view.</summary>
         public void Touch(float x, float y) => Do(() => ViewTree.Touch(TopRoot() ?? throw new InvalidOperationException("nothing on the screen"), x, y));

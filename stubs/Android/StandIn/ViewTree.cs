@@ -269,18 +269,25 @@ namespace Android.StandIn
         static float RowY(View view, int position)
             => (position - ((view as AdapterView)?.FirstVisiblePosition ?? 0)) * AdapterView.RowHeight + AdapterView.RowHeight / 2f;
 
-        /// <summary>Long press on row from (an adapter position), moves through the rows between, release over row to.</summary>
-        public static void Drag(View view, int from, int to)
+        /// <summary>Long press on row from (an adapter position), moves through the rows between, release over row to;
+        /// each step is its own input event, run by the device one after another as a finger's events arrive.</summary>
+        public static IEnumerable<Action> Drag(View view, int from, int to)
         {
             long down = clock + 20;
-            view.DispatchTouchEvent(Touch(down, MotionEventActions.Down, 10, RowY(view, from)));
-            clock += ViewConfiguration.LongPressTimeout;
-            if (view is AdapterView av) av.StandInLongClick(from);
-            else view.PerformLongClick();
+            yield return () => view.DispatchTouchEvent(Touch(down, MotionEventActions.Down, 10, RowY(view, from)));
+            yield return () =>
+            {
+                clock += ViewConfiguration.LongPressTimeout;
+                if (view is AdapterView av) av.StandInLongClick(from);
+                else view.PerformLongClick();
+            };
             int step = to >= from ? 1 : -1;
             for (int r = from; r != to + step; r += step)
-                view.DispatchTouchEvent(Touch(down, MotionEventActions.Move, 10, RowY(view, r)));
-            view.DispatchTouchEvent(Touch(down, MotionEventActions.Up, 10, RowY(view, to)));
+            {
+                int row = r;
+                yield return () => view.DispatchTouchEvent(Touch(down, MotionEventActions.Move, 10, RowY(view, row)));
+            }
+            yield return () => view.DispatchTouchEvent(Touch(down, MotionEventActions.Up, 10, RowY(view, to)));
         }
 
         public static void Touch(View view, float x, float y)
