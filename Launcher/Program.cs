@@ -44,6 +44,7 @@ namespace Telmezo.Launcher
                         case "widgettap": device.WidgetTap(int.Parse(args[0])); break;
                         case "online": device.Online = true; break;
                         case "offline": device.Online = false; break;
+                        case "restart": device = device.Restart(); break;
                         case "google": device.GoogleAccount = rest.Length > 0 ? rest : null; break;
                         case "wait": if (!device.WaitFor(rest)) Console.WriteLine("(not seen: " + rest + ")"); break;
                         default: Console.WriteLine("unknown command: " + verb); continue;

@@ -30,6 +30,8 @@ namespace Android.StandIn
         readonly List<string> newOpened = new List<string>();
         readonly Dictionary<Activity, List<Action>> results = new Dictionary<Activity, List<Action>>();
         bool settleQueued, started;
+        Assembly appAssembly;
+        static bool keepPreferences;
 
         Device() { }
 
@@ -60,6 +62,7 @@ namespace Android.StandIn
             Current?.Stop();
             var d = new Device();
             Current = d;
+            d.appAssembly = app;
             before?.Invoke(d);
             d.Ui = new UiThread();
             d.Ui.Invoke(() =>
@@ -92,12 +95,22 @@ namespace Android.StandIn
             ViewTree.OnScreen = null;
             Application.Context = null;
             Application.SynchronizationContext = null;
-            SharedPreferences.ClearAll();
+            if (!keepPreferences) SharedPreferences.ClearAll();
             Android.Content.Res.Resources.Reset();
             Android.Appwidget.AppWidgetManager.GetInstance(null).Clear();
             var cache = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("MemoryCache.Cache")).FirstOrDefault(t => t != null);
             foreach (var f in cache?.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public) ?? new FieldInfo[0])
                 (f.GetValue(null) as System.Collections.IDictionary)?.Clear();
+        }
+
+        /// <summary>The app's process is killed and the app started again from its icon: Stop, then Start,
+        /// but the preferences (on a device's disk) and the device's network and Google settings stay.</summary>
+        public Device Restart()
+        {
+            var (online, google) = (Online, GoogleAccount);
+            keepPreferences = true;
+            try { return Start(appAssembly, d => { d.Online = online; d.GoogleAccount = google; }); }
+            finally { keepPreferences = false; }
         }
 
         /// <summary>Runs the action on the UI thread: now if already there, else queued.</summary>
