@@ -391,6 +391,11 @@ namespace Android.Support.V4.App
             return f;
         }
 
+        public override void RestoreState(IParcelable state, Java.Lang.ClassLoader loader)
+        {
+            if (state != null) { mSavedState.Clear(); mFragments.Clear(); }
+        }
+
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
             var f = (Fragment)@object;
