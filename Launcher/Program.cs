@@ -37,6 +37,7 @@ namespace Telmezo.Launcher
                         case "scroll": device.Scroll(args[0], int.Parse(args[1])); break;
                         case "drag": device.Drag(args[0], int.Parse(args[1]), int.Parse(args[2])); break;
                         case "doubletap": device.DoubleTap(args[0]); break;
+                        case "touch": device.Touch(float.Parse(args[0]), float.Parse(args[1])); break;
                         case "refresh": device.Refresh(args[0]); break;
                         case "link": device.Link(args[0], args.Length > 1 ? int.Parse(args[1]) : 0); break;
                         case "tab": device.Tab(rest); break;
@@ -44,6 +45,7 @@ namespace Telmezo.Launcher
                         case "widgettap": device.WidgetTap(int.Parse(args[0])); break;
                         case "online": device.Online = true; break;
                         case "offline": device.Online = false; break;
+                        case "restart": device = device.Restart(); break;
                         case "google": device.GoogleAccount = rest.Length > 0 ? rest : null; break;
                         case "wait": if (!device.WaitFor(rest)) Console.WriteLine("(not seen: " + rest + ")"); break;
                         default: Console.WriteLine("unknown command: " + verb); continue;

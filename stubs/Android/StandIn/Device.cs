@@ -30,6 +30,8 @@ namespace Android.StandIn
         readonly List<string> newOpened = new List<string>();
         readonly Dictionary<Activity, List<Action>> results = new Dictionary<Activity, List<Action>>();
         bool settleQueued, started;
+        Assembly appAssembly;
+        static bool keepPreferences;
 
         Device() { }
 
@@ -60,6 +62,7 @@ namespace Android.StandIn
             Current?.Stop();
             var d = new Device();
             Current = d;
+            d.appAssembly = app;
             before?.Invoke(d);
             d.Ui = new UiThread();
             d.Ui.Invoke(() =>
@@ -92,12 +95,22 @@ namespace Android.StandIn
             ViewTree.OnScreen = null;
             Application.Context = null;
             Application.SynchronizationContext = null;
-            SharedPreferences.ClearAll();
+            if (!keepPreferences) SharedPreferences.ClearAll();
             Android.Content.Res.Resources.Reset();
             Android.Appwidget.AppWidgetManager.GetInstance(null).Clear();
             var cache = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("MemoryCache.Cache")).FirstOrDefault(t => t != null);
             foreach (var f in cache?.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public) ?? new FieldInfo[0])
                 (f.GetValue(null) as System.Collections.IDictionary)?.Clear();
+        }
+
+        /// <summary>The app's process is killed and the app started again from its icon: Stop, then Start,
+        /// but the preferences (on a device's disk) and the device's network and Google settings stay.</summary>
+        public Device Restart()
+        {
+            var (online, google) = (Online, GoogleAccount);
+            keepPreferences = true;
+            try { return Start(appAssembly, d => { d.Online = online; d.GoogleAccount = google; }); }
+            finally { keepPreferences = false; }
         }
 
         /// <summary>Runs the action on the UI thread: now if already there, else queued.</summary>
@@ -364,8 +377,15 @@ namespace Android.StandIn
         public void Item(string id, int position) => Do(() => ViewTree.Item(FindView(id, 0), position));
         public void LongItem(string id, int position) => Do(() => ViewTree.LongItem(FindView(id, 0), position));
         public void Scroll(string id, int rows) => Do(() => ViewTree.Scroll(FindView(id, 0), rows));
-        public void Drag(string id, int from, int to) => Do(() => ViewTree.Drag(FindView(id, 0), from, to));
+        public void Drag(string id, int from, int to)
+        {
+            View view = null;
+            Do(() => view = FindView(id, 0));
+            foreach (var step in ViewTree.Drag(view, from, to)) Do(step);
+        }
         public void DoubleTap(string id) => Do(() => ViewTree.DoubleTap(FindView(id, 0)));
+        /// <summary>A touch (down, up) at x,y on the top window's content view, e.g. a dialog's drawn view.</summary>
+        public void Touch(float x, float y) => Do(() => ViewTree.Touch(TopRoot() ?? throw new InvalidOperationException("nothing on the screen"), x, y));
         public void Refresh(string id) => Do(() => ViewTree.Refresh(FindView(id, 0)));
         public void Link(string id, int n) => Do(() => ViewTree.Link(FindView(id, 0), n));
 
