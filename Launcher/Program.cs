@@ -27,6 +27,7 @@ namespace Telmezo.Launcher
                         case "screen": device.WaitIdle(); break;
                         case "tap": device.Tap(args[0], args.Length > 1 ? int.Parse(args[1]) : 0); break;
                         case "type": { var t = rest.Split(' ', 2); device.Type(t[0], t.Length > 1 ? t[1] : ""); break; }
+                        case "enter": device.Enter(args[0]); break;
                         case "select": device.Select(args[0], int.Parse(args[1])); break;
                         case "item": device.Item(args[0], int.Parse(args[1])); break;
                         case "longitem": device.LongItem(args[0], int.Parse(args[1])); break;

@@ -418,7 +418,7 @@ namespace Telmezo.Droid
 					string message = "A similar feed exists in our system already. Does this look like the one you wanted?\n\n" + result.SimilarFeedTitle + "\n" + result.SimilarFeedDescription;
 
 					if (result.FeedDescription != null)
-						message += "\n\n" + result.SimilarFeedDescription;
+						message += "\n\n" + result.FeedDescription;
 
 					builder.SetMessage(message);
 

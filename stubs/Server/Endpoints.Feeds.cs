@@ -149,6 +149,9 @@ static partial class Endpoints
         else
             found = ctx.State.Feeds.Where(f => new[] { f.Title, ctx.Expand(f.Url), f.Description }
                 .Any(s => s != null && s.Contains(term, StringComparison.OrdinalIgnoreCase)));
+        // An address that matches no known feed is listed as itself, so it can be added (addfeed fetches it).
+        if (!term.StartsWith("#") && !found.Any() && !term.Any(char.IsWhiteSpace) && (term.Contains("://") || term.Contains('.')))
+            return new Reply { ["SearchFeedResults"] = new[] { new Dictionary<string, object> { ["ID"] = Guid.Empty, ["Title"] = term, ["Url"] = term } } };
         return new Reply
         {
             ["SearchFeedResults"] = found.OrderByDescending(ctx.State.Readers).ThenBy(f => f.Title).Select(f => FeedListing(ctx, f)).ToList()

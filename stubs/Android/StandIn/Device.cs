@@ -360,6 +360,7 @@ namespace Android.StandIn
 
         public void Tap(string id, int n = 0) => Do(() => ViewTree.Tap(FindView(id, n)));
         public void Type(string id, string text) => Do(() => ViewTree.Type(FindView(id, 0), text));
+        public void Enter(string id) => Do(() => ViewTree.Enter(FindView(id, 0), Android.Views.InputMethods.ImeAction.ImeNull));
         public void Select(string id, int position) => Do(() => ViewTree.Select(FindView(id, 0), position));
         public void Item(string id, int position) => Do(() => ViewTree.Item(FindView(id, 0), position));
         public void LongItem(string id, int position) => Do(() => ViewTree.LongItem(FindView(id, 0), position));
