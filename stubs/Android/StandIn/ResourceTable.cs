@@ -13,7 +13,7 @@ namespace Android.StandIn
     {
         static readonly object gate = new object();
         static Dictionary<int, string> names = new Dictionary<int, string>();
-        static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.Ordinal);
         static Dictionary<string, int> androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         static Dictionary<string, XElement> values;
 
@@ -24,7 +24,7 @@ namespace Android.StandIn
             lock (gate)
             {
                 names = new Dictionary<int, string>();
-                ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                ids = new Dictionary<string, int>(StringComparer.Ordinal);
                 androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                 values = null;
                 AppDirectory = Path.GetDirectoryName(app.Location);
@@ -58,7 +58,9 @@ namespace Android.StandIn
             lock (gate)
             {
                 if (kind == null || name == null) return 0;
-                return ids.TryGetValue(kind + "/" + name, out var id) ? id : 0;
+                // Ids differ by case only ("Title", "title"): an exact name first, else any case.
+                if (ids.TryGetValue(kind + "/" + name, out var id)) return id;
+                return ids.FirstOrDefault(p => string.Equals(p.Key, kind + "/" + name, StringComparison.OrdinalIgnoreCase)).Value;
             }
         }
 
