@@ -58,9 +58,9 @@ namespace Android.StandIn
             lock (gate)
             {
                 if (kind == null || name == null) return 0;
-                // Ids differ by case only ("Title", "title"): an exact name first, else any case.
-                if (ids.TryGetValue(kind + "/" + name, out var id)) return id;
-                return ids.FirstOrDefault(p => string.Equals(p.Key, kind + "/" + name, StringComparison.OrdinalIgnoreCase)).Value;
+                // Names may differ by case only ("Title", "title"): the exact name first, else any case.
+                return ids.Where(p => string.Equals(p.Key, kind + "/" + name, StringComparison.OrdinalIgnoreCase))
+                    .OrderBy(p => p.Key.EndsWith("/" + name, StringComparison.Ordinal) ? 0 : 1).Select(p => p.Value).FirstOrDefault();
             }
         }
 
