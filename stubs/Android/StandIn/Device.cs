@@ -298,7 +298,7 @@ namespace Android.StandIn
             {
                 var bar = (a as Android.Support.V7.App.AppCompatActivity)?.SupportActionBar;
                 var title = bar != null && bar.StandInTitleSet && bar.Title != null ? bar.Title : a.Title;
-                sb.AppendLine("== " + title + " [" + a.GetType().Name + "]" + (bar != null && bar.StandInHomeAsUp ? " (up)" : "") + " ==");
+                sb.AppendLine("== " + title + " [" + a.GetType().Name + "]" + (bar != null && bar.StandInHomeAsUp ? " (up)" : "") + " ==" + (a.Theme.ResourceId != 0 ? " theme " + ResourceTable.NameOf(a.Theme.ResourceId) : ""));
                 var menu = a.StandInOptionsMenu as MenuBuilder;
                 if (menu != null && menu.HasVisibleItems) sb.AppendLine("menu: " + menu.Describe());
             }
