@@ -343,8 +343,8 @@ namespace Telmezo.Droid
                 }
             };
 
-            // Manual build first one because special conditions
-            FeedsListFragment FirstCategoryFragment = (FeedsListFragment)FragmentAdapter.GetItem(0);
+            // Manual build of the page shown (the first, or the tab the intent chose) because special conditions
+            FeedsListFragment FirstCategoryFragment = (FeedsListFragment)FragmentAdapter.GetItem(Pager.CurrentItem);
             if (FirstCategoryFragment != null)
             {
                 Android.Util.Log.Debug("Telmezo", "Building First Fragment");

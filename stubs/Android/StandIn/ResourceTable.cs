@@ -15,6 +15,7 @@ namespace Android.StandIn
         static Dictionary<int, string> names = new Dictionary<int, string>();
         static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         static Dictionary<string, int> androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static Dictionary<string, int> exactIds = new Dictionary<string, int>(); // names are case-sensitive: Id.Title is not Id.title
         static Dictionary<string, XElement> values;
 
         public static string AppDirectory { get; private set; }
@@ -26,6 +27,7 @@ namespace Android.StandIn
                 names = new Dictionary<int, string>();
                 ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
                 androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                exactIds = new Dictionary<string, int>();
                 values = null;
                 AppDirectory = Path.GetDirectoryName(app.Location);
                 var own = typeof(ResourceTable).Assembly.GetType("Android.Resource");
@@ -44,6 +46,7 @@ namespace Android.StandIn
                     if (f.FieldType != typeof(int) || !(f.IsLiteral || f.IsInitOnly || f.IsStatic)) continue;
                     int id = (int)f.GetValue(null);
                     into[kind.Name + "/" + f.Name] = id;
+                    if (app) exactIds[kind.Name.ToLowerInvariant() + "/" + f.Name] = id;
                     if (app || !names.ContainsKey(id)) names[id] = f.Name;
                 }
         }
@@ -58,7 +61,7 @@ namespace Android.StandIn
             lock (gate)
             {
                 if (kind == null || name == null) return 0;
-                return ids.TryGetValue(kind + "/" + name, out var id) ? id : 0;
+                return exactIds.TryGetValue(kind.ToLowerInvariant() + "/" + name, out var id) || ids.TryGetValue(kind + "/" + name, out id) ? id : 0;
             }
         }
 

@@ -109,6 +109,7 @@ namespace Android.StandIn
                     break;
             }
             if (!v.Enabled) sb.Append(" [disabled]");
+            if (v.Alpha < 1f) sb.Append(" [faded]");
             return worth ? sb.ToString() : null;
         }
 

@@ -36,7 +36,7 @@ namespace Android.Support.V7.Widget
         readonly Dictionary<int, Stack<ViewHolder>> pool = new Dictionary<int, Stack<ViewHolder>>();
         int first;
         bool layoutPosted;
-        int lastFirst = -1, lastCount = -1;
+        int lastFirst = -1, lastCount = 0; // no rows before the first layout: an empty layout is no change of range
 
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -62,6 +62,7 @@ namespace Android.Support.V7.Widget
         {
             adapter?.StandInViews.Remove(this);
             RecycleAll();
+            lastFirst = -1; lastCount = 0; // the old rows are gone: the next layout compares with none
             pool.Clear();
             adapter = newAdapter;
             adapter?.StandInViews.Add(this);
