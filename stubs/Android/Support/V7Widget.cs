@@ -34,8 +34,9 @@ namespace Android.Support.V7.Widget
         readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
         readonly List<ViewHolder> bound = new List<ViewHolder>();
         readonly Dictionary<int, Stack<ViewHolder>> pool = new Dictionary<int, Stack<ViewHolder>>();
-        int first;
-        bool layoutPosted;
+        readonly List<ViewHolder> cache = new List<ViewHolder>(); // rows that left the window, kept for their position
+        int first, cacheSize = 2;
+        bool layoutPosted, dataChanged = true;
         int lastFirst = -1, lastCount = 0; // no rows before the first layout: an empty layout is no change of range
 
         public RecyclerView(Context context) : base(context) { }
@@ -48,7 +49,7 @@ namespace Android.Support.V7.Widget
         public void SetHasFixedSize(bool hasFixedSize) { HasFixedSize = hasFixedSize; }
         public virtual void SetScrollingTouchSlop(int slopConstant) { }
         public void SetItemAnimator(ItemAnimator animator) { }
-        public void SetItemViewCacheSize(int size) { }
+        public void SetItemViewCacheSize(int size) { cacheSize = size; }
         public void AddItemDecoration(ItemDecoration decor) { }
         public void RemoveItemDecoration(ItemDecoration decor) { }
         public void AddOnScrollListener(OnScrollListener listener) { scrollListeners.Add(listener); }
@@ -63,6 +64,7 @@ namespace Android.Support.V7.Widget
             adapter?.StandInViews.Remove(this);
             RecycleAll();
             lastFirst = -1; lastCount = 0; // the old rows are gone: the next layout compares with none
+            cache.Clear(); dataChanged = true;
             pool.Clear();
             adapter = newAdapter;
             adapter?.StandInViews.Add(this);
@@ -94,6 +96,12 @@ namespace Android.Support.V7.Widget
             bound.Clear();
         }
 
+        void DropAll()
+        {
+            foreach (var h in bound) { RemoveView(h.ItemView); h.StandInPosition = NoPosition; }
+            bound.Clear();
+        }
+
         void Recycle(ViewHolder h)
         {
             adapter?.OnViewRecycled(h);
@@ -109,31 +117,51 @@ namespace Android.Support.V7.Widget
             Android.StandIn.ViewTree.Post(() => { if (layoutPosted) StandInLayout(); });
         }
 
-        /// <summary>Binds the rows of the window [first, first + WindowSize) and calls OnScrolled(0, 0) when the window changed.</summary>
+        /// <summary>
+        /// Lays out the rows of the window [first, first + WindowSize) and calls OnScrolled(0, 0) when the window changed.
+        /// As on a device, a row that stays keeps its holder and is bound again only after the adapter notified a change
+        /// (then matched by stable id, else recycled); rows leaving the window wait in the view cache for their position.
+        /// </summary>
         internal void StandInLayout()
         {
             layoutPosted = false;
-            RecycleAll();
+            var kept = bound.ToList();
+            foreach (var h in kept) RemoveView(h.ItemView);
+            bound.Clear();
+            bool rebind = dataChanged || adapter == null || layout == null;
+            dataChanged = false;
+            if (rebind)
+            {
+                foreach (var h in cache) Recycle(h);
+                cache.Clear();
+                if (adapter == null || layout == null || !adapter.HasStableIds) { foreach (var h in kept) Recycle(h); kept.Clear(); }
+            }
             if (adapter == null || layout == null) { NotifyWindow(); return; }
             int count = adapter.ItemCount;
             first = Math.Max(0, Math.Min(first, count - WindowSize));
             for (int p = first; p < count && p < first + WindowSize; p++)
             {
                 int type = adapter.GetItemViewType(p);
-                ViewHolder h = pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : null;
+                long id = adapter.HasStableIds ? adapter.GetItemId(p) : NoPosition;
+                ViewHolder h = kept.FirstOrDefault(x => rebind ? x.ItemId == id : x.StandInPosition == p) ?? cache.FirstOrDefault(x => x.StandInPosition == p);
+                bool bind = rebind || h == null;
+                if (h != null) { kept.Remove(h); cache.Remove(h); }
+                else h = pool.TryGetValue(type, out var stack) && stack.Count > 0 ? stack.Pop() : null;
                 if (h == null)
                 {
                     h = adapter.OnCreateViewHolder(this, type);
                     h.ItemViewType = type;
                 }
                 h.StandInPosition = p;
-                h.ItemId = adapter.HasStableIds ? adapter.GetItemId(p) : NoPosition;
+                h.ItemId = id;
                 if (h.ItemView.parent != null) h.ItemView.parent.RemoveView(h.ItemView);
                 h.ItemView.Top = (p - first) * RowHeight;
                 bound.Add(h);
                 AddView(h.ItemView);
-                adapter.OnBindViewHolder(h, p);
+                if (bind) adapter.OnBindViewHolder(h, p);
             }
+            if (rebind) foreach (var h in kept) Recycle(h); else cache.AddRange(kept);
+            while (cache.Count > cacheSize) { Recycle(cache[0]); cache.RemoveAt(0); }
             NotifyWindow();
         }
 
@@ -199,7 +227,7 @@ namespace Android.Support.V7.Widget
             public virtual void OnViewRecycled(Java.Lang.Object holder) { }
             public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
 
-            void Changed() { foreach (var v in StandInViews.ToArray()) v.RequestStandInLayout(); }
+            void Changed() { foreach (var v in StandInViews.ToArray()) { v.dataChanged = true; v.RequestStandInLayout(); } }
 
             public void NotifyDataSetChanged() => Changed();
             public void NotifyItemChanged(int position) => Changed();
@@ -261,9 +289,10 @@ namespace Android.Support.V7.Widget
                 if (state is Bundle b && StandInView != null) { StandInView.first = b.GetInt("first"); StandInView.RequestStandInLayout(); }
             }
 
+            /// <summary>Removes the rows' views without recycling them (as documented): their holders are not reused.</summary>
             public virtual void RemoveAllViews()
             {
-                StandInView?.RecycleAll();
+                StandInView?.DropAll();
                 StandInView?.RequestStandInLayout();
             }
 

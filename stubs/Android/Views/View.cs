@@ -199,7 +199,7 @@ namespace Android.Views
             PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
         }
 
-        public virtual void SetBackgroundColor(Color color) { }
+        public virtual void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
         public virtual void SetBackgroundResource(int resid) { }
         public void SetBackgroundDrawable(Drawable d) { Background = d; }
         public void SetZ(float z) { }

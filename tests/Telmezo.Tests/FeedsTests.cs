@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
+using Telmezo.Droid;
+using Xunit;
+
+namespace Telmezo.Tests
+{
+    public class FeedsTests
+    {
+        static Guid Category(string token, string title)
+        {
+            Assert.True(Service.Instance.AddUserCategory(token, title).Result.Success);
+            return Service.Instance.UserCategories(token).Result.UserCategories.First(c => c.Title == title).ID.Value;
+        }
+
+        static Guid UserFeed(string token, Guid? category, string title) =>
+            Service.Instance.UserFeeds(token, category).Result.UserFeeds.First(f => f.Title == title).ID;
+
+        [Fact]
+        public void TabsRowsCardsPagingAndTheNoFeedsLinkBackToItsTab()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("ann@example.com");
+                var tech = Category(token, "Tech");
+                var food = Category(token, "Food");
+                app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
+                app.AddFeed(token, "/feeds/byte-sized.xml", tech);
+                Service.Instance.EditFeed(token, UserFeed(token, tech, "Circuit Notes"), null, "#AA3300", tech).Wait();
+                var d = app.SignIn("ann@example.com");
+                Assert.True(d.WaitFor("Big O in plain words"), d.Screen());
+                var screen = d.Screen();
+                Assert.Contains("tabs TabLayout [Tech*] [Food]", screen);
+                Assert.Contains("Title TextView \"Circuit Notes\"", screen);
+                Assert.Contains("Title TextView \"Byte Sized\"", screen);
+                Assert.Contains("Title TextView \"Reading a datasheet in ten minutes\"", screen);
+                Assert.Contains("recycler_view_card_row FeedsListCardsRecyclerView (10 rows)", screen);
+                Assert.Equal(Color.ParseColor("#AA3300"), ((ColorDrawable)d.Find<View>("TitleContainer").Background).Color);
+
+                d.Scroll("recycler_view_card_row", 3);
+                Assert.True(d.WaitFor("(12 rows)"), d.Screen());
+                d.Scroll("recycler_view_card_row", 9);
+                d.WaitIdle();
+                Assert.Contains("Title TextView \"Logic analyzers on a budget\"", d.Screen());
+                Assert.Contains("(12 rows)", d.Screen());
+
+                d.Tab("Food");
+                Assert.True(d.WaitFor("You have no feeds yet"), d.Screen());
+                d.Tap("main_progress_no_feeds");
+                Assert.True(d.WaitFor("[AddFeedsActivity]"), d.Screen());
+                Assert.Equal(food.ToString(), d.TopActivity.Intent.GetStringExtra("UserCategoryID"));
+                app.AddFeed(token, "/feeds/rail-and-road.atom", food);
+                d.Back();
+                Assert.True(d.WaitFor("Night trains are back"), d.Screen());
+                Assert.Contains("[Tech] [Food*]", d.Screen());
+
+                foreach (var (item, screenType) in new[] { ("action_settings", typeof(SettingsActivity)), ("action_managecategories", typeof(ManageCategoryFeedsActivity)),
+                    ("action_saved", typeof(SavedFeedItemsActivity)), ("action_recentlyread", typeof(RecentlyReadFeedItemsActivity)) })
+                {
+                    d.Menu(item);
+                    Assert.IsType(screenType, d.TopActivity);
+                    d.Back();
+                }
+                Assert.Empty(d.Crashes);
+            }
+        }
+
+        [Fact]
+        public void WithoutCategoriesOnePageShowsTheFeedsAndTheNetworkErrorTextRetries()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("ann@example.com");
+                app.AddFeed(token, "/feeds/rail-and-road.atom");
+                var d = app.SignIn("ann@example.com");
+                Assert.True(d.WaitFor("Night trains are back"), d.Screen());
+                Assert.DoesNotContain("TabLayout", d.Screen());
+
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://127.0.0.1:1/api");
+                d.Menu("action_refreshfeeds");
+                Assert.True(d.WaitFor("Could not reach the server. Tap here to try again."), d.Screen());
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                d.Tap("main_progress_network_error");
+                Assert.True(d.WaitFor("Night trains are back"), d.Screen());
+                Assert.DoesNotContain("Could not reach", d.Screen());
+            }
+        }
+
+        [Fact]
+        public void PullToRefreshShowsNewItemsAndTheMenuRefreshShowsNewFeeds()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("ann@example.com");
+                var tech = Category(token, "Tech");
+                var food = Category(token, "Food");
+                app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
+                app.AddFeed(token, "/feeds/byte-sized.xml", food);
+                var d = app.SignIn("ann@example.com");
+                Assert.True(d.WaitFor("Reading a datasheet in ten minutes"), d.Screen());
+
+                // The server's Circuit Notes row takes in Byte Sized's items, whose newest is newer.
+                var ids = UserFeed(token, tech, "Circuit Notes") + "," + UserFeed(token, food, "Byte Sized");
+                Assert.True(Service.Instance.MergeUserFeeds(token, ids).Result.Success);
+                d.Refresh("main_feed_list_recyclerview");
+                Assert.True(d.WaitFor("Title TextView \"What a hash table really does\""), d.Screen());
+
+                app.AddFeed(token, "/feeds/field-journal.atom", tech);
+                d.Menu("action_refreshfeeds");
+                Assert.True(d.WaitFor("Title TextView \"Field Science Journal\""), d.Screen());
+                Assert.Empty(d.Crashes);
+            }
+        }
+
+        [Fact]
+        public void MarkAllReadFadesTheReloadedStripAndAnEmptyRowExplainsProcessing()
+        {
+            using (var app = new TestApp())
+            using (var quiet = EmptyFeed(out var quietUrl))
+            {
+                var token = app.Register("ann@example.com");
+                var tech = Category(token, "Tech");
+                app.AddFeed(token, "/feeds/byte-sized.xml", tech);
+                Assert.True(Service.Instance.AddFeed(token, quietUrl, false, tech).Result.FeedAdded);
+                var d = app.SignIn("ann@example.com");
+                Assert.True(d.WaitFor("ProcessingButton ImageButton"), d.Screen());
+                Assert.True(d.WaitFor("Big O in plain words"), d.Screen());
+                Assert.DoesNotContain("[faded]", d.Screen());
+
+                d.Tap("OptionsButton", 0);
+                d.Menu("Mark All Read");
+                Assert.True(d.WaitFor("CardContainer CardView [faded]"), d.Screen());
+                Assert.All(Service.Instance.UserFeedItems(token, UserFeed(token, tech, "Byte Sized"), 1).Result.FeedItems, i => Assert.True(i.IsRead));
+
+                d.Tap("ProcessingButton");
+                Assert.Contains("[dialog] Feed is Processing", d.Screen());
+                d.Button("OK");
+                Assert.DoesNotContain("[dialog]", d.Screen());
+                Assert.Empty(d.Crashes);
+            }
+        }
+
+        // A feed with no articles yet, at an address of its own (the server reads it when it is added).
+        static HttpListener EmptyFeed(out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            url = "http://127.0.0.1:" + port + "/quiet.xml";
+            var body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Quiet Blog</title><link>http://127.0.0.1/</link><description>Nothing yet.</description></channel></rss>");
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                    try { var c = listener.GetContext(); c.Response.ContentType = "application/rss+xml"; c.Response.OutputStream.Write(body); c.Response.Close(); }
+                    catch (Exception) { }
+            });
+            return listener;
+        }
+    }
+}
