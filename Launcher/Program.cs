@@ -27,6 +27,7 @@ namespace Telmezo.Launcher
                         case "screen": device.WaitIdle(); break;
                         case "tap": device.Tap(args[0], args.Length > 1 ? int.Parse(args[1]) : 0); break;
                         case "type": { var t = rest.Split(' ', 2); device.Type(t[0], t.Length > 1 ? t[1] : ""); break; }
+                        case "enter": device.Enter(args[0]); break;
                         case "select": device.Select(args[0], int.Parse(args[1])); break;
                         case "item": device.Item(args[0], int.Parse(args[1])); break;
                         case "longitem": device.LongItem(args[0], int.Parse(args[1])); break;
@@ -37,6 +38,7 @@ namespace Telmezo.Launcher
                         case "scroll": device.Scroll(args[0], int.Parse(args[1])); break;
                         case "drag": device.Drag(args[0], int.Parse(args[1]), int.Parse(args[2])); break;
                         case "doubletap": device.DoubleTap(args[0]); break;
+                        case "touch": device.Touch(float.Parse(args[0]), float.Parse(args[1])); break;
                         case "refresh": device.Refresh(args[0]); break;
                         case "link": device.Link(args[0], args.Length > 1 ? int.Parse(args[1]) : 0); break;
                         case "tab": device.Tab(rest); break;
@@ -44,6 +46,7 @@ namespace Telmezo.Launcher
                         case "widgettap": device.WidgetTap(int.Parse(args[0])); break;
                         case "online": device.Online = true; break;
                         case "offline": device.Online = false; break;
+                        case "restart": device = device.Restart(); break;
                         case "google": device.GoogleAccount = rest.Length > 0 ? rest : null; break;
                         case "wait": if (!device.WaitFor(rest)) Console.WriteLine("(not seen: " + rest + ")"); break;
                         default: Console.WriteLine("unknown command: " + verb); continue;

@@ -13,9 +13,8 @@ namespace Android.StandIn
     {
         static readonly object gate = new object();
         static Dictionary<int, string> names = new Dictionary<int, string>();
-        static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static Dictionary<string, int> ids = new Dictionary<string, int>(StringComparer.Ordinal);
         static Dictionary<string, int> androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-        static Dictionary<string, int> exactIds = new Dictionary<string, int>(); // names are case-sensitive: Id.Title is not Id.title
         static Dictionary<string, XElement> values;
 
         public static string AppDirectory { get; private set; }
@@ -25,9 +24,8 @@ namespace Android.StandIn
             lock (gate)
             {
                 names = new Dictionary<int, string>();
-                ids = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                ids = new Dictionary<string, int>(StringComparer.Ordinal);
                 androidIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-                exactIds = new Dictionary<string, int>();
                 values = null;
                 AppDirectory = Path.GetDirectoryName(app.Location);
                 var own = typeof(ResourceTable).Assembly.GetType("Android.Resource");
@@ -46,7 +44,6 @@ namespace Android.StandIn
                     if (f.FieldType != typeof(int) || !(f.IsLiteral || f.IsInitOnly || f.IsStatic)) continue;
                     int id = (int)f.GetValue(null);
                     into[kind.Name + "/" + f.Name] = id;
-                    if (app) exactIds[kind.Name.ToLowerInvariant() + "/" + f.Name] = id;
                     if (app || !names.ContainsKey(id)) names[id] = f.Name;
                 }
         }
@@ -61,7 +58,9 @@ namespace Android.StandIn
             lock (gate)
             {
                 if (kind == null || name == null) return 0;
-                return exactIds.TryGetValue(kind.ToLowerInvariant() + "/" + name, out var id) || ids.TryGetValue(kind + "/" + name, out id) ? id : 0;
+                // Names may differ by case only ("Title", "title"): the exact name first, else any case.
+                return ids.Where(p => string.Equals(p.Key, kind + "/" + name, StringComparison.OrdinalIgnoreCase))
+                    .OrderBy(p => p.Key.EndsWith("/" + name, StringComparison.Ordinal) ? 0 : 1).Select(p => p.Value).FirstOrDefault();
             }
         }
 
