@@ -106,11 +106,14 @@ namespace Telmezo.Droid
 
         public void AddPrevFragment(Android.Support.V4.App.Fragment fragment)
         {
-            // Adds the fragment to the beginning of _fragmentList. The pages shown keep their
-            // fragments at their new positions; the base class's fragments and saved states, kept
-            // by position, are cleared so that position 0 gets the new fragment.
+            // Adds the fragment to the beginning of _fragmentList. The base class keeps its
+            // fragments and saved states by position, so they are set again from the list: each
+            // page shown keeps its fragment at its new position, and position 0 gets the new one.
             this._fragmentList.Insert(0, fragment);
-            RestoreState(new Android.OS.Bundle(), null);
+            var state = new Android.OS.Bundle();
+            foreach (var page in _fragmentList)
+                if (page.IsAdded) page.FragmentManager.PutFragment(state, "f" + _fragmentList.IndexOf(page), page);
+            RestoreState(state, null);
             try
             {
                 this.NotifyDataSetChanged();

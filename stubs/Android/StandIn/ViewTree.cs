@@ -78,6 +78,8 @@ namespace Android.StandIn
                 case ImageView iv:
                     if (iv.StandInBitmap != null) sb.Append(" [image " + iv.StandInBitmap.Width + "x" + iv.StandInBitmap.Height + "]");
                     else if (iv.Drawable != null || iv.StandInResource != 0) sb.Append(" [image]");
+                    var m = new float[9]; iv.ImageMatrix?.GetValues(m);
+                    if (m[0] > 1f) sb.Append(" [zoom " + m[0] + "x]");
                     break;
                 case ProgressBar _:
                     sb.Append(" [busy]");

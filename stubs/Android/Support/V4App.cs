@@ -394,6 +394,13 @@ namespace Android.Support.V4.App
         public override void RestoreState(IParcelable state, Java.Lang.ClassLoader loader)
         {
             if (state != null) { mSavedState.Clear(); mFragments.Clear(); }
+            foreach (var key in (state as Bundle)?.KeySet().Where(k => k.StartsWith("f")) ?? new string[0])
+            {
+                int i = int.Parse(key.Substring(1));
+                while (mFragments.Count <= i) mFragments.Add(null);
+                mFragments[i] = fm.GetFragment((Bundle)state, key);
+                mFragments[i]?.SetMenuVisibility(false);
+            }
         }
 
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
@@ -404,7 +411,7 @@ namespace Android.Support.V4.App
             {
                 while (mSavedState.Count <= position) mSavedState.Add(null);
                 mSavedState[position] = f.IsAdded ? fm.SaveFragmentInstanceState(f) : null;
-                if (position < mFragments.Count) mFragments[position] = null;
+                mFragments[position] = null; // as on a device: out of range throws
             }
             cur.Remove(f);
         }
