@@ -373,12 +373,20 @@ namespace Android.StandIn
 
         public void Tap(string id, int n = 0) => Do(() => ViewTree.Tap(FindView(id, n)));
         public void Type(string id, string text) => Do(() => ViewTree.Type(FindView(id, 0), text));
+        public void Enter(string id) => Do(() => ViewTree.Enter(FindView(id, 0), Android.Views.InputMethods.ImeAction.ImeNull));
         public void Select(string id, int position) => Do(() => ViewTree.Select(FindView(id, 0), position));
         public void Item(string id, int position) => Do(() => ViewTree.Item(FindView(id, 0), position));
         public void LongItem(string id, int position) => Do(() => ViewTree.LongItem(FindView(id, 0), position));
         public void Scroll(string id, int rows) => Do(() => ViewTree.Scroll(FindView(id, 0), rows));
-        public void Drag(string id, int from, int to) => Do(() => ViewTree.Drag(FindView(id, 0), from, to));
+        public void Drag(string id, int from, int to)
+        {
+            View view = null;
+            Do(() => view = FindView(id, 0));
+            foreach (var step in ViewTree.Drag(view, from, to)) Do(step);
+        }
         public void DoubleTap(string id) => Do(() => ViewTree.DoubleTap(FindView(id, 0)));
+        /// <summary>A touch (down, up) at x,y on the top window's content view, e.g. a dialog's drawn view.</summary>
+        public void Touch(float x, float y) => Do(() => ViewTree.Touch(TopRoot() ?? throw new InvalidOperationException("nothing on the screen"), x, y));
         public void Refresh(string id) => Do(() => ViewTree.Refresh(FindView(id, 0)));
         public void Link(string id, int n) => Do(() => ViewTree.Link(FindView(id, 0), n));
 
