@@ -1,7 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Android.StandIn;
+using Android.Support.V7.Widget;
 using Android.Text;
+using Android.Views;
 using Android.Widget;
 using Telmezo.Droid;
 using Xunit;
@@ -24,6 +27,10 @@ namespace Telmezo.Tests
             return device;
         }
 
+        /// <summary>The views of type T shown in the activity's pager (its current page only).</summary>
+        static List<T> Shown<T>(Device device) where T : View
+            => device.Ui.Invoke(() => ViewTree.Visible(device.TopActivity.FindViewById(Resource.Id.pager)).OfType<T>().ToList());
+
         [Fact]
         public void ACardOpensItsArticlePagesBothWaysAndIsFadedOnReturn()
         {
@@ -39,8 +46,8 @@ namespace Telmezo.Tests
 
                 device.Select("pager", 0);
                 Assert.Contains("\"Reading a datasheet in ten minutes\"", device.Screen());
-                var spans = device.Ui.Invoke(() => ViewTree.Visible(device.TopActivity.FindViewById(Resource.Id.pager)).OfType<TextView>()
-                    .Single(v => v.Id == Resource.Id.article_fragment_content).TextFormatted as SpannableString).StandInSpans.Select(s => s.GetType().Name).ToList();
+                var content = Shown<TextView>(device).Single(v => v.Id == Resource.Id.article_fragment_content);
+                var spans = ((SpannableString)content.TextFormatted).StandInSpans.Select(s => s.GetType().Name).ToList();
                 foreach (var kind in new[] { "RelativeSizeSpan", "CustomQuoteSpan", "BulletSpan", "NumberIndentSpan", "CustomURLSpan" })
                     Assert.Contains(kind, spans);
 
@@ -51,7 +58,7 @@ namespace Telmezo.Tests
                 device.Back();
                 screen = device.Screen();
                 Assert.Contains("[FeedsActivity]", screen);
-                Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("CardContainer CardView [faded]")));
+                Assert.Equal(4, Shown<CardView>(device).Count(c => c.Alpha < 1f));
                 var uf = Service.Instance.UserFeeds(token, null).Result.UserFeeds[0].ID;
                 var read = Service.Instance.UserFeedItems(token, uf, 1).Result.FeedItems.Select(i => i.IsRead).ToList();
                 Assert.Equal(new[] { true, true, true, true, false }, read.Take(5));
@@ -67,7 +74,7 @@ namespace Telmezo.Tests
                 var device = OpenCard(app, 0, out _, hideRead: true);
                 device.Back();
                 var screen = device.Screen();
-                Assert.Contains("recycler_view_card_row FeedsListCardsRecyclerView (9 rows)", screen);
+                Assert.Contains("Title TextView \"Why your I2C bus needs pull-ups\"", screen);
                 Assert.DoesNotContain("Reading a datasheet", screen);
                 Assert.Empty(device.Crashes);
             }
