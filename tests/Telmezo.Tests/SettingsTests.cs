@@ -1,5 +1,7 @@
 using System.Linq;
+using Android.Graphics;
 using Android.StandIn;
+using Android.Widget;
 using Telmezo.Droid;
 using Xunit;
 
@@ -55,7 +57,7 @@ namespace Telmezo.Tests
         {
             using (var app = new TestApp())
             {
-                app.Register("ann@example.com");
+                app.AddFeed(app.Register("ann@example.com"), "/feeds/circuit-notes.xml");
                 var d = OpenSettings(app.SignIn("ann@example.com"));
                 var before = d.TopActivity;
                 d.Tap("ColorTheme"); d.Tap("DarkThemeButton"); d.Button("OK");
@@ -70,8 +72,16 @@ namespace Telmezo.Tests
                 var feeds = d.Screen();
                 Assert.Contains("[FeedsActivity] == theme AppTheme_Dark_Toolbar", feeds);
                 Assert.Contains("main_swipe_refresh_area SwipeRefreshLayout [disabled]", feeds);
+                Assert.DoesNotContain("PreviewImage", feeds);
+                Assert.Equal(16 * 1.2, d.Find<TextView>("Title").TextSize, 3); // the feed row's title, "verylarge" at card size large
                 Assert.Equal(("large", "slabserif", "large"), (Global.GetCardSize(), Global.GetArticleFontFamily(), Global.GetArticleFontSize()));
                 Assert.Equal((true, false, false, false), (Global.GetAlwaysRefreshOnStart(), Global.GetImagesDisplay(), Global.GetAutoHideTools(), Global.GetPullToRefresh()));
+
+                d.Item("recycler_view_card_row", 0);
+                Assert.True(d.WaitFor("[ArticleActivity] (up) == theme AppTheme_Dark_Toolbar"), d.Screen());
+                var content = d.Find<TextView>("article_fragment_content");
+                Assert.Equal((Typeface.Serif, 20f), (content.Typeface, content.TextSize));
+                d.Back();
 
                 var screen = OpenSettings(d).Screen();
                 Assert.Contains("RefreshOnStart Switch \"Refresh On Start\" [on]", screen);
