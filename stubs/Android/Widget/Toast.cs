@@ -1,4 +1,4 @@
-// Part of the Android stand-in: Android.Widget Toast, PopupMenu (framework and V7) and RemoteViews.
+// Part of the Android stand-in: Android.Widget Toast, the V7 PopupMenu and RemoteViews.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -27,31 +27,6 @@ namespace Android.Widget
         public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public virtual void Show() => Device.Current.AddToast(StandInText);
         public virtual void Cancel() { }
-    }
-
-    public partial class PopupMenu : Java.Lang.Object
-    {
-        readonly StandInPopup popup;
-        public PopupMenu(Context context, View anchor) { popup = new StandInPopup(context, (item) => Raise(item)); }
-        public IMenu Menu => popup.Menu;
-        public MenuInflater MenuInflater => new MenuInflater(null);
-        public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, popup.Menu);
-        public void Show() => popup.Show();
-        public void Dismiss() => popup.Dismiss();
-        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
-        bool Raise(IMenuItem item)
-        {
-            var e = new MenuItemClickEventArgs(true, item);
-            MenuItemClick?.Invoke(this, e);
-            return e.Handled;
-        }
-
-        public partial class MenuItemClickEventArgs : EventArgs
-        {
-            public MenuItemClickEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
-            public bool Handled { get; set; }
-            public IMenuItem Item { get; }
-        }
     }
 
     /// <summary>A shown popup menu: its items stay on the screen until one is chosen or it is dismissed.</summary>
@@ -121,7 +96,6 @@ namespace Android.Support.V7.Widget
     {
         readonly StandInPopup popup;
         public PopupMenu(Context context, View anchor) { popup = new StandInPopup(context, (item) => Raise(item)); }
-        public PopupMenu(Context context, View anchor, int gravity) : this(context, anchor) { }
         public IMenu Menu => popup.Menu;
         public MenuInflater MenuInflater => new MenuInflater(null);
         public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, popup.Menu);
