@@ -39,18 +39,16 @@ namespace Telmezo.Droid
 
             string token = await Global.GetToken(false);
 
-            string UserFeedID = "ec62f7cc-0187-48ad-adeb-4b3af537806f";
-
             if (!string.IsNullOrEmpty(token))
             {
-                // Asks for one user feed by its fixed ID. A null FeedItems leaves the list empty.
-                UserFeedItemsView FeedResults = await Service.Instance.UserFeedItems(token, Guid.Parse(UserFeedID), 1);
+                // Asks for the first page of recently read articles. A null FeedItems leaves the list empty.
+                RecentlyReadFeedItemsView FeedResults = await Service.Instance.RecentlyReadFeedItems(token, 1);
 
                 Android.Util.Log.Debug("Telmezo", (FeedResults.FeedItems?.Count ?? 0).ToString());
 
                 if (FeedResults.FeedItems != null)
                 {
-                    foreach (FeedItemViewForUserFeedItemsView item in FeedResults.FeedItems)
+                    foreach (FeedItemViewForRecentlyReadFeedItemsView item in FeedResults.FeedItems)
                     {
 
                         Android.Util.Log.Debug("Telmezo", "Adding " + item.Title);
@@ -58,12 +56,12 @@ namespace Telmezo.Droid
                         WidgetRecentItem listItem = new WidgetRecentItem();
 
                         listItem.Title = item.Title;
-                        listItem.Line1 = item.FeedTitle;
+                        listItem.Line1 = item.SourceTitle;
                         listItem.Line2 = item.DatePublishedLocal.ToString();
 
                         listItem.FeedItemID = item.ID;
                         listItem.UserFeedID = item.UserFeedID;
-                        listItem.FeedTitle = item.FeedTitle;
+                        listItem.FeedTitle = item.SourceTitle;
                         // Left empty, so the article screen opened from the widget gets an empty
                         // FeedColor extra.
                         listItem.FeedColor = "";

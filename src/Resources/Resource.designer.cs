@@ -94,6 +94,7 @@ namespace Telmezo.Droid
 			public const int UserCategoryListParentLayout = 0x7f040026;
 			public const int UserFeedGridCell = 0x7f040027;
 			public const int widget_recent_row = 0x7f040028;
+			public const int widget_recent = 0x7f040050;
 			public const int activity_article = 0x7f040029;
 			private Layout() { }
 		}
@@ -330,6 +331,7 @@ namespace Telmezo.Droid
 			public const int widget_recent_list_thumb = 0x7f0800a1;
 			public const int widget_recent_list_title = 0x7f0800a2;
 			public const int widget_recent_row_layout = 0x7f0800a3;
+			public const int widget_recent_list = 0x7f0800c0;
 			public const int YMD = 0x7f0800a4;
 			public const int action_savearticle = 0x7f0800a5;
 			private Id() { }
@@ -366,6 +368,11 @@ namespace Telmezo.Droid
 			public const int DialogAnimation = 0x7f0b0006;
 			public const int Telmezo_Splash = 0x7f0b0007;
 			private Style() { }
+		}
+		public partial class Xml
+		{
+			public const int widget_recent_provider = 0x7f0c0000;
+			private Xml() { }
 		}
 	}
 }

@@ -30,6 +30,7 @@ namespace Android.StandIn
         readonly List<string> newOpened = new List<string>();
         readonly Dictionary<Activity, List<Action>> results = new Dictionary<Activity, List<Action>>();
         bool settleQueued, started;
+        Assembly app;
 
         Device() { }
 
@@ -60,6 +61,7 @@ namespace Android.StandIn
             Current?.Stop();
             var d = new Device();
             Current = d;
+            d.app = app;
             before?.Invoke(d);
             d.Ui = new UiThread();
             d.Ui.Invoke(() =>
@@ -427,9 +429,72 @@ namespace Android.StandIn
             throw new InvalidOperationException("no tab " + label + " on the screen");
         });
 
-        public string Widget() => "(no widget)";
+        // ---- the home-screen widget ----
 
-        public void WidgetTap(int n) => throw new InvalidOperationException("no widget");
+        readonly List<Android.Widget.RemoteViews> widgetRows = new List<Android.Widget.RemoteViews>();
+        PendingIntent widgetTemplate;
+
+        /// <summary>The app's widget: sends APPWIDGET_UPDATE to its provider, binds the service its RemoteViews names and shows the rows.</summary>
+        public string Widget()
+        {
+            var provider = app.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(Android.Appwidget.AppWidgetManager.ActionAppwidgetUpdate)));
+            if (provider == null) return "(no widget)";
+            Android.Widget.RemoteViews views = null;
+            RemoteViewsService.IRemoteViewsFactory factory = null;
+            int listId = 0;
+            Ui.Invoke(() =>
+            {
+                ((BroadcastReceiver)Activator.CreateInstance(provider)).OnReceive(Application.Context, new Intent(Android.Appwidget.AppWidgetManager.ActionAppwidgetUpdate));
+                var manager = Android.Appwidget.AppWidgetManager.GetInstance(null);
+                lock (manager.Views) manager.Views.TryGetValue(1, out views);
+                if (views == null || views.Adapters.Count == 0) return;
+                var bind = views.Adapters.First();
+                listId = bind.Key;
+                var service = (RemoteViewsService)Activator.CreateInstance(bind.Value.Component.Type);
+                service.OnCreate();
+                factory = service.OnGetViewFactory(bind.Value);
+                factory.OnCreate();
+            });
+            if (views == null) return "(no widget)";
+            views.Pending.TryGetValue(listId, out widgetTemplate);
+            widgetRows.Clear();
+            if (factory != null)
+            {
+                // The host asks the factory for its rows off the UI thread, as a device's binder thread does.
+                factory.OnDataSetChanged();
+                for (int i = 0; i < factory.Count; i++) widgetRows.Add(factory.GetViewAt(i));
+            }
+            return Ui.Invoke(() =>
+            {
+                var root = views.Apply(Application.Context, null);
+                if (root.FindViewById(listId) is ListView list) list.Adapter = new WidgetRowsAdapter(widgetRows.Select(r => r.Apply(Application.Context, list)).ToList());
+                var sb = new StringBuilder("== widget ==\n");
+                ViewTree.Describe(root, sb, 0);
+                return sb.ToString();
+            });
+        }
+
+        /// <summary>Taps row n of the widget last shown: its fill-in intent completes the list's pending-intent template, which is started.</summary>
+        public void WidgetTap(int n)
+        {
+            if (n < 0 || n >= widgetRows.Count) throw new InvalidOperationException("no widget row " + n);
+            var fillIn = widgetRows[n].FillIns.Values.FirstOrDefault() ?? throw new InvalidOperationException("widget row " + n + " has no fill-in intent");
+            if (widgetTemplate == null) throw new InvalidOperationException("the widget's list has no pending-intent template");
+            var intent = new Intent(widgetTemplate.Intent);
+            intent.FillIn(fillIn, 0);
+            StartActivity(intent.AddFlags(ActivityFlags.NewTask), null, -1, null);
+            Settle();
+        }
+
+        sealed class WidgetRowsAdapter : BaseAdapter
+        {
+            readonly List<View> rows;
+            public WidgetRowsAdapter(List<View> rows) { this.rows = rows; }
+            public override int Count => rows.Count;
+            public override Java.Lang.Object GetItem(int position) => null;
+            public override long GetItemId(int position) => position;
+            public override View GetView(int position, View convertView, ViewGroup parent) => rows[position];
+        }
 
         /// <summary>Polls the screen until it contains text; false on timeout (default 10 s).</summary>
         public bool WaitFor(string text, TimeSpan? timeout = null)

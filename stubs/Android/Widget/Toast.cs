@@ -91,6 +91,16 @@ namespace Android.Widget
         public void SetOnClickPendingIntent(int viewId, Android.App.PendingIntent pendingIntent) => Pending[viewId] = pendingIntent;
         public void SetEmptyView(int viewId, int emptyViewId) => EmptyViews[viewId] = emptyViewId;
         public void SetInt(int viewId, string methodName, int value) { }
+
+        /// <summary>Inflates the layout and applies the texts, visibilities and bitmaps set here, as the widget host does.</summary>
+        public View Apply(Context context, ViewGroup parent)
+        {
+            var root = Android.Views.LayoutInflater.From(context).Inflate(LayoutId, parent, false);
+            foreach (var t in Texts) root.FindViewById<TextView>(t.Key).Text = t.Value;
+            foreach (var v in Visibility) root.FindViewById(v.Key).Visibility = v.Value;
+            foreach (var b in Bitmaps) root.FindViewById<ImageView>(b.Key).SetImageBitmap(b.Value);
+            return root;
+        }
     }
 
     public abstract partial class RemoteViewsService : Android.App.Service
