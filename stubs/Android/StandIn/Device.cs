@@ -30,7 +30,8 @@ namespace Android.StandIn
         readonly List<string> newOpened = new List<string>();
         readonly Dictionary<Activity, List<Action>> results = new Dictionary<Activity, List<Action>>();
         bool settleQueued, started;
-        Assembly app;
+        Assembly appAssembly;
+        static bool keepPreferences;
 
         Device() { }
 
@@ -61,7 +62,7 @@ namespace Android.StandIn
             Current?.Stop();
             var d = new Device();
             Current = d;
-            d.app = app;
+            d.appAssembly = app;
             before?.Invoke(d);
             d.Ui = new UiThread();
             d.Ui.Invoke(() =>
@@ -94,12 +95,22 @@ namespace Android.StandIn
             ViewTree.OnScreen = null;
             Application.Context = null;
             Application.SynchronizationContext = null;
-            SharedPreferences.ClearAll();
+            if (!keepPreferences) SharedPreferences.ClearAll();
             Android.Content.Res.Resources.Reset();
             Android.Appwidget.AppWidgetManager.GetInstance(null).Clear();
             var cache = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("MemoryCache.Cache")).FirstOrDefault(t => t != null);
             foreach (var f in cache?.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public) ?? new FieldInfo[0])
                 (f.GetValue(null) as System.Collections.IDictionary)?.Clear();
+        }
+
+        /// <summary>The app's process is killed and the app started again from its icon: Stop, then Start,
+        /// but the preferences (on a device's disk) and the device's network and Google settings stay.</summary>
+        public Device Restart()
+        {
+            var (online, google) = (Online, GoogleAccount);
+            keepPreferences = true;
+            try { return Start(appAssembly, d => { d.Online = online; d.GoogleAccount = google; }); }
+            finally { keepPreferences = false; }
         }
 
         /// <summary>Runs the action on the UI thread: now if already there, else queued.</summary>
@@ -437,7 +448,7 @@ namespace Android.StandIn
         /// <summary>The app's widget: sends APPWIDGET_UPDATE to its provider, binds the service its RemoteViews names and shows the rows.</summary>
         public string Widget()
         {
-            var provider = app.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(Android.Appwidget.AppWidgetManager.ActionAppwidgetUpdate)));
+            var provider = appAssembly.GetTypes().FirstOrDefault(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(Android.Appwidget.AppWidgetManager.ActionAppwidgetUpdate)));
             if (provider == null) return "(no widget)";
             Android.Widget.RemoteViews views = null;
             RemoteViewsService.IRemoteViewsFactory factory = null;
