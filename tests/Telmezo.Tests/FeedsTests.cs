@@ -14,12 +14,6 @@ namespace Telmezo.Tests
 {
     public class FeedsTests
     {
-        static Guid Category(string token, string title)
-        {
-            Assert.True(Service.Instance.AddUserCategory(token, title).Result.Success);
-            return Service.Instance.UserCategories(token).Result.UserCategories.First(c => c.Title == title).ID.Value;
-        }
-
         static Guid UserFeed(string token, Guid? category, string title) =>
             Service.Instance.UserFeeds(token, category).Result.UserFeeds.First(f => f.Title == title).ID;
 
@@ -29,8 +23,8 @@ namespace Telmezo.Tests
             using (var app = new TestApp())
             {
                 var token = app.Register("ann@example.com");
-                var tech = Category(token, "Tech");
-                var food = Category(token, "Food");
+                var tech = TestApp.Category(token, "Tech");
+                var food = TestApp.Category(token, "Food");
                 app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
                 app.AddFeed(token, "/feeds/byte-sized.xml", tech);
                 Service.Instance.EditFeed(token, UserFeed(token, tech, "Circuit Notes"), null, "#AA3300", tech).Wait();
@@ -99,8 +93,8 @@ namespace Telmezo.Tests
             using (var app = new TestApp())
             {
                 var token = app.Register("ann@example.com");
-                var tech = Category(token, "Tech");
-                var food = Category(token, "Food");
+                var tech = TestApp.Category(token, "Tech");
+                var food = TestApp.Category(token, "Food");
                 app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
                 app.AddFeed(token, "/feeds/byte-sized.xml", food);
                 var d = app.SignIn("ann@example.com");
@@ -126,7 +120,7 @@ namespace Telmezo.Tests
             using (var quiet = EmptyFeed(out var quietUrl))
             {
                 var token = app.Register("ann@example.com");
-                var tech = Category(token, "Tech");
+                var tech = TestApp.Category(token, "Tech");
                 app.AddFeed(token, "/feeds/byte-sized.xml", tech);
                 Assert.True(Service.Instance.AddFeed(token, quietUrl, false, tech).Result.FeedAdded);
                 var d = app.SignIn("ann@example.com");

@@ -8,12 +8,6 @@ namespace Telmezo.Tests
 {
     public class ManageFeedsTests
     {
-        static Guid Category(string token, string title)
-        {
-            Assert.True(Service.Instance.AddUserCategory(token, title).Result.Success);
-            return Service.Instance.UserCategories(token).Result.UserCategories.Single(c => c.Title == title).ID.Value;
-        }
-
         static string[] Titles(string token, Guid? category) =>
             Service.Instance.UserFeeds(token, category).Result.UserFeeds.Select(f => f.Title).ToArray();
 
@@ -29,8 +23,8 @@ namespace Telmezo.Tests
             using (var app = new TestApp())
             {
                 var token = app.Register("drag@example.com");
-                var first = Category(token, "C0");
-                for (int i = 1; i < 12; i++) Category(token, "C" + i);
+                var first = TestApp.Category(token, "C0");
+                for (int i = 1; i < 12; i++) TestApp.Category(token, "C" + i);
                 app.AddFeed(token, "/feeds/circuit-notes.xml", first);
                 app.AddFeed(token, "/feeds/field-journal.atom", first);
                 app.AddFeed(token, "/feeds/slow-kitchen.xml");
@@ -91,8 +85,8 @@ namespace Telmezo.Tests
             using (var app = new TestApp())
             {
                 var token = app.Register("edit@example.com");
-                var home = Category(token, "Home");
-                var away = Category(token, "Away");
+                var home = TestApp.Category(token, "Home");
+                var away = TestApp.Category(token, "Away");
                 app.AddFeed(token, "/feeds/circuit-notes.xml", home);
                 app.AddFeed(token, "/feeds/field-journal.atom", home);
                 var ids = Service.Instance.UserFeeds(token, home).Result.UserFeeds.Select(f => f.ID);
@@ -133,7 +127,7 @@ namespace Telmezo.Tests
             using (var app = new TestApp())
             {
                 var token = app.Register("cats@example.com");
-                app.AddFeed(token, "/feeds/circuit-notes.xml", Category(token, "Old"));
+                app.AddFeed(token, "/feeds/circuit-notes.xml", TestApp.Category(token, "Old"));
                 var device = app.SignIn("cats@example.com");
                 device.Menu("action_managecategories");
                 Assert.True(device.WaitFor("Circuit Notes"), device.Screen());

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Android.StandIn;
@@ -37,6 +38,13 @@ namespace Telmezo.Tests
             var result = Service.Instance.Register(email, password, password).Result;
             Assert.True(result.Success);
             return result.Token;
+        }
+
+        /// <summary>Adds a category for the user through the app's Service client and returns its ID.</summary>
+        public static Guid Category(string token, string title)
+        {
+            Assert.True(Service.Instance.AddUserCategory(token, title).Result.Success);
+            return Service.Instance.UserCategories(token).Result.UserCategories.Single(c => c.Title == title).ID.Value;
         }
 
         /// <summary>Adds one of the server's catalogue feeds for the user, as the app's add-feed job does.</summary>
