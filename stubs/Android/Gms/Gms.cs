@@ -9,42 +9,25 @@ namespace Android.Gms.Common
 {
     public partial class SignInButton : Android.Widget.FrameLayout
     {
-        public const int SizeStandard = 0, SizeWide = 1, SizeIconOnly = 2;
-        public const int ColorDark = 0, ColorLight = 1, ColorAuto = 2;
-        public SignInButton(Context context) : base(context) { }
+        public const int SizeWide = 1;
         public SignInButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public SignInButton(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         public int StandInSize { get; private set; }
         public void SetSize(int buttonSize) => StandInSize = buttonSize;
-        public void SetColorScheme(int colorScheme) { }
     }
 
     public partial class ConnectionResult : Java.Lang.Object
     {
-        public const int Success = 0;
-        public int ErrorCode { get; internal set; }
-        public bool IsSuccess => ErrorCode == 0;
-        public bool HasResolution => false;
-        public string ErrorMessage { get; internal set; }
-    }
-
-    public partial class GoogleApiAvailability : Java.Lang.Object
-    {
-        public static GoogleApiAvailability Instance { get; } = new GoogleApiAvailability();
-        public int IsGooglePlayServicesAvailable(Context context) => ConnectionResult.Success;
     }
 }
 
 namespace Android.Gms.Common.Apis
 {
-    public partial interface IResult : Android.Runtime.IJavaObject { Statuses Status { get; } }
+    public partial interface IResult : Android.Runtime.IJavaObject { }
 
     public partial class Statuses : Java.Lang.Object, IResult
     {
         public bool IsSuccess { get; internal set; } = true;
         public int StatusCode { get; internal set; }
-        public string StatusMessage { get; internal set; }
-        public Statuses Status => this;
     }
 
     public partial class Api : Java.Lang.Object
@@ -67,9 +50,6 @@ namespace Android.Gms.Common.Apis
     {
         internal GoogleApiClient() { }
         public bool IsConnected { get; internal set; }
-        public void Connect() => IsConnected = true;
-        public void Disconnect() => IsConnected = false;
-        public void StopAutoManage(Android.Support.V4.App.FragmentActivity lifecycleActivity) { }
 
         public partial interface IConnectionCallbacks : Android.Runtime.IJavaObject
         {
@@ -88,11 +68,7 @@ namespace Android.Gms.Common.Apis
             bool autoManage;
             public Builder(Context context) { }
             public Builder EnableAutoManage(Android.Support.V4.App.FragmentActivity fragmentActivity, int clientId, Action<Android.Gms.Common.ConnectionResult> onConnectionFailed) { autoManage = true; return this; }
-            public Builder EnableAutoManage(Android.Support.V4.App.FragmentActivity fragmentActivity, IOnConnectionFailedListener listener) { autoManage = true; return this; }
             public Builder AddConnectionCallbacks(Action<Bundle> onConnected, Action<int> onConnectionSuspended = null) { connected += onConnected; return this; }
-            public Builder AddConnectionCallbacks(IConnectionCallbacks listener) { connected += listener.OnConnected; return this; }
-            public Builder AddOnConnectionFailedListener(IOnConnectionFailedListener listener) => this;
-            public Builder AddApi(Api api) => this;
             public Builder AddApi(Api api, Java.Lang.Object options) => this;
             public GoogleApiClient Build()
             {
@@ -112,7 +88,6 @@ namespace Android.Gms.Auth
 {
     public static partial class GoogleAuthUtil
     {
-        public const string GoogleAccountType = "com.google";
     }
 }
 
@@ -137,7 +112,6 @@ namespace Android.Gms.Auth.Api.SignIn
         Intent GetSignInIntent(GoogleApiClient client);
         GoogleSignInResult GetSignInResultFromIntent(Intent data);
         PendingResult SignOut(GoogleApiClient client);
-        PendingResult RevokeAccess(GoogleApiClient client);
     }
 
     internal sealed class GoogleSignInApiImpl : Java.Lang.Object, IGoogleSignInApi
@@ -145,23 +119,17 @@ namespace Android.Gms.Auth.Api.SignIn
         public Intent GetSignInIntent(GoogleApiClient client) => new Intent(GoogleSignInResult.SignInAction);
         public GoogleSignInResult GetSignInResultFromIntent(Intent data) => data?.StandInPayload as GoogleSignInResult ?? new GoogleSignInResult(null);
         public PendingResult SignOut(GoogleApiClient client) => new PendingResult(new Statuses());
-        public PendingResult RevokeAccess(GoogleApiClient client) => new PendingResult(new Statuses());
     }
 
     public partial class GoogleSignInOptions : Java.Lang.Object
     {
         public static readonly GoogleSignInOptions DefaultSignIn = new GoogleSignInOptions();
-        public static readonly GoogleSignInOptions DefaultGamesSignIn = new GoogleSignInOptions();
 
         public partial class Builder : Java.Lang.Object
         {
-            public Builder() { }
             public Builder(GoogleSignInOptions googleSignInOptions) { }
             public Builder RequestEmail() => this;
-            public Builder RequestProfile() => this;
-            public Builder RequestId() => this;
             public Builder RequestIdToken(string serverClientId) => this;
-            public Builder RequestServerAuthCode(string serverClientId) => this;
             public GoogleSignInOptions Build() => new GoogleSignInOptions();
         }
     }
@@ -173,8 +141,6 @@ namespace Android.Gms.Auth.Api.SignIn
         public string IdToken { get; }
         public string DisplayName { get; }
         public string Id { get; }
-        public string GivenName => null;
-        public string FamilyName => null;
     }
 
     public partial class GoogleSignInResult : Java.Lang.Object, IResult

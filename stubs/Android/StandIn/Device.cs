@@ -45,7 +45,6 @@ namespace Android.StandIn
         public bool HasExited => Current != this || started && Ui.Invoke(() => stack.Count == 0 && pending.Count == 0);
         public Activity TopActivity => Ui.Invoke(() => stack.LastOrDefault());
         public IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }
-        public IReadOnlyList<Intent> OpenedIntents { get { lock (opened) return opened.ToList(); } }
         public IReadOnlyList<Exception> Crashes { get { lock (crashes) return crashes.ToList(); } }
         internal StandInPopup Popup { get; set; }
 

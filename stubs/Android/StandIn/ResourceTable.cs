@@ -142,13 +142,6 @@ namespace Android.StandIn
             return e?.Elements("item").Select(i => ResolveText(Unescape(i.Value))).ToArray();
         }
 
-        /// <summary>The raw value of a simple resource (colour, dimen, integer, bool, string), null if none.</summary>
-        public static string GetValue(string kind, int id)
-        {
-            var e = Find(kind, id);
-            return e == null ? null : Unescape(e.Value);
-        }
-
         public static string ResolveText(string value)
         {
             if (value == null || !value.StartsWith("@")) return value;

@@ -15,9 +15,7 @@ namespace Android.Support.V4.Widget
 {
     public partial class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout(Context context) : base(context) { }
         public SwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public SwipeRefreshLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public interface IOnRefreshListener : IJavaObject { void OnRefresh(); }
 
@@ -25,12 +23,8 @@ namespace Android.Support.V4.Widget
         IOnRefreshListener listener;
 
         public bool Refreshing { get; set; }
-        public void SetOnRefreshListener(IOnRefreshListener l) { listener = l; }
         public void SetColorScheme(params int[] colorResIds) { }
-        public void SetColorSchemeResources(params int[] colorResIds) { }
-        public void SetColorSchemeColors(params int[] colors) { }
         public void SetProgressBackgroundColor(int colorRes) { }
-        public void SetProgressBackgroundColorSchemeColor(int color) { }
 
         /// <summary>The pull gesture: shows the spinner and tells the app, unless the layout is disabled.</summary>
         internal bool StandInPull()
@@ -45,13 +39,7 @@ namespace Android.Support.V4.Widget
 
     public partial class NestedScrollView : FrameLayout
     {
-        public NestedScrollView(Context context) : base(context) { }
         public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public NestedScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public NestedScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool FullScroll(FocusSearchDirection direction) => true;
-        public void ScrollTo(int x, int y) { }
-        public void SmoothScrollTo(int x, int y) { }
     }
 }
 
@@ -59,24 +47,16 @@ namespace Android.Support.Design.Widget
 {
     public partial class AppBarLayout : LinearLayout
     {
-        public AppBarLayout(Context context) : base(context) { }
         public AppBarLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public AppBarLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public void SetExpanded(bool expanded) { }
-        public void SetExpanded(bool expanded, bool animate) { }
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
         public new partial class LayoutParams : LinearLayout.LayoutParams
         {
             public const int ScrollFlagScroll = 1;
-            public const int ScrollFlagExitUntilCollapsed = 2;
             public const int ScrollFlagEnterAlways = 4;
-            public const int ScrollFlagEnterAlwaysCollapsed = 8;
-            public const int ScrollFlagSnap = 16;
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public int ScrollFlags { get; set; }
         }
     }
@@ -86,7 +66,6 @@ namespace Android.Support.Design.Widget
         public const int ModeScrollable = 0;
         public const int ModeFixed = 1;
         public const int GravityFill = 0;
-        public const int GravityCenter = 1;
 
         public interface IOnTabSelectedListener : IJavaObject
         {
@@ -120,16 +99,8 @@ namespace Android.Support.Design.Widget
             public int Position { get; internal set; } = -1;
             public Java.Lang.ICharSequence TextFormatted { get; set; }
             public string Text { get => TextFormatted?.ToString(); set => TextFormatted = value == null ? null : new Java.Lang.String(value); }
-            public Java.Lang.Object Tag { get; set; }
-            public Android.Views.View CustomView { get; set; }
-            public Android.Graphics.Drawables.Drawable Icon { get; set; }
             public bool IsSelected => Parent != null && Parent.selected == this;
-            public Tab SetText(string text) { Text = text; return this; }
             public Tab SetText(Java.Lang.ICharSequence text) { TextFormatted = text; return this; }
-            public Tab SetText(int resId) { Text = Android.StandIn.ResourceTable.GetString(resId); return this; }
-            public Tab SetTag(Java.Lang.Object tag) { Tag = tag; return this; }
-            public Tab SetIcon(int resId) => this;
-            public Tab SetCustomView(Android.Views.View view) { CustomView = view; return this; }
             public void Select() => Parent?.SelectTab(this);
         }
 
@@ -147,9 +118,7 @@ namespace Android.Support.Design.Widget
         PageListener pageListener;
         bool fromPager;
 
-        public TabLayout(Context context) : base(context) { }
         public TabLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public TabLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int TabMode { get; set; } = ModeFixed;
         public int TabGravity { get; set; } = GravityFill;
@@ -157,14 +126,9 @@ namespace Android.Support.Design.Widget
         public int SelectedTabPosition => selected?.Position ?? -1;
         internal IReadOnlyList<Tab> StandInTabs => tabs;
 
-        public void SetTabTextColors(int normalColor, int selectedColor) { }
-        public void SetSelectedTabIndicatorColor(int color) { }
-        public void SetSelectedTabIndicatorHeight(int height) { }
 
         public Tab NewTab() => new Tab { Parent = this };
         public Tab GetTabAt(int index) => index >= 0 && index < tabs.Count ? tabs[index] : null;
-
-        public void AddTab(Tab tab) => AddTab(tab, tabs.Count == 0);
 
         public void AddTab(Tab tab, bool setSelected)
         {
@@ -172,14 +136,6 @@ namespace Android.Support.Design.Widget
             tabs.Add(tab);
             Renumber();
             if (setSelected) SelectTab(tab);
-        }
-
-        public void RemoveTab(Tab tab)
-        {
-            tabs.Remove(tab);
-            if (selected == tab) selected = null;
-            tab.Position = -1;
-            Renumber();
         }
 
         public void RemoveAllTabs()
@@ -194,9 +150,6 @@ namespace Android.Support.Design.Widget
             for (int i = 0; i < tabs.Count; i++) tabs[i].Position = i;
         }
 
-        public void AddOnTabSelectedListener(IOnTabSelectedListener l) { if (!listeners.Contains(l)) listeners.Add(l); }
-        public void RemoveOnTabSelectedListener(IOnTabSelectedListener l) { listeners.Remove(l); }
-        public void ClearOnTabSelectedListeners() { listeners.Clear(); setListener = null; }
 
         public void SetOnTabSelectedListener(IOnTabSelectedListener l)
         {
@@ -235,15 +188,12 @@ namespace Android.Support.Design.Widget
             readonly TabLayout owner;
             public Observer(TabLayout owner) { this.owner = owner; }
             public override void OnChanged() => owner.PopulateFromPager();
-            public override void OnInvalidated() => owner.PopulateFromPager();
         }
 
         sealed class PageListener : Java.Lang.Object, ViewPager.IOnPageChangeListener
         {
             readonly TabLayout owner;
             public PageListener(TabLayout owner) { this.owner = owner; }
-            public void OnPageScrollStateChanged(int state) { }
-            public void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
             public void OnPageSelected(int position)
             {
                 var tab = owner.GetTabAt(position);
@@ -302,11 +252,5 @@ namespace Android.Support.Design.Widget
             }
             finally { fromPager = false; }
         }
-    }
-
-    public partial class CoordinatorLayout : ViewGroup
-    {
-        public CoordinatorLayout(Context context) : base(context) { }
-        public CoordinatorLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }

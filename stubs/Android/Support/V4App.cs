@@ -17,7 +17,6 @@ namespace Android.Support.V4.App
     {
         FragmentManager fm;
         public FragmentActivity() { }
-        public FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public virtual FragmentManager SupportFragmentManager => fm ?? (fm = new FragmentManager(this));
         internal FragmentManager StandInFragments => fm;
     }
@@ -30,7 +29,6 @@ namespace Android.Support.V4.App
         internal Bundle StandInSaved;
 
         public Fragment() { }
-        public Fragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentActivity Activity { get; internal set; }
         public Context Context => Activity;
@@ -38,17 +36,11 @@ namespace Android.Support.V4.App
         public FragmentManager FragmentManager { get; internal set; }
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
-        public Bundle Arguments { get; set; }
         public bool IsAdded => Activity != null && FragmentManager != null && !StandInDetached;
-        public bool IsDetached => StandInDetached;
-        public bool IsResumed => StandInState == 4;
-        public bool IsVisible => IsAdded && View != null;
         public bool IsRemoving { get; internal set; }
         public bool UserVisibleHint { get; set; } = true;
-        public bool RetainInstance { get; set; }
         public bool HasOptionsMenu { get; private set; }
         public bool MenuVisible { get; private set; } = true;
-        public Android.Content.Res.Resources Resources => Activity?.Resources ?? new Android.Content.Res.Resources();
 
         public virtual void OnAttach(Context context) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -68,10 +60,8 @@ namespace Android.Support.V4.App
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public virtual void SetMenuVisibility(bool menuVisible) => MenuVisible = menuVisible;
         public void SetInitialSavedState(SavedState state) => StandInSaved = state?.State;
-        public string GetString(int resId) => ResourceTable.GetString(resId);
 
         public void StartActivity(Intent intent) => Device.Current.StartActivity(intent, Activity, -1, null);
         public void StartActivityForResult(Intent intent, int requestCode) => Device.Current.StartActivity(intent, Activity, requestCode, this);
@@ -119,7 +109,6 @@ namespace Android.Support.V4.App
         public virtual FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public virtual bool ExecutePendingTransactions() => true;
         public virtual Fragment FindFragmentByTag(string tag) => tag == null ? null : fragments.LastOrDefault(f => f.Tag == tag);
-        public virtual Fragment FindFragmentById(int id) => fragments.LastOrDefault(f => f.Id == id && !f.StandInDetached);
         public virtual void PutFragment(Bundle bundle, string key, Fragment fragment) => bundle.PutInt(key, fragments.IndexOf(fragment));
         public virtual Fragment GetFragment(Bundle bundle, string key)
         {
@@ -134,9 +123,6 @@ namespace Android.Support.V4.App
             return new Fragment.SavedState(b);
         }
 
-        public virtual bool PopBackStackImmediate() => false;
-        public virtual void PopBackStack() { }
-        public int BackStackEntryCount => 0;
 
         internal int HostState
         {
@@ -239,11 +225,6 @@ namespace Android.Support.V4.App
         public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => fm.Remove(fragment)); return this; }
         public FragmentTransaction Attach(Fragment fragment) { ops.Add(() => fm.Attach(fragment)); return this; }
         public FragmentTransaction Detach(Fragment fragment) { ops.Add(() => fm.Detach(fragment)); return this; }
-        public FragmentTransaction Show(Fragment fragment) => this;
-        public FragmentTransaction Hide(Fragment fragment) => this;
-        public FragmentTransaction AddToBackStack(string name) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
 
         public int Commit()
         {
@@ -255,7 +236,6 @@ namespace Android.Support.V4.App
         }
 
         public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() => Commit();
         public void CommitNowAllowingStateLoss() => Commit();
     }
 
@@ -265,18 +245,13 @@ namespace Android.Support.V4.App
         int theme;
 
         public DialogFragment() { }
-        public DialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Dialog Dialog { get; private set; }
         public bool ShowsDialog { get; set; } = true;
-        public bool Cancelable { get; set; } = true;
 
         public void SetStyle(int style, int theme) { this.theme = theme; }
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity, theme);
         public virtual void OnDismiss(IDialogInterface dialog) { }
-        public virtual void OnCancel(IDialogInterface dialog) { }
-
-        public void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
 
         public int Show(FragmentTransaction transaction, string tag) { transaction.Add(this, tag); return transaction.Commit(); }
 
@@ -288,8 +263,6 @@ namespace Android.Support.V4.App
             FragmentManager?.Remove(this);
             dismissing = false;
         });
-
-        public virtual void DismissAllowingStateLoss() => Dismiss();
 
         internal override void StandInMakeView(LayoutInflater inflater)
         {
@@ -443,7 +416,6 @@ namespace Android.Support.V4.Content
         public static int GetColor(Context context, int id) => Android.Content.Res.Resources.ColorOf(id);
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => Android.Content.Res.Resources.DrawableOf(id);
         public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
-        public static void StartActivity(Context context, Intent intent, Bundle options) => context.StartActivity(intent);
     }
 
     public partial class FileProvider : Android.Content.ContentProvider

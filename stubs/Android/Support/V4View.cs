@@ -20,7 +20,6 @@ namespace Android.Support.V4.View
         readonly List<DataSetObserver> observers = new List<DataSetObserver>();
 
         protected PagerAdapter() { }
-        protected PagerAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract int Count { get; }
         public abstract bool IsViewFromObject(View view, Java.Lang.Object @object);
@@ -39,8 +38,6 @@ namespace Android.Support.V4.View
         public virtual void RestoreState(IParcelable state, Java.Lang.ClassLoader loader) { }
         public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
-        public string GetPageTitle(int position) => GetPageTitleFormatted(position)?.ToString();
-        public virtual float GetPageWidth(int position) => 1f;
 
         public virtual void NotifyDataSetChanged()
         {
@@ -55,8 +52,6 @@ namespace Android.Support.V4.View
     {
         public interface IOnPageChangeListener : IJavaObject
         {
-            void OnPageScrollStateChanged(int state);
-            void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
             void OnPageSelected(int position);
         }
 
@@ -87,7 +82,6 @@ namespace Android.Support.V4.View
             readonly ViewPager pager;
             public Observer(ViewPager pager) { this.pager = pager; }
             public override void OnChanged() => pager.DataSetChanged();
-            public override void OnInvalidated() => pager.DataSetChanged();
         }
 
         public event EventHandler<PageSelectedEventArgs> PageSelected;
@@ -102,9 +96,7 @@ namespace Android.Support.V4.View
         int current;
         int offscreen = 1;
 
-        public ViewPager(Context context) : base(context) { observer = new Observer(this); }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { observer = new Observer(this); }
-        public ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { observer = new Observer(this); }
 
         public PagerAdapter Adapter
         {
@@ -143,12 +135,8 @@ namespace Android.Support.V4.View
             set { offscreen = Math.Max(1, value); if (adapter != null) Populate(); }
         }
 
-        public int PageMargin { get; set; }
-
         public void AddOnPageChangeListener(IOnPageChangeListener listener) { listeners.Add(listener); }
         public void RemoveOnPageChangeListener(IOnPageChangeListener listener) { listeners.Remove(listener); }
-        public void ClearOnPageChangeListeners() { listeners.Clear(); }
-        public void SetOnPageChangeListener(IOnPageChangeListener listener) { listeners.Clear(); if (listener != null) listeners.Add(listener); }
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
@@ -232,18 +220,6 @@ namespace Android.Support.V4.View
         }
     }
 
-    public static partial class ViewCompat
-    {
-        public static void SetElevation(View view, float elevation) { view.Elevation = elevation; }
-        public static float GetElevation(View view) => view.Elevation;
-        public static void SetTranslationY(View view, float value) { view.TranslationY = value; }
-        public static void SetAlpha(View view, float value) { view.Alpha = value; }
-        public static bool CanScrollVertically(View view, int direction) => false;
-        public static bool CanScrollHorizontally(View view, int direction) => false;
-        public static void PostInvalidateOnAnimation(View view) { }
-        public static void SetNestedScrollingEnabled(View view, bool enabled) { view.NestedScrollingEnabled = enabled; }
-    }
-
     public static partial class MotionEventCompat
     {
         public static int GetActionMasked(MotionEvent e) => (int)e.ActionMasked;
@@ -252,7 +228,6 @@ namespace Android.Support.V4.View
         public static int FindPointerIndex(MotionEvent e, int pointerId) => e.FindPointerIndex(pointerId);
         public static float GetX(MotionEvent e, int pointerIndex) => e.GetX(pointerIndex);
         public static float GetY(MotionEvent e, int pointerIndex) => e.GetY(pointerIndex);
-        public static int GetPointerCount(MotionEvent e) => e.PointerCount;
     }
 
     public static partial class ViewConfigurationCompat
@@ -266,6 +241,5 @@ namespace Android.Support.V4.Print
     public sealed partial class PrintHelper : Java.Lang.Object
     {
         public PrintHelper(Android.Content.Context context) { }
-        public static bool SystemSupportsPrint() => false;
     }
 }

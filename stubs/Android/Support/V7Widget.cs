@@ -18,11 +18,9 @@ namespace Android.Support.V7.Widget
     public partial class RecyclerView : ViewGroup
     {
         public const int TouchSlopDefault = 0;
-        public const int TouchSlopPaging = 1;
         public const int TouchSlopPagingFlag = 1;
         public const int ScrollStateIdle = 0;
         public const int ScrollStateDragging = 1;
-        public const int ScrollStateSettling = 2;
         public const int NoPosition = -1;
         public const int RowHeight = AdapterView.RowHeight;
 
@@ -42,20 +40,15 @@ namespace Android.Support.V7.Widget
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
-        public RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int ScrollState { get; private set; }
         public bool HasFixedSize { get; set; }
-        public void SetHasFixedSize(bool hasFixedSize) { HasFixedSize = hasFixedSize; }
         public virtual void SetScrollingTouchSlop(int slopConstant) { }
         public void SetItemAnimator(ItemAnimator animator) { }
         public void SetItemViewCacheSize(int size) { cacheSize = size; }
         public void AddItemDecoration(ItemDecoration decor) { }
-        public void RemoveItemDecoration(ItemDecoration decor) { }
         public void AddOnScrollListener(OnScrollListener listener) { scrollListeners.Add(listener); }
-        public void RemoveOnScrollListener(OnScrollListener listener) { scrollListeners.Remove(listener); }
         public void ClearOnScrollListeners() { scrollListeners.Clear(); }
-        public void SetOnScrollListener(OnScrollListener listener) { scrollListeners.Clear(); if (listener != null) scrollListeners.Add(listener); }
 
         public Adapter GetAdapter() => adapter;
 
@@ -71,8 +64,6 @@ namespace Android.Support.V7.Widget
             first = 0;
             RequestStandInLayout();
         }
-
-        public void SwapAdapter(Adapter newAdapter, bool removeAndRecycleExistingViews) => SetAdapter(newAdapter);
 
         public LayoutManager GetLayoutManager() => layout;
 
@@ -197,26 +188,13 @@ namespace Android.Support.V7.Widget
             foreach (var l in scrollListeners.ToArray()) l.OnScrollStateChanged(this, ScrollStateIdle);
         }
 
-        public void ScrollToPosition(int position)
-        {
-            first = Math.Max(0, position);
-            RequestStandInLayout();
-        }
-
-        public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
-
         public ViewHolder FindViewHolderForAdapterPosition(int position) => bound.FirstOrDefault(h => h.StandInPosition == position);
-        public ViewHolder FindViewHolderForLayoutPosition(int position) => FindViewHolderForAdapterPosition(position);
-        public ViewHolder GetChildViewHolder(View child) => bound.FirstOrDefault(h => h.ItemView == child);
-        public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.StandInPosition ?? NoPosition;
-        public int GetChildLayoutPosition(View child) => GetChildAdapterPosition(child);
 
         public abstract partial class Adapter : Java.Lang.Object
         {
             internal readonly List<RecyclerView> StandInViews = new List<RecyclerView>();
 
             protected Adapter() { }
-            protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
@@ -225,18 +203,12 @@ namespace Android.Support.V7.Widget
             public virtual long GetItemId(int position) => NoPosition;
             public virtual bool HasStableIds { get; set; }
             public virtual void OnViewRecycled(Java.Lang.Object holder) { }
-            public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
 
             void Changed() { foreach (var v in StandInViews.ToArray()) { v.dataChanged = true; v.RequestStandInLayout(); } }
 
             public void NotifyDataSetChanged() => Changed();
-            public void NotifyItemChanged(int position) => Changed();
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Changed();
-            public void NotifyItemInserted(int position) => Changed();
             public void NotifyItemRangeInserted(int positionStart, int itemCount) => Changed();
             public void NotifyItemRemoved(int position) => Changed();
-            public void NotifyItemRangeRemoved(int positionStart, int itemCount) => Changed();
-            public void NotifyItemMoved(int fromPosition, int toPosition) => Changed();
         }
 
         public abstract partial class ViewHolder : Java.Lang.Object
@@ -247,18 +219,11 @@ namespace Android.Support.V7.Widget
                 ItemView = itemView;
             }
 
-            protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
             public View ItemView { get; set; }
             internal int StandInPosition = NoPosition;
             public int LayoutPosition => StandInPosition;
-            public int AdapterPosition => StandInPosition;
-            public int Position => StandInPosition;
-            public int OldPosition => NoPosition;
             public int ItemViewType { get; internal set; }
             public long ItemId { get; internal set; } = NoPosition;
-            public bool IsRecyclable { get; set; } = true;
-            public void SetIsRecyclable(bool recyclable) { IsRecyclable = recyclable; }
         }
 
         public abstract partial class OnScrollListener : Java.Lang.Object
@@ -273,9 +238,6 @@ namespace Android.Support.V7.Widget
             internal RecyclerView StandInView;
             public virtual bool CanScrollHorizontally() => false;
             public virtual bool CanScrollVertically() => false;
-            public int ChildCount => StandInView?.ChildCount ?? 0;
-            public View GetChildAt(int index) => StandInView?.GetChildAt(index);
-            public int ItemCount => StandInView?.GetAdapter()?.ItemCount ?? 0;
 
             public virtual IParcelable OnSaveInstanceState()
             {
@@ -295,8 +257,6 @@ namespace Android.Support.V7.Widget
                 StandInView?.DropAll();
                 StandInView?.RequestStandInLayout();
             }
-
-            public virtual void ScrollToPosition(int position) => StandInView?.ScrollToPosition(position);
         }
 
         public abstract partial class ItemDecoration : Java.Lang.Object { }
@@ -311,83 +271,42 @@ namespace Android.Support.V7.Widget
 
         public LinearLayoutManager(Context context) : this(context, Vertical, false) { }
         public LinearLayoutManager(Context context, int orientation, bool reverseLayout) { Orientation = orientation; ReverseLayout = reverseLayout; }
-        public LinearLayoutManager(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : this(context) { }
 
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
-        public bool StackFromEnd { get; set; }
         public override bool CanScrollHorizontally() => Orientation == Horizontal;
         public override bool CanScrollVertically() => Orientation == Vertical;
 
         public int FindFirstVisibleItemPosition() => StandInView?.StandInFirst ?? RecyclerView.NoPosition;
-        public int FindFirstCompletelyVisibleItemPosition() => FindFirstVisibleItemPosition();
-        public int FindLastVisibleItemPosition() => StandInView == null || StandInView.StandInFirst < 0 ? RecyclerView.NoPosition : StandInView.StandInFirst + StandInView.StandInBound.Count - 1;
-        public int FindLastCompletelyVisibleItemPosition() => FindLastVisibleItemPosition();
-        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
-    }
-
-    public partial class GridLayoutManager : LinearLayoutManager
-    {
-        public GridLayoutManager(Context context, int spanCount) : base(context) { SpanCount = spanCount; }
-        public int SpanCount { get; set; }
     }
 
     public partial class DividerItemDecoration : RecyclerView.ItemDecoration
     {
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
         public DividerItemDecoration(Context context, int orientation) { }
         public void SetDrawable(Drawable drawable) { }
     }
-
-    public partial class DefaultItemAnimator : RecyclerView.ItemAnimator { }
 
     public partial class CardView : FrameLayout
     {
         public CardView(Context context) : base(context) { }
         public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public CardView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public float CardElevation { get; set; }
-        public float Radius { get; set; }
-        public float MaxCardElevation { get; set; }
-        public bool UseCompatPadding { get; set; }
-        public bool PreventCornerOverlap { get; set; }
-        public void SetCardBackgroundColor(Color color) { }
-        public void SetContentPadding(int left, int top, int right, int bottom) { }
     }
 
     public partial class Toolbar : ViewGroup
     {
-        public Toolbar(Context context) : base(context) { }
         public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Toolbar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public Toolbar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public string Title { get; set; }
-        public string Subtitle { get; set; }
-        public Java.Lang.ICharSequence TitleFormatted { get => Title == null ? null : new Java.Lang.String(Title); set => Title = value?.ToString(); }
-        public Drawable NavigationIcon { get; set; }
-        public Drawable Logo { get; set; }
-        public void SetTitleTextColor(Color color) { }
-        public void SetSubtitleTextColor(Color color) { }
-        public void SetNavigationIcon(int resId) { }
-        public void SetNavigationIcon(Drawable icon) { NavigationIcon = icon; }
-        public void SetLogo(int resId) { }
-        public void SetContentInsetsAbsolute(int contentInsetLeft, int contentInsetRight) { }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
 
         public class NavigationClickEventArgs : EventArgs { }
-
-        internal void StandInNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
 
         public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
-            public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
-            public int Gravity { get; set; }
         }
     }
 
@@ -413,18 +332,7 @@ namespace Android.Support.V7.Widget
 
         public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
         public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
-        public string Query { get; private set; } = "";
-        public string QueryHint { get; set; }
-        public bool Iconified { get; set; }
 
-        public void SetQuery(string query, bool submit)
-        {
-            Query = query ?? "";
-            QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(false, Query));
-            if (submit) QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(false, Query));
-        }
-
-        public void SetIconifiedByDefault(bool iconified) { }
     }
 }
 
@@ -432,6 +340,5 @@ namespace Android.Support.V7.Widget.Helper
 {
     public partial class ItemTouchHelper : RecyclerView.ItemDecoration
     {
-        public void AttachToRecyclerView(RecyclerView recyclerView) { }
     }
 }
