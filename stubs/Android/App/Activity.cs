@@ -10,7 +10,7 @@ using Android.Views;
 
 namespace Android.App
 {
-    public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
+    public enum Result { Canceled = 0, Ok = -1 }
 
     public partial class Application : ContextWrapper
     {
@@ -19,7 +19,6 @@ namespace Android.App
         public static Context Context { get; internal set; }
         public static SynchronizationContext SynchronizationContext { get; internal set; }
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
     }
 
     public partial class Activity : ContextThemeWrapper
@@ -37,15 +36,11 @@ namespace Android.App
         string title;
 
         public Activity() { }
-        public Activity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual Intent Intent { get; set; }
         public bool IsFinishing { get; internal set; }
-        public bool IsDestroyed => StandInDestroyed;
         public virtual View CurrentFocus => StandInFocus;
         public virtual Window Window => window ?? (window = new Window(this));
-        public virtual IWindowManager WindowManager => new WindowManagerImpl();
-        public Application Application => Application.Context as Application;
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
         public override LayoutInflater LayoutInflater => LayoutInflater.From(this);
 
@@ -59,8 +54,6 @@ namespace Android.App
             }
             set { title = value; }
         }
-
-        public void SetTitle(int titleId) => Title = GetString(titleId);
 
         public virtual void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(this).Inflate(layoutResID, null));
 
@@ -80,13 +73,11 @@ namespace Android.App
         protected virtual void OnDestroy() { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
-        protected virtual void OnNewIntent(Intent intent) { }
 
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnBackPressed() => Finish();
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
         internal void StandInCreate(Bundle b) => OnCreate(b);
         internal void StandInStart() => OnStart();
@@ -99,39 +90,18 @@ namespace Android.App
 
         public virtual void Finish() => Device.Current.Finish(this);
 
-        public void SetResult(Result resultCode) { StandInResultCode = resultCode; StandInResultData = null; }
-
         public void SetResult(Result resultCode, Intent data) { StandInResultCode = resultCode; StandInResultData = data; }
 
         public virtual void StartActivityForResult(Intent intent, int requestCode) => Device.Current.StartActivity(intent, this, requestCode, null);
 
-        public virtual void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
-
-        public void RunOnUiThread(Action action) => Device.Current.Run(action);
-
-        public void RunOnUiThread(Java.Lang.IRunnable action) => Device.Current.Run(action.Run);
-
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim) { }
 
-        public virtual void InvalidateOptionsMenu() => Device.Current.Run(() => Device.Current.CreateOptionsMenu(this));
-
-        public void RequestPermissions(string[] permissions, int requestCode)
-        {
-            var granted = new Permission[permissions.Length];
-            Device.Current.Ui.Enqueue(() => OnRequestPermissionsResult(requestCode, permissions, granted));
-        }
-
-        public virtual Permission CheckSelfPermission(string permission) => Permission.Granted;
     }
 
     public partial class Service : ContextWrapper
     {
         public Service() { }
-        public Service(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public virtual IBinder OnBind(Intent intent) => null;
         public virtual void OnCreate() { }
-        public virtual void OnDestroy() { }
-        public Application Application => Application.Context as Application;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -140,27 +110,16 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public string Name { get; set; }
         public bool MainLauncher { get; set; }
         public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
-        public LaunchMode LaunchMode { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; }
-        public Type ParentActivity { get; set; }
     }
-
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed partial class ApplicationAttribute : Attribute
     {
         public bool Debuggable { get; set; }
-        public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -168,8 +127,6 @@ namespace Android.App
     {
         public string Permission { get; set; }
         public bool Exported { get; set; }
-        public string Name { get; set; }
-        public string Label { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -177,8 +134,6 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -187,19 +142,16 @@ namespace Android.App
         public MetaDataAttribute(string name) { Name = name; }
         public string Name { get; }
         public string Resource { get; set; }
-        public string Value { get; set; }
     }
 
     [Flags]
-    public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
+    public enum PendingIntentFlags { UpdateCurrent = 134217728 }
 
     public partial class PendingIntent : Java.Lang.Object
     {
         PendingIntent(Intent intent) { Intent = intent; }
         internal Intent Intent { get; }
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
     }
 }
 
@@ -208,7 +160,5 @@ namespace Android.Views
     public partial class ContextThemeWrapper : ContextWrapper
     {
         public ContextThemeWrapper() { }
-        public ContextThemeWrapper(Context @base, int themeResId) : base(@base) { SetTheme(themeResId); }
-        public ContextThemeWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }

@@ -8,7 +8,7 @@ using Android.Views;
 
 namespace Android.App
 {
-    public enum DialogFragmentStyle { Normal = 0, NoTitle = 1, NoFrame = 2, NoInput = 3 }
+    public enum DialogFragmentStyle { NoFrame = 2 }
 
     public partial class Dialog : Java.Lang.Object, IDialogInterface
     {
@@ -34,13 +34,8 @@ namespace Android.App
         public event EventHandler ShowEvent;
 
         public virtual void SetTitle(string title) => StandInTitle = title;
-        public virtual void SetTitle(int titleId) => StandInTitle = ResourceTable.GetString(titleId);
         public virtual void SetContentView(View view) => StandInView = view;
-        public virtual void SetContentView(int layoutResID) => StandInView = LayoutInflater.From(Context).Inflate(layoutResID, null);
-        public View FindViewById(int id) => StandInView?.FindViewById(id);
-        public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) { }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
@@ -79,8 +74,6 @@ namespace Android.App
             Dismiss();
         }
 
-        public virtual void Hide() => Dismiss();
-
         internal void StandInPress(int which, int itemIndex)
         {
             if (itemIndex >= 0) StandInItemHandler?.Invoke(this, new DialogClickEventArgs(itemIndex));
@@ -118,45 +111,24 @@ namespace Android.App
     public partial class AlertDialog : Dialog
     {
         public AlertDialog(Context context) : base(context) { }
-        public AlertDialog(Context context, int themeResId) : base(context, themeResId) { }
 
         public override void SetTitle(string title) => StandInTitle = title;
         public void SetMessage(string message) => StandInMessage = message;
-        public void SetView(View view) => StandInView = view;
-        public void SetIcon(int resId) { }
-        public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
-        {
-            StandInButtons.RemoveAll(b => b.Which == whichButton);
-            StandInButtons.Add((whichButton, text, handler));
-        }
 
         public partial class Builder : Java.Lang.Object
         {
             readonly StandInDialogSpec spec = new StandInDialogSpec();
 
             public Builder(Context context) { Context = context; }
-            public Builder(Context context, int themeResId) { Context = context; }
 
             public Context Context { get; }
 
             public Builder SetTitle(string title) { spec.Title = title; return this; }
-            public Builder SetTitle(int titleId) { spec.Title = ResourceTable.GetString(titleId); return this; }
             public Builder SetMessage(string message) { spec.Message = message; return this; }
-            public Builder SetMessage(int messageId) { spec.Message = ResourceTable.GetString(messageId); return this; }
-            public Builder SetIcon(int iconId) { spec.IconId = iconId; return this; }
-            public Builder SetIcon(Android.Graphics.Drawables.Drawable icon) { return this; }
             public Builder SetIconAttribute(int attrId) { spec.IconId = attrId; return this; }
             public Builder SetView(View view) { spec.View = view; return this; }
-            public Builder SetView(int layoutResId) { spec.View = LayoutInflater.From(Context).Inflate(layoutResId, null); return this; }
-            public Builder SetCancelable(bool cancelable) { spec.Cancelable = cancelable; return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { spec.Items = items; spec.ItemHandler = handler; return this; }
-            public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(ResourceTable.GetStringArray(itemsId), handler);
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(DialogButtonType.Positive, text, handler); return this; }
-            public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetPositiveButton(ResourceTable.GetString(textId), handler);
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(DialogButtonType.Negative, text, handler); return this; }
-            public Builder SetNegativeButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNegativeButton(ResourceTable.GetString(textId), handler);
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { spec.SetButton(DialogButtonType.Neutral, text, handler); return this; }
-            public Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs> handler) => SetNeutralButton(ResourceTable.GetString(textId), handler);
 
             public AlertDialog Create()
             {
@@ -177,40 +149,16 @@ namespace Android.App
     public partial class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
-        public ProgressDialog(Context context, int theme) : base(context, theme) { }
-        public bool Indeterminate { get; set; } = true;
-        public int Max { get; set; } = 100;
-        public int Progress { get; set; }
-        public void SetProgressStyle(ProgressDialogStyle style) { }
-        public static ProgressDialog Show(Context context, string title, string message)
-        {
-            var d = new ProgressDialog(context);
-            d.SetTitle(title); d.SetMessage(message); d.Show();
-            return d;
-        }
     }
-
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
 
     public partial class Fragment : Java.Lang.Object
     {
         public Fragment() { }
-        public Activity Activity { get; internal set; }
-        public View View { get; internal set; }
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-        public virtual void OnStart() { }
-        public virtual void OnResume() { }
-        public virtual void OnPause() { }
-        public virtual void OnStop() { }
-        public virtual void OnDestroy() { }
     }
 
     public partial class DialogFragment : Fragment
     {
-        public Dialog Dialog { get; internal set; }
-        public void SetStyle(int style, int theme) { }
-        public virtual void Dismiss() => Dialog?.Dismiss();
     }
 }

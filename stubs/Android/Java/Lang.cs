@@ -5,8 +5,6 @@ namespace Java.Lang
 {
     public interface ICharSequence
     {
-        int Length();
-        char CharAt(int index);
     }
 
     public interface IRunnable
@@ -20,8 +18,6 @@ namespace Java.Lang
         public Object() { }
 
         public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
-
-        public IntPtr Handle => IntPtr.Zero;
 
         public void Dispose()
         {
@@ -54,10 +50,6 @@ namespace Java.Lang
             this.value = value ?? "";
         }
 
-        public int Length() => value.Length;
-
-        public char CharAt(int index) => value[index];
-
         public override string ToString() => value;
     }
 
@@ -78,14 +70,11 @@ namespace Android.Runtime
 {
     public interface IJavaObject : IDisposable
     {
-        IntPtr Handle { get; }
     }
 
     public enum JniHandleOwnership
     {
         DoNotTransfer = 0,
-        TransferLocalRef = 1,
-        TransferGlobalRef = 2,
     }
 
     [AttributeUsage(AttributeTargets.Assembly)]
@@ -107,8 +96,5 @@ namespace Android.Util
     /// <summary>The attributes of an element being inflated.</summary>
     public interface IAttributeSet
     {
-        int AttributeCount { get; }
-
-        string GetAttributeValue(string namespaceUri, string name);
     }
 }

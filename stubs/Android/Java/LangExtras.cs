@@ -9,8 +9,6 @@ namespace Java.Lang
 
         public Throwable(string message) : base(message) { }
 
-        public IntPtr Handle => IntPtr.Zero;
-
         public void Dispose() { }
     }
 
@@ -30,38 +28,20 @@ namespace Java.Lang
 
     public partial class IllegalArgumentException : RuntimeException
     {
-        public IllegalArgumentException() { }
 
         public IllegalArgumentException(string message) : base(message) { }
     }
 
     public partial class IllegalStateException : RuntimeException
     {
-        public IllegalStateException() { }
 
         public IllegalStateException(string message) : base(message) { }
     }
 
     public partial class IndexOutOfBoundsException : RuntimeException
     {
-        public IndexOutOfBoundsException() { }
 
         public IndexOutOfBoundsException(string message) : base(message) { }
-    }
-
-    public sealed partial class Class : Object
-    {
-        Class(Type type)
-        {
-            StandInType = type;
-        }
-
-        /// <summary>Stand-in: the managed type this class stands for.</summary>
-        public Type StandInType { get; }
-
-        public string Name => StandInType.FullName;
-
-        public static Class FromType(Type type) => new Class(type);
     }
 
     public partial class ClassLoader : Object
@@ -79,8 +59,6 @@ namespace Java.Util
         }
 
         string StandInTag { get; }
-
-        public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture.Name);
 
         public override string ToString() => StandInTag.Replace('-', '_');
     }

@@ -17,9 +17,6 @@ namespace Android.Text.Method
 
     public partial class ScrollingMovementMethod : BaseMovementMethod
     {
-        static IMovementMethod instance;
-
-        public static IMovementMethod Instance => instance ??= new ScrollingMovementMethod();
     }
 
     /// <summary>Lets the device's link command reach the ClickableSpans of a TextView that has it.</summary>
@@ -36,8 +33,5 @@ namespace Android.Text.Method
 
     public partial class PasswordTransformationMethod : ReplacementTransformationMethod
     {
-        static PasswordTransformationMethod instance;
-
-        public static PasswordTransformationMethod Instance => instance ??= new PasswordTransformationMethod();
     }
 }

@@ -27,12 +27,10 @@ namespace Android.Text.Style
 
     public abstract partial class CharacterStyle : Java.Lang.Object
     {
-        public virtual void UpdateDrawState(TextPaint tp) { }
     }
 
     public abstract partial class MetricAffectingSpan : CharacterStyle
     {
-        public virtual void UpdateMeasureState(TextPaint p) { }
     }
 
     public abstract partial class ClickableSpan : CharacterStyle, IUpdateAppearance
@@ -72,7 +70,6 @@ namespace Android.Text.Style
 
     public partial class BulletSpan : Java.Lang.Object, ILeadingMarginSpan
     {
-        public BulletSpan() : this(2) { }
 
         public BulletSpan(int gapWidth)
         {

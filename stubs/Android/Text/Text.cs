@@ -8,42 +8,17 @@ namespace Android.Text
     [Flags]
     public enum SpanTypes
     {
-        Mark = 1,
-        MarkMark = 17,
-        MarkPoint = 18,
-        Point = 2,
-        PointMark = 33,
-        PointPoint = 34,
         Paragraph = 51,
-        InclusiveExclusive = 17,
-        InclusiveInclusive = 18,
         ExclusiveExclusive = 33,
-        ExclusiveInclusive = 34,
-        Composing = 256,
-        Intermediate = 512,
-        PointMarkMask = 51,
-        PriorityShift = 16,
-        Priority = 16711680,
-        UserShift = 24,
-        User = -16777216,
     }
 
     public interface ISpanned : ICharSequence
     {
-        int GetSpanStart(Java.Lang.Object tag);
 
-        int GetSpanEnd(Java.Lang.Object tag);
-
-        SpanTypes GetSpanFlags(Java.Lang.Object tag);
-
-        int NextSpanTransition(int start, int limit, Class type);
     }
 
     public interface ISpannable : ISpanned
     {
-        void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags);
-
-        void RemoveSpan(Java.Lang.Object what);
     }
 
     /// <summary>Text with its spans kept in the order they were set.</summary>
@@ -62,14 +37,6 @@ namespace Android.Text
         public SpannableString(string source)
         {
             text = source ?? "";
-        }
-
-        public SpannableString(ICharSequence source) : this(source?.ToString())
-        {
-            if (source is SpannableString other)
-            {
-                spans.AddRange(other.spans);
-            }
         }
 
         /// <summary>Stand-in: the spans, in the order they were set.</summary>
@@ -93,28 +60,6 @@ namespace Android.Text
 
         public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(e => ReferenceEquals(e.What, what));
 
-        Entry Find(Java.Lang.Object tag) => spans.Find(e => ReferenceEquals(e.What, tag));
-
-        public int GetSpanStart(Java.Lang.Object tag) => Find(tag)?.Start ?? -1;
-
-        public int GetSpanEnd(Java.Lang.Object tag) => Find(tag)?.End ?? -1;
-
-        public SpanTypes GetSpanFlags(Java.Lang.Object tag) => Find(tag)?.Flags ?? 0;
-
-        public int NextSpanTransition(int start, int limit, Class type)
-        {
-            foreach (var e in spans)
-            {
-                if (e.Start > start && e.Start < limit) limit = e.Start;
-                if (e.End > start && e.End < limit) limit = e.End;
-            }
-            return limit;
-        }
-
-        public int Length() => text.Length;
-
-        public char CharAt(int index) => text[index];
-
         public override string ToString() => text;
     }
 
@@ -135,13 +80,6 @@ namespace Android.Text
         public int BeforeCount { get; }
 
         public int AfterCount { get; }
-    }
-
-    public partial class TextPaint : Android.Graphics.Paint
-    {
-        public TextPaint() { }
-
-        public TextPaint(Android.Graphics.PaintFlags flags) : base(flags) { }
     }
 
     public abstract partial class Layout : Java.Lang.Object

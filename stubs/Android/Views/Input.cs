@@ -7,8 +7,7 @@ namespace Android.Views
     [Flags]
     public enum MotionEventActions
     {
-        Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6,
-        Mask = 255, PointerIndexMask = 65280, PointerIndexShift = 8,
+        Down = 0, Up = 1, Move = 2, Cancel = 3, PointerDown = 5, PointerUp = 6,
     }
 
     public partial class MotionEvent : InputEvent
@@ -25,34 +24,25 @@ namespace Android.Views
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
             => new MotionEvent(downTime, eventTime, (int)action, new[] { x }, new[] { y });
 
-        public static MotionEvent Obtain(long downTime, long eventTime, int action, float[] xs, float[] ys)
-            => new MotionEvent(downTime, eventTime, action, xs, ys);
-
         public long DownTime { get; }
         public long EventTime { get; }
         public MotionEventActions Action => (MotionEventActions)action;
         public MotionEventActions ActionMasked => (MotionEventActions)(action & 255);
         public int ActionIndex => (action >> 8) & 255;
         public int PointerCount => xs.Length;
-        public float RawX => xs[0];
-        public float RawY => ys[0];
         public float GetX() => xs[0];
         public float GetY() => ys[0];
         public float GetX(int pointerIndex) => xs[pointerIndex];
         public float GetY(int pointerIndex) => ys[pointerIndex];
         public int GetPointerId(int pointerIndex) => pointerIndex;
         public int FindPointerIndex(int pointerId) => pointerId >= 0 && pointerId < xs.Length ? pointerId : -1;
-        public void Recycle() { }
     }
 
     public abstract partial class InputEvent : Java.Lang.Object { }
 
-    [Flags]
-    public enum GravityFlags { NoGravity = 0, Left = 3, Right = 5, Top = 48, Bottom = 80, CenterHorizontal = 1, CenterVertical = 16, Center = 17, Start = 8388611, End = 8388613, Fill = 119 }
+    public enum Keycode { Enter = 66 }
 
-    public enum Keycode { Unknown = 0, Back = 4, Del = 67, Enter = 66, Search = 84 }
-
-    public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
+    public enum KeyEventActions { Down = 0 }
 
     public partial class KeyEvent : InputEvent
     {
@@ -66,7 +56,6 @@ namespace Android.Views
         public static ViewConfiguration Get(Context context) => new ViewConfiguration();
         public int ScaledTouchSlop => 8;
         public int ScaledPagingTouchSlop => 16;
-        public int ScaledDoubleTapSlop => 100;
         public static int DoubleTapTimeout => 300;
         public static int LongPressTimeout => 500;
     }
@@ -81,7 +70,6 @@ namespace Android.Views
 
         public event EventHandler<PreDrawEventArgs> PreDraw;
         public event EventHandler GlobalLayout;
-        public bool IsAlive => true;
 
         internal bool StandInHasPreDraw => PreDraw != null;
 
@@ -97,17 +85,8 @@ namespace Android.Views
         readonly View view;
         internal ViewPropertyAnimator(View view) { this.view = view; }
         public ViewPropertyAnimator Alpha(float value) { view.Alpha = value; return this; }
-        public ViewPropertyAnimator TranslationY(float value) { view.TranslationY = value; return this; }
-        public ViewPropertyAnimator TranslationX(float value) { view.TranslationX = value; return this; }
-        public ViewPropertyAnimator ScaleX(float value) { view.ScaleX = value; return this; }
-        public ViewPropertyAnimator ScaleY(float value) { view.ScaleY = value; return this; }
         public ViewPropertyAnimator SetDuration(long duration) => this;
-        public ViewPropertyAnimator SetStartDelay(long delay) => this;
-        public ViewPropertyAnimator SetInterpolator(Java.Lang.Object interpolator) => this;
         public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { view.Post(runnable.Run); return this; }
-        public ViewPropertyAnimator WithStartAction(Java.Lang.IRunnable runnable) { runnable.Run(); return this; }
-        public void Start() { }
-        public void Cancel() { }
     }
 
     public partial class GestureDetector : Java.Lang.Object
@@ -115,10 +94,6 @@ namespace Android.Views
         public interface IOnGestureListener : Android.Runtime.IJavaObject
         {
             bool OnDown(MotionEvent e);
-            bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY);
-            void OnLongPress(MotionEvent e);
-            bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY);
-            void OnShowPress(MotionEvent e);
             bool OnSingleTapUp(MotionEvent e);
         }
 
@@ -126,20 +101,14 @@ namespace Android.Views
         {
             bool OnDoubleTap(MotionEvent e);
             bool OnDoubleTapEvent(MotionEvent e);
-            bool OnSingleTapConfirmed(MotionEvent e);
         }
 
         public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener, IOnDoubleTapListener
         {
             public virtual bool OnDown(MotionEvent e) => false;
-            public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) => false;
-            public virtual void OnLongPress(MotionEvent e) { }
-            public virtual bool OnScroll(MotionEvent e1, MotionEvent e2, float distanceX, float distanceY) => false;
-            public virtual void OnShowPress(MotionEvent e) { }
             public virtual bool OnSingleTapUp(MotionEvent e) => false;
             public virtual bool OnDoubleTap(MotionEvent e) => false;
             public virtual bool OnDoubleTapEvent(MotionEvent e) => false;
-            public virtual bool OnSingleTapConfirmed(MotionEvent e) => false;
         }
 
         readonly IOnGestureListener listener;
@@ -147,7 +116,6 @@ namespace Android.Views
         MotionEvent lastDown;
 
         public GestureDetector(Context context, IOnGestureListener listener) { this.listener = listener; }
-        public GestureDetector(IOnGestureListener listener) { this.listener = listener; }
 
         public virtual bool OnTouchEvent(MotionEvent e)
         {

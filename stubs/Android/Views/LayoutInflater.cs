@@ -27,8 +27,6 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
-        public LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
-
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
@@ -144,9 +142,6 @@ namespace Android.Views
         {
             readonly XElement e;
             public XmlAttributes(XElement e) { this.e = e; }
-            public int AttributeCount => e.Attributes().Count(x => !x.IsNamespaceDeclaration);
-            public string GetAttributeValue(string namespaceUri, string name)
-                => (string)e.Attribute(XName.Get(name, namespaceUri ?? "")) ?? (namespaceUri == null ? (string)e.Attributes().FirstOrDefault(x => x.Name.LocalName == name) : null);
             public string Get(string name) => (string)e.Attribute(XName.Get(name, AndroidNs));
         }
     }

@@ -11,44 +11,20 @@ namespace Android.Views
     public partial interface IMenuItem : Android.Runtime.IJavaObject
     {
         int ItemId { get; }
-        int GroupId { get; }
-        int Order { get; }
-        Java.Lang.ICharSequence TitleFormatted { get; }
-        bool IsVisible { get; }
-        bool IsEnabled { get; }
-        bool IsChecked { get; }
         IMenuItem SetVisible(bool visible);
-        IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetChecked(bool @checked);
         IMenuItem SetTitle(Java.Lang.ICharSequence title);
-        IMenuItem SetIcon(int iconRes);
-        IMenuItem SetShowAsAction(ShowAsAction actionEnum);
     }
 
     public partial interface IMenu : Android.Runtime.IJavaObject
     {
         IMenuItem Add(int groupId, int itemId, int order, Java.Lang.ICharSequence title);
-        IMenuItem Add(Java.Lang.ICharSequence title);
         IMenuItem FindItem(int id);
-        IMenuItem GetItem(int index);
-        int Size();
-        bool HasVisibleItems { get; }
-        void Clear();
-        void RemoveItem(int id);
     }
 
     public static partial class IMenuItemExtensions
     {
         public static IMenuItem SetTitle(this IMenuItem menuItem, string title) => menuItem.SetTitle(new Java.Lang.String(title));
     }
-
-    public static partial class IMenuExtensions
-    {
-        public static IMenuItem Add(this IMenu menu, string title) => menu.Add(new Java.Lang.String(title));
-    }
-
-    [Flags]
-    public enum ShowAsAction { Never = 0, IfRoom = 1, Always = 2, WithText = 4, CollapseActionView = 8 }
 
     public partial class MenuInflater : Java.Lang.Object
     {
@@ -74,14 +50,10 @@ namespace Android.Views
 
     public enum SoftInput
     {
-        StateUnspecified = 0, StateUnchanged = 1, StateHidden = 2, StateAlwaysHidden = 3, StateVisible = 4, StateAlwaysVisible = 5,
-        AdjustUnspecified = 0, AdjustResize = 16, AdjustPan = 32, AdjustNothing = 48,
+        StateHidden = 2,
     }
 
-    public enum WindowFeatures { OptionsPanel = 0, NoTitle = 1, Progress = 2, LeftIcon = 3, RightIcon = 4, ActionBar = 8, ActionBarOverlay = 9, ActionModeOverlay = 10, ContentTransitions = 12 }
-
-    [Flags]
-    public enum WindowManagerFlags { DimBehind = 2, NotFocusable = 8, KeepScreenOn = 128, LayoutNoLimits = 512, Fullscreen = 1024, TranslucentStatus = 67108864, DrawsSystemBarBackgrounds = int.MinValue }
+    public enum WindowFeatures { NoTitle = 1 }
 
     public partial interface IWindowManager : Android.Runtime.IJavaObject { }
 
@@ -90,10 +62,6 @@ namespace Android.Views
     public partial class WindowManagerLayoutParams : Java.Lang.Object
     {
         public int WindowAnimations { get; set; }
-        public int Width { get; set; } = -1;
-        public int Height { get; set; } = -1;
-        public float DimAmount { get; set; }
-        public WindowManagerFlags Flags { get; set; }
         public SoftInput SoftInputMode { get; set; }
     }
 
@@ -101,18 +69,9 @@ namespace Android.Views
     {
         readonly Context context;
         public Window(Context context) { this.context = context; }
-        public Context Context => context;
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
-        public IWindowManager WindowManager => new WindowManagerImpl();
         public void SetSoftInputMode(SoftInput mode) => Attributes.SoftInputMode = mode;
         public bool RequestFeature(WindowFeatures featureId) => true;
-        public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Attributes.Flags = (Attributes.Flags & ~mask) | (flags & mask);
-        public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
-        public void SetBackgroundDrawable(Android.Graphics.Drawables.Drawable drawable) { }
-        public void SetBackgroundDrawableResource(int resId) { }
-        public void SetStatusBarColor(Android.Graphics.Color color) { }
     }
 }
 
@@ -134,14 +93,8 @@ namespace Android.Support.V7.View.Menu
             return item;
         }
 
-        public IMenuItem Add(Java.Lang.ICharSequence title) => Add(0, 0, Items.Count, title);
-        public IMenuItem Add(string title) => Add(new Java.Lang.String(title));
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
         public bool HasVisibleItems => Items.Any(i => i.IsVisible);
-        public void Clear() => Items.Clear();
-        public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
 
         /// <summary>Finds a visible item by its id name or its title (case-insensitive).</summary>
         internal MenuItemImpl Find(string idOrTitle) => Items.FirstOrDefault(i => i.IsVisible &&
@@ -157,31 +110,19 @@ namespace Android.Support.V7.View.Menu
         public int ItemId { get; }
         public int GroupId { get; }
         public int Order { get; }
-        public Java.Lang.ICharSequence TitleFormatted => new Java.Lang.String(Title);
         public bool IsVisible { get; private set; } = true;
-        public bool IsEnabled { get; private set; } = true;
-        public bool IsChecked { get; private set; }
         public IMenuItem SetVisible(bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetEnabled(bool enabled) { IsEnabled = enabled; return this; }
-        public IMenuItem SetChecked(bool @checked) { IsChecked = @checked; return this; }
         public IMenuItem SetTitle(Java.Lang.ICharSequence title) { Title = title?.ToString(); return this; }
-        public IMenuItem SetIcon(int iconRes) => this;
-        public IMenuItem SetShowAsAction(ShowAsAction actionEnum) => this;
     }
 }
 
 namespace Android.Views.InputMethods
 {
     [Flags]
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
-
-    [Flags]
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
+    public enum HideSoftInputFlags { None = 0 }
 
     public partial class InputMethodManager : Java.Lang.Object
     {
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
-        public bool ShowSoftInput(View view, ShowFlags flags) => true;
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
     }
 }

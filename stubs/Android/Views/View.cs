@@ -11,7 +11,7 @@ namespace Android.Views
 {
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
-    public enum DrawingCacheQuality { Auto = 0, Low = 524288, High = 1048576 }
+    public enum DrawingCacheQuality { High = 1048576 }
 
     public interface IViewParent
     {
@@ -64,17 +64,8 @@ namespace Android.Views
         public virtual ViewStates Visibility { get; set; }
         public virtual bool Enabled { get; set; } = true;
         public virtual float Alpha { get; set; } = 1f;
-        public Java.Lang.Object Tag { get; set; }
         public bool Clickable { get; set; }
-        public bool LongClickable { get; set; }
-        public bool Focusable { get; set; }
-        public bool Selected { get; set; }
-        public bool Activated { get; set; }
-        public float TranslationX { get; set; }
         public float TranslationY { get; set; }
-        public float Elevation { get; set; }
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
         public bool NestedScrollingEnabled { get; set; }
         public bool DrawingCacheEnabled { get; set; }
         public DrawingCacheQuality DrawingCacheQuality { get; set; }
@@ -111,7 +102,6 @@ namespace Android.Views
         internal ViewTreeObserver StandInObserver => observer;
 
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
-        public void SetOnLongClickListener(IOnLongClickListener l) { longClickListener = l; LongClickable = true; }
         public void SetOnTouchListener(IOnTouchListener l) { touchListener = l; }
 
         public virtual bool PerformClick()
@@ -172,8 +162,6 @@ namespace Android.Views
             return shown;
         }
 
-        public bool GetGlobalVisibleRect(Rect r) => GetLocalVisibleRect(r);
-
         public void GetHitRect(Rect outRect) { outRect?.Set(Left, Top, Right, Bottom); }
 
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
@@ -184,16 +172,6 @@ namespace Android.Views
             return true;
         }
 
-        public bool Post(Java.Lang.IRunnable action) => Post(action.Run);
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            var ctx = Android.App.Application.SynchronizationContext;
-            ctx.OperationStarted();
-            System.Threading.Tasks.Task.Delay((int)delayMillis).ContinueWith(_ => ctx.Post(s => { try { action(); } finally { ctx.OperationCompleted(); } }, null));
-            return true;
-        }
-
         public void SetPadding(int left, int top, int right, int bottom)
         {
             PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom;
@@ -201,26 +179,16 @@ namespace Android.Views
 
         public virtual void SetBackgroundColor(Color color) { Background = new ColorDrawable(color); }
         public virtual void SetBackgroundResource(int resid) { }
-        public void SetBackgroundDrawable(Drawable d) { Background = d; }
         public void SetZ(float z) { }
-        public void SetMinimumHeight(int h) { }
-        public void SetMinimumWidth(int w) { }
         public virtual void Invalidate() { }
-        public void PostInvalidate() { }
-        public void RequestLayout() { }
         public void RefreshDrawableState() { }
-        public bool RequestFocus() => true;
-        public void ClearFocus() { }
         public void ClearAnimation() { }
         public void StartAnimation(Android.Views.Animations.Animation animation) { }
         public void Draw(Canvas canvas) { OnDraw(canvas); DispatchDraw(canvas); }
         protected virtual void OnDraw(Canvas canvas) { }
         protected virtual void DispatchDraw(Canvas canvas) { }
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) { }
-        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
         protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
-        protected virtual void OnAttachedToWindow() { }
-        protected virtual void OnDetachedFromWindow() { }
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight)
         {
             MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight;
@@ -241,10 +209,8 @@ namespace Android.Views
         public partial class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
-            public LayoutParams(LayoutParams source) : this(source?.Width ?? -2, source?.Height ?? -2) { }
             public int Width { get; set; }
             public int Height { get; set; }
         }
@@ -252,7 +218,6 @@ namespace Android.Views
         public partial class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height) : base(width, height) { }
-            public MarginLayoutParams(LayoutParams source) : base(source) { }
             public int LeftMargin { get; set; }
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
@@ -264,10 +229,7 @@ namespace Android.Views
         }
 
         public virtual int ChildCount => children.Count;
-        public virtual View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         internal IReadOnlyList<View> StandInChildren => children;
-        public int IndexOfChild(View child) => children.IndexOf(child);
-        public bool DescendantFocusability { get; set; }
 
         protected virtual LayoutParams GenerateDefaultLayoutParams() => new MarginLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 
@@ -283,16 +245,11 @@ namespace Android.Views
             OnViewAdded(child);
         }
 
-        public virtual void AddView(View child, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, -1); }
-        public virtual void AddView(View child, int width, int height) => AddView(child, new LayoutParams(width, height));
-        public virtual void AddView(View child, int index, LayoutParams lp) { child.LayoutParameters = lp; AddView(child, index); }
 
         public virtual void RemoveView(View view)
         {
             if (view != null && children.Remove(view)) { view.parent = null; OnViewRemoved(view); }
         }
-
-        public virtual void RemoveViewAt(int index) => RemoveView(GetChildAt(index));
 
         public virtual void RemoveAllViews()
         {

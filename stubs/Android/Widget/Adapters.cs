@@ -14,12 +14,8 @@ namespace Android.Widget
     public interface IAdapter : IJavaObject
     {
         int Count { get; }
-        bool HasStableIds { get; }
-        bool IsEmpty { get; }
-        int ViewTypeCount { get; }
         Java.Lang.Object GetItem(int position);
         long GetItemId(int position);
-        int GetItemViewType(int position);
         View GetView(int position, View convertView, ViewGroup parent);
         void RegisterDataSetObserver(DataSetObserver observer);
         void UnregisterDataSetObserver(DataSetObserver observer);
@@ -27,13 +23,10 @@ namespace Android.Widget
 
     public interface IListAdapter : IAdapter
     {
-        bool AreAllItemsEnabled();
-        bool IsEnabled(int position);
     }
 
     public interface ISpinnerAdapter : IAdapter
     {
-        View GetDropDownView(int position, View convertView, ViewGroup parent);
     }
 
     public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
@@ -41,19 +34,13 @@ namespace Android.Widget
         readonly List<DataSetObserver> observers = new List<DataSetObserver>();
 
         protected BaseAdapter() { }
-        protected BaseAdapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public abstract int Count { get; }
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual bool HasStableIds => false;
-        public virtual bool IsEmpty => Count == 0;
-        public virtual int ViewTypeCount => 1;
-        public virtual int GetItemViewType(int position) => 0;
         public virtual bool AreAllItemsEnabled() => true;
         public virtual bool IsEnabled(int position) => true;
-        public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
 
         public virtual void RegisterDataSetObserver(DataSetObserver observer) { if (!observers.Contains(observer)) observers.Add(observer); }
         public virtual void UnregisterDataSetObserver(DataSetObserver observer) { observers.Remove(observer); }
@@ -61,11 +48,6 @@ namespace Android.Widget
         public virtual void NotifyDataSetChanged()
         {
             foreach (var o in observers.ToArray()) o.OnChanged();
-        }
-
-        public virtual void NotifyDataSetInvalidated()
-        {
-            foreach (var o in observers.ToArray()) o.OnInvalidated();
         }
     }
 
@@ -86,9 +68,7 @@ namespace Android.Widget
         readonly int textViewResourceId;
         int dropDownResource;
 
-        public ArrayAdapter(Context context, int resource) : this(context, resource, 0, new object[0]) { }
         public ArrayAdapter(Context context, int resource, IList objects) : this(context, resource, 0, objects) { }
-        public ArrayAdapter(Context context, int resource, Java.Lang.Object[] objects) : this(context, resource, 0, (IList)objects) { }
         public ArrayAdapter(Context context, int resource, int textViewResourceId, IList objects)
         {
             this.context = context;
@@ -98,22 +78,16 @@ namespace Android.Widget
             items = objects == null ? new List<object>() : objects.Cast<object>().ToList();
         }
 
-        public Context Context => context;
         public override int Count => items.Count;
         public override Java.Lang.Object GetItem(int position) => BaseAdapter<object>.StandInWrap(items[position]);
         public override long GetItemId(int position) => position;
         public void SetDropDownViewResource(int resource) { dropDownResource = resource; }
-        public void SetNotifyOnChange(bool notifyOnChange) { }
 
-        public void Add(Java.Lang.Object item) { items.Add(item); NotifyDataSetChanged(); }
-        public void Clear() { items.Clear(); NotifyDataSetChanged(); }
 
         public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId)
             => new ArrayAdapter(context, textViewResId, Android.StandIn.ResourceTable.GetStringArray(textArrayResId) ?? new string[0]);
 
         public override View GetView(int position, View convertView, ViewGroup parent) => Row(resource, position, convertView, parent);
-
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Row(dropDownResource, position, convertView, parent);
 
         View Row(int res, int position, View convertView, ViewGroup parent)
         {
@@ -131,25 +105,17 @@ namespace Android.Widget
 
     public partial class ArrayAdapter<T> : ArrayAdapter
     {
-        public ArrayAdapter(Context context, int resource) : base(context, resource) { }
-        public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, (IList)objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, (IList)objects) { }
-        public ArrayAdapter(Context context, int resource, int textViewResourceId, IList<T> objects) : base(context, resource, textViewResourceId, (IList)objects.ToList()) { }
-        public new T GetItem(int position) => (T)items[position];
-        public void Add(T item) { items.Add(item); NotifyDataSetChanged(); }
-        public int GetPosition(T item) => items.IndexOf(item);
     }
 
     public abstract partial class AdapterView : ViewGroup
     {
         public const int InvalidPosition = -1;
-        public const long InvalidRowId = long.MinValue;
         public const int RowHeight = 100;
 
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public class ItemClickEventArgs : EventArgs
         {
@@ -197,24 +163,19 @@ namespace Android.Widget
         bool checkPosted;
         readonly List<View> rows = new List<View>();
 
-        public void SetOnItemClickListener(IOnItemClickListener l) { itemClickListener = l; }
-
         protected internal abstract IAdapter RawAdapter { get; }
         internal IReadOnlyList<View> StandInRows => rows;
         public int FirstVisiblePosition { get; internal set; }
-        public int LastVisiblePosition => FirstVisiblePosition + rows.Count - 1;
         public int Count => RawAdapter?.Count ?? 0;
         public virtual int SelectedItemPosition => selected;
         public virtual Java.Lang.Object SelectedItem => selected >= 0 && selected < Count ? RawAdapter.GetItem(selected) : null;
         public virtual View SelectedView => selected >= FirstVisiblePosition && selected - FirstVisiblePosition < rows.Count ? rows[selected - FirstVisiblePosition] : null;
-        public long SelectedItemId => selected >= 0 && selected < Count ? RawAdapter.GetItemId(selected) : InvalidRowId;
 
         sealed class Observer : DataSetObserver
         {
             readonly AdapterView owner;
             public Observer(AdapterView owner) { this.owner = owner; }
             public override void OnChanged() => owner.StandInDataChanged();
-            public override void OnInvalidated() => owner.StandInDataChanged();
         }
 
         internal DataSetObserver StandInObserver => observerField ??= new Observer(this);
@@ -296,8 +257,6 @@ namespace Android.Widget
             return InvalidPosition;
         }
 
-        public Java.Lang.Object GetItemAtPosition(int position) => position >= 0 && position < Count ? RawAdapter.GetItem(position) : null;
-
         public bool PerformItemClick(View view, int position, long id)
         {
             bool handled = false;
@@ -322,7 +281,6 @@ namespace Android.Widget
         protected AdapterView(Context context) : base(context) { }
         protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AdapterView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AdapterView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public virtual T Adapter
         {
@@ -338,45 +296,29 @@ namespace Android.Widget
         protected AbsListView(Context context) : base(context) { }
         protected AbsListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected AbsListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AbsListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public void SmoothScrollToPosition(int position) => SetSelection(position);
-        public bool FastScrollEnabled { get; set; }
-        public ChoiceMode ChoiceMode { get; set; }
     }
-
-    public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
     public partial class ListView : AbsListView
     {
         public ListView(Context context) : base(context) { }
         public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public ListView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public void SetSelectionAfterHeaderView() => SetSelection(0);
-        public int DividerHeight { get; set; }
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
     }
 
     public abstract partial class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
-        protected AbsSpinner(Context context) : base(context) { }
         protected AbsSpinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         internal override bool SelectsFirst => true;
         internal override bool IsChildShown(View child) => child == SelectedView;
-        public void SetSelection(int position, bool animate) => SetSelection(position);
     }
 
     public partial class Spinner : AbsSpinner
     {
-        public Spinner(Context context) : base(context) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Spinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string Prompt { get; set; }
     }
 }

@@ -19,14 +19,9 @@ namespace Android.Widget
         public ToastLength Duration { get; set; }
 
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { StandInText = text, Duration = duration };
-        public static Toast MakeText(Context context, Java.Lang.ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
         public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, ResourceTable.GetString(resId), duration);
 
-        public void SetText(string text) => StandInText = text;
-        public void SetText(int resId) => StandInText = ResourceTable.GetString(resId);
-        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) { }
         public virtual void Show() => Device.Current.AddToast(StandInText);
-        public virtual void Cancel() { }
     }
 
     /// <summary>A shown popup menu: its items stay on the screen until one is chosen or it is dismissed.</summary>
@@ -47,7 +42,6 @@ namespace Android.Widget
         internal readonly Dictionary<int, Intent> FillIns = new Dictionary<int, Intent>();
         internal readonly Dictionary<int, Intent> Adapters = new Dictionary<int, Intent>();
         internal readonly Dictionary<int, Android.App.PendingIntent> Pending = new Dictionary<int, Android.App.PendingIntent>();
-        internal readonly Dictionary<int, int> EmptyViews = new Dictionary<int, int>();
 
         public RemoteViews(string packageName, int layoutId) { Package = packageName; LayoutId = layoutId; }
 
@@ -55,17 +49,11 @@ namespace Android.Widget
         public int LayoutId { get; }
 
         public void SetTextViewText(int viewId, string text) => Texts[viewId] = text;
-        public void SetTextViewText(int viewId, Java.Lang.ICharSequence text) => Texts[viewId] = text?.ToString();
         public void SetViewVisibility(int viewId, ViewStates visibility) => Visibility[viewId] = visibility;
         public void SetImageViewBitmap(int viewId, Android.Graphics.Bitmap bitmap) => Bitmaps[viewId] = bitmap;
-        public void SetImageViewResource(int viewId, int srcId) { }
         public void SetOnClickFillInIntent(int viewId, Intent fillInIntent) => FillIns[viewId] = fillInIntent;
         public void SetRemoteAdapter(int viewId, Intent intent) => Adapters[viewId] = intent;
-        public void SetRemoteAdapter(int appWidgetId, int viewId, Intent intent) => Adapters[viewId] = intent;
         public void SetPendingIntentTemplate(int viewId, Android.App.PendingIntent pendingIntentTemplate) => Pending[viewId] = pendingIntentTemplate;
-        public void SetOnClickPendingIntent(int viewId, Android.App.PendingIntent pendingIntent) => Pending[viewId] = pendingIntent;
-        public void SetEmptyView(int viewId, int emptyViewId) => EmptyViews[viewId] = emptyViewId;
-        public void SetInt(int viewId, string methodName, int value) { }
 
         /// <summary>Inflates the layout and applies the texts, visibilities and bitmaps set here, as the widget host does.</summary>
         public View Apply(Context context, ViewGroup parent)
@@ -106,7 +94,6 @@ namespace Android.Support.V7.Widget
     {
         readonly StandInPopup popup;
         public PopupMenu(Context context, View anchor) { popup = new StandInPopup(context, (item) => Raise(item)); }
-        public IMenu Menu => popup.Menu;
         public MenuInflater MenuInflater => new MenuInflater(null);
         public void Inflate(int menuRes) => MenuInflater.Inflate(menuRes, popup.Menu);
         public void Show() => popup.Show();

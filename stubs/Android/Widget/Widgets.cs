@@ -17,8 +17,6 @@ namespace Android.Widget
 
         public TextView(Context context) : base(context) { }
         public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public TextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public class EditorActionEventArgs : EventArgs
         {
@@ -60,68 +58,33 @@ namespace Android.Widget
         public Typeface Typeface { get; set; }
         public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
-        public ImeAction ImeOptions { get; set; }
-        public GravityFlags Gravity { get; set; }
-        public bool LinksClickable { get; set; } = true;
-        public string Error { get; set; }
 
-        public void SetText(string value, BufferType type) => Text = value;
-        public void SetText(ICharSequence value, BufferType type) => TextFormatted = value;
-        public void SetText(int resid) => Text = Android.StandIn.ResourceTable.GetString(resid);
-        public void Append(string value) => Text = Text + value;
         public void SetTextSize(ComplexUnitType unit, float size) { TextSize = size; }
         public virtual void SetTextColor(Color color) { }
-        public void SetHintTextColor(Color color) { }
-        public void SetLinkTextColor(Color color) { }
-        public void SetHighlightColor(Color color) { }
         public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; }
-        public void SetTypeface(Typeface tf) { Typeface = tf; }
-        public void SetSingleLine(bool singleLine) { }
-        public void SetMaxLines(int maxLines) { }
-        public void SetLines(int lines) { }
-        public void SetOnEditorActionListener(IOnEditorActionListener l) { editorListener = l; }
-
-        public virtual void OnEditorAction(ImeAction actionCode)
-        {
-            if (editorListener != null && editorListener.OnEditorAction(this, actionCode, null)) return;
-            EditorAction?.Invoke(this, new EditorActionEventArgs(true, actionCode, null));
-        }
 
         internal void StandInEditorAction(ImeAction action, KeyEvent e)
         {
             if (editorListener != null && editorListener.OnEditorAction(this, action, e)) return;
             EditorAction?.Invoke(this, new EditorActionEventArgs(true, action, e));
         }
-
-        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
     }
 
     public partial class EditText : TextView
     {
-        public EditText(Context context) : base(context) { }
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public EditText(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public void SetSelection(int index) { }
-        public void SelectAll() { }
     }
 
     public partial class Button : TextView
     {
-        public Button(Context context) : base(context) { }
         public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public abstract partial class CompoundButton : Button
     {
         bool isChecked;
 
-        protected CompoundButton(Context context) : base(context) { }
         protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected CompoundButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected CompoundButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public class CheckedChangeEventArgs : EventArgs
         {
@@ -136,8 +99,6 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
         IOnCheckedChangeListener listener;
-
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) { listener = l; }
 
         public virtual bool Checked
         {
@@ -165,28 +126,17 @@ namespace Android.Widget
 
     public partial class CheckBox : CompoundButton
     {
-        public CheckBox(Context context) : base(context) { }
         public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public CheckBox(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public CheckBox(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public partial class Switch : CompoundButton
     {
-        public Switch(Context context) : base(context) { }
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
     }
 
     public partial class RadioButton : CompoundButton
     {
-        public RadioButton(Context context) : base(context) { }
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RadioButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public RadioButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public override void Toggle()
         {
@@ -204,9 +154,7 @@ namespace Android.Widget
     {
         bool updating;
 
-        public RadioGroup(Context context) : base(context) { }
         public RadioGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public RadioGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public class CheckedChangeEventArgs : EventArgs
         {
@@ -241,17 +189,6 @@ namespace Android.Widget
             if (child is RadioButton r && r.Checked) StandInChecked(r);
         }
 
-        public void Check(int id)
-        {
-            if (FindViewById(id) is RadioButton r) r.Checked = true;
-        }
-
-        public void ClearCheck()
-        {
-            foreach (var v in Android.StandIn.ViewTree.All(this))
-                if (v is RadioButton r) r.Checked = false;
-            CheckedRadioButtonId = -1;
-        }
     }
 
     public partial class ImageView : View
@@ -259,18 +196,12 @@ namespace Android.Widget
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public ImageView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public sealed partial class ScaleType : Java.Lang.Object
         {
             readonly string name;
             ScaleType(string name) { this.name = name; }
             public static ScaleType Matrix { get; } = new ScaleType("MATRIX");
-            public static ScaleType FitXy { get; } = new ScaleType("FIT_XY");
-            public static ScaleType FitCenter { get; } = new ScaleType("FIT_CENTER");
-            public static ScaleType Center { get; } = new ScaleType("CENTER");
-            public static ScaleType CenterCrop { get; } = new ScaleType("CENTER_CROP");
-            public static ScaleType CenterInside { get; } = new ScaleType("CENTER_INSIDE");
             public override string ToString() => name;
         }
 
@@ -278,7 +209,6 @@ namespace Android.Widget
         public int StandInResource { get; private set; }
         public virtual Drawable Drawable { get; private set; }
         public Matrix ImageMatrix { get; set; }
-        public bool AdjustViewBounds { get; set; }
 
         public virtual void SetImageBitmap(Bitmap bm)
         {
@@ -302,27 +232,16 @@ namespace Android.Widget
         }
 
         public void SetScaleType(ScaleType scaleType) { }
-        public void SetColorFilter(Color color) { }
-        public void ClearColorFilter() { }
     }
 
     public partial class ImageButton : ImageView
     {
-        public ImageButton(Context context) : base(context) { }
         public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ImageButton(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public ImageButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public partial class ProgressBar : View
     {
-        public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        public ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public bool Indeterminate { get; set; } = true;
         public Drawable IndeterminateDrawable { get; set; } = new Android.Graphics.Drawables.ShapeDrawable();
-        public int Progress { get; set; }
-        public int Max { get; set; } = 100;
     }
 }
