@@ -8,14 +8,13 @@ using Android.StandIn;
 
 namespace Android.Content
 {
-    public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768, MultiProcess = 4 }
+    public enum FileCreationMode { Private = 0 }
 
     [Flags]
     public enum ActivityFlags
     {
-        NoHistory = 0x40000000, SingleTop = 0x20000000, NewTask = 0x10000000, MultipleTask = 0x08000000,
-        ClearTop = 0x04000000, ForwardResult = 0x02000000, NoAnimation = 0x00010000, ClearTask = 0x00008000,
-        ReorderToFront = 0x00020000,
+        NewTask = 0x10000000,
+        ClearTop = 0x04000000, ClearTask = 0x00008000,
     }
 
     public partial class Context : Java.Lang.Object
@@ -24,7 +23,6 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string LayoutInflaterService = "layout_inflater";
         public const string WindowService = "window";
-        public const string AppwidgetService = "appwidget";
 
         Resources.Theme theme;
 
@@ -47,8 +45,6 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent) => Device.Current.StartActivity(intent, this as Android.App.Activity, -1, null);
 
-        public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
-
         public virtual void SendBroadcast(Intent intent) => Device.Current.Record(intent);
 
         public virtual string PackageName => PackageManager.Manifest("package");
@@ -63,21 +59,15 @@ namespace Android.Content
 
         public virtual void SetTheme(int resid) => Theme.ResourceId = resid;
 
-        public string GetString(int resId) => Resources.GetString(resId);
-
         public virtual Android.Views.LayoutInflater LayoutInflater => Android.Views.LayoutInflater.From(this);
 
 
-        public virtual Java.IO.File FilesDir => new Java.IO.File(Device.DataDirectory);
-
-        public virtual Java.IO.File CacheDir => new Java.IO.File(Device.DataDirectory);
     }
 
     public partial class ContextWrapper : Context
     {
         readonly Context baseContext;
         public ContextWrapper() { }
-        public ContextWrapper(Context @base) { baseContext = @base; }
         public ContextWrapper(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) : base(handle, transfer) { }
         public virtual Context BaseContext => baseContext ?? this;
     }
@@ -85,7 +75,6 @@ namespace Android.Content
     public partial class ComponentName : Java.Lang.Object
     {
         public ComponentName(Context context, Type cls) { ClassName = cls.FullName; Type = cls; PackageName = context?.PackageName; }
-        public ComponentName(string pkg, string cls) { PackageName = pkg; ClassName = cls; }
         public string PackageName { get; }
         public string ClassName { get; }
         internal Type Type { get; }
@@ -94,12 +83,7 @@ namespace Android.Content
     public partial class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
-        public const string ExtraText = "android.intent.extra.TEXT";
-        public const string ExtraSubject = "android.intent.extra.SUBJECT";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
         Bundle extras;
 
@@ -124,26 +108,14 @@ namespace Android.Content
 
         Bundle E => extras ?? (extras = new Bundle());
 
-        public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-        public Intent SetType(string type) { Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetClass(Context packageContext, Type cls) { Component = new ComponentName(packageContext, cls); return this; }
-        public Intent SetComponent(ComponentName component) { Component = component; return this; }
         public Intent PutExtra(string name, string value) { E.PutString(name, value); return this; }
         public Intent PutExtra(string name, bool value) { E.PutBoolean(name, value); return this; }
         public Intent PutExtra(string name, int value) { E.PutInt(name, value); return this; }
-        public Intent PutExtra(string name, long value) { E.PutLong(name, value); return this; }
-        public Intent PutExtras(Bundle bundle) { E.PutAll(bundle); return this; }
-        public Intent PutExtras(Intent src) { if (src.extras != null) E.PutAll(src.extras); return this; }
-        public Intent ReplaceExtras(Bundle bundle) { extras = bundle == null ? null : new Bundle(bundle); return this; }
-        public bool HasExtra(string name) => extras != null && extras.ContainsKey(name);
         public string GetStringExtra(string name) => extras?.GetString(name);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
-        public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => extras == null ? defaultValue : extras.GetLong(name, defaultValue);
-        public void RemoveExtra(string name) => extras?.Remove(name);
         public int FillIn(Intent other, int flags)
         {
             if (other.Action != null && Action == null) Action = other.Action;
@@ -163,13 +135,6 @@ namespace Android.Content
 
     public partial interface IDialogInterface : Android.Runtime.IJavaObject
     {
-        void Cancel();
-        void Dismiss();
-    }
-
-    public partial interface IDialogInterfaceOnClickListener : Android.Runtime.IJavaObject
-    {
-        void OnClick(IDialogInterface dialog, int which);
     }
 
     public partial class DialogClickEventArgs : EventArgs
@@ -185,25 +150,15 @@ namespace Android.Content
 
     public partial interface ISharedPreferences : Android.Runtime.IJavaObject
     {
-        IDictionary<string, object> All { get; }
-        bool Contains(string key);
         ISharedPreferencesEditor Edit();
         bool GetBoolean(string key, bool defValue);
-        float GetFloat(string key, float defValue);
-        int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
         string GetString(string key, string defValue);
     }
 
     public partial interface ISharedPreferencesEditor : Android.Runtime.IJavaObject
     {
-        void Apply();
-        ISharedPreferencesEditor Clear();
         bool Commit();
         ISharedPreferencesEditor PutBoolean(string key, bool value);
-        ISharedPreferencesEditor PutFloat(string key, float value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor PutString(string key, string value);
         ISharedPreferencesEditor Remove(string key);
     }
@@ -227,13 +182,8 @@ namespace Android.Content
 
         T Read<T>(string key, T def) { lock (map) return map.TryGetValue(key, out var v) && v is T t ? t : def; }
 
-        public IDictionary<string, object> All { get { lock (map) return new Dictionary<string, object>(map); } }
-        public bool Contains(string key) { lock (map) return map.ContainsKey(key); }
         public ISharedPreferencesEditor Edit() => new Editor(this);
         public bool GetBoolean(string key, bool defValue) => Read(key, defValue);
-        public float GetFloat(string key, float defValue) => Read(key, defValue);
-        public int GetInt(string key, int defValue) => Read(key, defValue);
-        public long GetLong(string key, long defValue) => Read(key, defValue);
         public string GetString(string key, string defValue) => Read(key, defValue);
 
         sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -246,8 +196,6 @@ namespace Android.Content
             public Editor(SharedPreferences prefs) { this.prefs = prefs; }
 
             ISharedPreferencesEditor Put(string key, object value) { edits.Add(new KeyValuePair<string, object>(key, value)); return this; }
-            public void Apply() => Commit();
-            public ISharedPreferencesEditor Clear() { clear = true; return this; }
             public bool Commit()
             {
                 lock (prefs.map)
@@ -260,9 +208,6 @@ namespace Android.Content
                 return true;
             }
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
-            public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, Removed);
         }
@@ -277,9 +222,6 @@ namespace Android.Content
     public sealed partial class BroadcastReceiverAttribute : Attribute
     {
         public string Label { get; set; }
-        public bool Exported { get; set; }
         public string Name { get; set; }
-        public bool Enabled { get; set; }
-        public string Permission { get; set; }
     }
 }

@@ -11,17 +11,13 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Mcc = 1, Mnc = 2, Locale = 4, Touchscreen = 8, Keyboard = 16, KeyboardHidden = 32, Navigation = 64,
-        Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024, SmallestScreenSize = 2048,
-        LayoutDirection = 8192, FontScale = 1073741824,
+        Orientation = 128, ScreenSize = 1024,
     }
 
-    public enum Permission { Denied = -1, Granted = 0 }
+    public enum Permission { Granted = 0 }
 
     [Flags]
-    public enum PackageInfoFlags { Activities = 1, MetaData = 128, Permissions = 4096 }
-
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum PackageInfoFlags { }
 
     public partial class PackageInfo : Java.Lang.Object
     {
@@ -59,26 +55,9 @@ namespace Android.Content.Res
         public partial class Theme : Java.Lang.Object
         {
             public int ResourceId { get; set; }
-            public void ApplyStyle(int resId, bool force) => ResourceId = resId;
         }
 
-        public static Resources System => new Resources();
-
         public virtual Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics { Density = 1f, ScaledDensity = 1f, WidthPixels = 1080, HeightPixels = 1920 };
-
-        public virtual string GetString(int id) => ResourceTable.GetString(id);
-
-        public virtual string[] GetStringArray(int id) => ResourceTable.GetStringArray(id);
-
-        public virtual Android.Graphics.Color GetColor(int id) => new Android.Graphics.Color(ColorOf(id));
-
-        public virtual Android.Graphics.Color GetColor(int id, Theme theme) => GetColor(id);
-
-        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id) => DrawableOf(id);
-
-        public virtual Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => DrawableOf(id);
-
-        public virtual int GetDimensionPixelSize(int id) => 0;
 
         internal static int ColorOf(int id)
         {
