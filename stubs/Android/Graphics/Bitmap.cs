@@ -21,8 +21,6 @@ namespace Android.Graphics
 
         public bool IsRecycled { get; private set; }
 
-        public int ByteCount => Width * Height * 4;
-
         public void Recycle()
         {
             IsRecycled = true;
@@ -52,16 +50,14 @@ namespace Android.Graphics
             return new Bitmap(null, width, height);
         }
 
-        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter) => CreateBitmap(dstWidth, dstHeight, Config.Argb8888);
-
         public sealed partial class Config : Java.Lang.Object
         {
-            public static readonly Config Alpha8 = new Config(), Rgb565 = new Config(), Argb8888 = new Config();
+            public static readonly Config Argb8888 = new Config();
         }
 
         public sealed partial class CompressFormat : Java.Lang.Object
         {
-            public static readonly CompressFormat Jpeg = new CompressFormat(), Png = new CompressFormat(), Webp = new CompressFormat();
+            public static readonly CompressFormat Jpeg = new CompressFormat();
         }
 
         /// <summary>Width and height from a PNG, GIF or JPEG header; null for other bytes.</summary>
@@ -123,48 +119,7 @@ namespace Android.Graphics
             return Bitmap.FromBytes(memory.ToArray());
         }
 
-        public static Bitmap DecodeByteArray(byte[] data, int offset, int length)
-        {
-            if (data == null)
-            {
-                return null;
-            }
-            var copy = new byte[length];
-            Array.Copy(data, offset, copy, 0, length);
-            return Bitmap.FromBytes(copy);
-        }
-
         public static Bitmap DecodeFile(string pathName) => File.Exists(pathName) ? Bitmap.FromBytes(File.ReadAllBytes(pathName)) : null;
 
-        /// <summary>The app's drawable or mipmap image of that id; null if none.</summary>
-        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => DecodeFile(FindImage(id));
-
-        /// <summary>Stand-in: path of Resources/drawable*|mipmap*/&lt;name&gt;.* for a resource id, null if none.</summary>
-        internal static string FindImage(int id)
-        {
-            string name = Android.StandIn.ResourceTable.NameOf(id);
-            string root = System.IO.Path.Combine(Android.StandIn.ResourceTable.AppDirectory ?? "", "Resources");
-            if (name == null || !Directory.Exists(root))
-            {
-                return null;
-            }
-            foreach (string folder in Directory.GetDirectories(root))
-            {
-                string f = System.IO.Path.GetFileName(folder);
-                if (!f.StartsWith("drawable", StringComparison.OrdinalIgnoreCase) && !f.StartsWith("mipmap", StringComparison.OrdinalIgnoreCase))
-                {
-                    continue;
-                }
-                foreach (string file in Directory.GetFiles(folder))
-                {
-                    string n = System.IO.Path.GetFileNameWithoutExtension(file);
-                    if (string.Equals(n, name, StringComparison.OrdinalIgnoreCase) || string.Equals(n, name + ".9", StringComparison.OrdinalIgnoreCase))
-                    {
-                        return file;
-                    }
-                }
-            }
-            return null;
-        }
     }
 }

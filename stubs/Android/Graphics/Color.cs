@@ -10,17 +10,10 @@ namespace Android.Graphics
 
         public Color(int argb) { this.argb = argb; }
 
-        public Color(byte r, byte g, byte b) : this(r, g, b, (byte)255) { }
-
-        public Color(byte r, byte g, byte b, byte a) : this(Pack(a, r, g, b)) { }
-
-        public Color(int r, int g, int b) : this(r, g, b, 255) { }
-
         public Color(int r, int g, int b, int a) : this(Pack(a, r, g, b)) { }
 
         static int Pack(int a, int r, int g, int b) => ((a & 255) << 24) | ((r & 255) << 16) | ((g & 255) << 8) | (b & 255);
 
-        public byte A => (byte)(argb >> 24);
         public byte R => (byte)(argb >> 16);
         public byte G => (byte)(argb >> 8);
         public byte B => (byte)argb;
@@ -37,11 +30,6 @@ namespace Android.Graphics
         public override string ToString() => "#" + argb.ToString("X8");
 
         public static Color Argb(int alpha, int red, int green, int blue) => new Color(red, green, blue, alpha);
-        public static Color Rgb(int red, int green, int blue) => new Color(red, green, blue);
-        public static int GetAlphaComponent(int color) => (color >> 24) & 255;
-        public static int GetRedComponent(int color) => (color >> 16) & 255;
-        public static int GetGreenComponent(int color) => (color >> 8) & 255;
-        public static int GetBlueComponent(int color) => color & 255;
 
         static readonly Dictionary<string, uint> Names = new Dictionary<string, uint>(StringComparer.OrdinalIgnoreCase)
         {
@@ -69,16 +57,6 @@ namespace Android.Graphics
         }
 
         public static Color Black => new Color(unchecked((int)0xFF000000));
-        public static Color DarkGray => new Color(unchecked((int)0xFF444444));
-        public static Color Gray => new Color(unchecked((int)0xFF888888));
-        public static Color LightGray => new Color(unchecked((int)0xFFCCCCCC));
         public static Color White => new Color(-1);
-        public static Color Red => new Color(unchecked((int)0xFFFF0000));
-        public static Color Green => new Color(unchecked((int)0xFF00FF00));
-        public static Color Blue => new Color(unchecked((int)0xFF0000FF));
-        public static Color Yellow => new Color(unchecked((int)0xFFFFFF00));
-        public static Color Cyan => new Color(unchecked((int)0xFF00FFFF));
-        public static Color Magenta => new Color(unchecked((int)0xFFFF00FF));
-        public static Color Transparent => new Color(0);
     }
 }

@@ -8,18 +8,12 @@ namespace Android.Graphics
         Normal = 0,
         Bold = 1,
         Italic = 2,
-        BoldItalic = 3,
     }
 
     [Flags]
     public enum PaintFlags
     {
         AntiAlias = 1,
-        FilterBitmap = 2,
-        Dither = 4,
-        UnderlineText = 8,
-        StrikeThruText = 16,
-        FakeBoldText = 32,
     }
 
     public partial class Typeface : Java.Lang.Object
@@ -28,7 +22,6 @@ namespace Android.Graphics
         public static readonly Typeface DefaultBold = new Typeface("sans-serif", TypefaceStyle.Bold);
         public static readonly Typeface SansSerif = new Typeface("sans-serif", TypefaceStyle.Normal);
         public static readonly Typeface Serif = new Typeface("serif", TypefaceStyle.Normal);
-        public static readonly Typeface Monospace = new Typeface("monospace", TypefaceStyle.Normal);
 
         Typeface(string family, TypefaceStyle style)
         {
@@ -41,22 +34,11 @@ namespace Android.Graphics
 
         public TypefaceStyle Style { get; }
 
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-
-        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
-
-        public static Typeface Create(Typeface family, TypefaceStyle style) => new Typeface((family ?? Default).FamilyName, style);
-
-        public static Typeface Create(string familyName, TypefaceStyle style) => new Typeface(familyName ?? "sans-serif", style);
-
-        public static Typeface DefaultFromStyle(TypefaceStyle style) => new Typeface("sans-serif", style);
     }
 
     public partial class Paint : Java.Lang.Object
     {
         Style style = Style.Fill;
-
-        public Paint() { }
 
         public Paint(PaintFlags flags)
         {
@@ -65,25 +47,15 @@ namespace Android.Graphics
 
         public PaintFlags Flags { get; set; }
 
-        public bool AntiAlias
-        {
-            get => (Flags & PaintFlags.AntiAlias) != 0;
-            set => Flags = value ? Flags | PaintFlags.AntiAlias : Flags & ~PaintFlags.AntiAlias;
-        }
-
         public virtual Color Color { get; set; } = Color.Black;
 
         public float StrokeWidth { get; set; }
 
         public float TextSize { get; set; } = 12;
 
-        public Typeface Typeface { get; set; }
-
         public Shader Shader { get; private set; }
 
         public Shader SetShader(Shader shader) => Shader = shader;
-
-        public Typeface SetTypeface(Typeface typeface) => Typeface = typeface;
 
         public Style GetStyle() => style;
 
@@ -97,11 +69,9 @@ namespace Android.Graphics
 
         public float Descent() => TextSize / 4;
 
-        public float Ascent() => -TextSize * 3 / 4;
-
         public sealed partial class Style : Java.Lang.Object
         {
-            public static readonly Style Fill = new Style(), Stroke = new Style(), FillAndStroke = new Style();
+            public static readonly Style Fill = new Style(), Stroke = new Style();
         }
     }
 
@@ -112,22 +82,18 @@ namespace Android.Graphics
     public partial class SweepGradient : Shader
     {
         public SweepGradient(float cx, float cy, int[] colors, float[] positions) { }
-
-        public SweepGradient(float cx, float cy, int color0, int color1) { }
     }
 
     public partial class PorterDuff : Java.Lang.Object
     {
         public sealed partial class Mode : Java.Lang.Object
         {
-            public static readonly Mode Clear = new Mode(), Src = new Mode(), SrcOver = new Mode(), SrcIn = new Mode(),
-                SrcAtop = new Mode(), Multiply = new Mode(), Screen = new Mode(), Add = new Mode();
+            public static readonly Mode Multiply = new Mode();
         }
     }
 
     public partial class Canvas : Java.Lang.Object
     {
-        public Canvas() { }
 
         public Canvas(Bitmap bitmap)
         {
@@ -148,31 +114,15 @@ namespace Android.Graphics
             }
         }
 
-        public int Save() => 1;
-
-        public void Restore() { }
-
         public void Translate(float dx, float dy) { }
-
-        public void Scale(float sx, float sy) { }
-
-        public void Rotate(float degrees) { }
-
-        public void DrawColor(Color color) { }
 
         public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
 
-        public void DrawRect(Rect r, Paint paint) { }
-
         public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
-
-        public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) { }
 
         public void DrawText(string text, float x, float y, Paint paint) { }
 
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => Use(bitmap);
-
-        public void DrawBitmap(Bitmap bitmap, Matrix matrix, Paint paint) => Use(bitmap);
     }
 
     public partial class Matrix : Java.Lang.Object
@@ -183,20 +133,6 @@ namespace Android.Graphics
         {
             scaleX = scaleY = 1;
             transX = transY = 0;
-        }
-
-        public void SetScale(float sx, float sy)
-        {
-            Reset();
-            scaleX = sx;
-            scaleY = sy;
-        }
-
-        public void SetTranslate(float dx, float dy)
-        {
-            Reset();
-            transX = dx;
-            transY = dy;
         }
 
         public bool PostScale(float sx, float sy)
@@ -225,8 +161,6 @@ namespace Android.Graphics
             values[5] = transY;
             values[8] = 1;
         }
-
-        public const int MscaleX = 0, MtransX = 2, MscaleY = 4, MtransY = 5;
     }
 
     public partial class Rect : Java.Lang.Object
@@ -235,11 +169,6 @@ namespace Android.Graphics
 
         public Rect() { }
 
-        public Rect(int left, int top, int right, int bottom)
-        {
-            Set(left, top, right, bottom);
-        }
-
         public void Set(int left, int top, int right, int bottom)
         {
             Left = left;
@@ -247,18 +176,6 @@ namespace Android.Graphics
             Right = right;
             Bottom = bottom;
         }
-
-        public int Width() => Right - Left;
-
-        public int Height() => Bottom - Top;
-
-        public int CenterX() => (Left + Right) / 2;
-
-        public int CenterY() => (Top + Bottom) / 2;
-
-        public bool IsEmpty => Left >= Right || Top >= Bottom;
-
-        public bool Contains(int x, int y) => x >= Left && x < Right && y >= Top && y < Bottom;
 
         public override string ToString() => "Rect(" + Left + ", " + Top + " - " + Right + ", " + Bottom + ")";
     }
