@@ -24,7 +24,7 @@ namespace Android.Text.Method
     {
         static IMovementMethod instance;
 
-        public static new IMovementMethod Instance => instance ??= new LinkMovementMethod();
+        public static IMovementMethod Instance => instance ??= new LinkMovementMethod();
     }
 
     public partial class ReplacementTransformationMethod : Java.Lang.Object, ITransformationMethod
