@@ -17,9 +17,6 @@ namespace Android.Text.Method
 
     public partial class ScrollingMovementMethod : BaseMovementMethod
     {
-        static IMovementMethod instance;
-
-        public static IMovementMethod Instance => instance ??= new ScrollingMovementMethod();
     }
 
     /// <summary>Lets the device's link command reach the ClickableSpans of a TextView that has it.</summary>
@@ -27,7 +24,7 @@ namespace Android.Text.Method
     {
         static IMovementMethod instance;
 
-        public static new IMovementMethod Instance => instance ??= new LinkMovementMethod();
+        public static IMovementMethod Instance => instance ??= new LinkMovementMethod();
     }
 
     public partial class ReplacementTransformationMethod : Java.Lang.Object, ITransformationMethod
@@ -36,8 +33,5 @@ namespace Android.Text.Method
 
     public partial class PasswordTransformationMethod : ReplacementTransformationMethod
     {
-        static PasswordTransformationMethod instance;
-
-        public static PasswordTransformationMethod Instance => instance ??= new PasswordTransformationMethod();
     }
 }
