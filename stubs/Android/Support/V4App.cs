@@ -292,33 +292,14 @@ namespace Android.Support.V4.App
         }
     }
 
-    public abstract partial class FragmentPagerAdapter : Android.Support.V4.View.PagerAdapter
+    /// <summary>What both fragment pager adapters share: the pending transaction, the primary page and the page views.</summary>
+    public abstract class StandInFragmentPager : Android.Support.V4.View.PagerAdapter
     {
-        readonly FragmentManager fm;
-        FragmentTransaction cur;
-        Fragment primary;
+        internal readonly FragmentManager fm;
+        internal FragmentTransaction cur;
+        internal Fragment primary;
 
-        public FragmentPagerAdapter(FragmentManager fm) { this.fm = fm; }
-
-        public abstract Fragment GetItem(int position);
-        public virtual long GetItemId(int position) => position;
-
-        public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
-        {
-            cur = cur ?? fm.BeginTransaction();
-            var name = "android:switcher:" + container.Id + ":" + GetItemId(position);
-            var f = fm.FindFragmentByTag(name);
-            if (f != null) cur.Attach(f);
-            else { f = GetItem(position); cur.Add(container, f, name); }
-            if (f != primary) { f.SetMenuVisibility(false); f.UserVisibleHint = false; }
-            return f;
-        }
-
-        public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
-        {
-            cur = cur ?? fm.BeginTransaction();
-            cur.Detach((Fragment)@object);
-        }
+        internal StandInFragmentPager(FragmentManager fm) { this.fm = fm; }
 
         public override void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object)
         {
@@ -339,15 +320,38 @@ namespace Android.Support.V4.App
         public override bool IsViewFromObject(View view, Java.Lang.Object @object) => ((Fragment)@object).View == view;
     }
 
-    public abstract partial class FragmentStatePagerAdapter : Android.Support.V4.View.PagerAdapter
+    public abstract partial class FragmentPagerAdapter : StandInFragmentPager
     {
-        readonly FragmentManager fm;
-        FragmentTransaction cur;
-        Fragment primary;
+
+        public FragmentPagerAdapter(FragmentManager fm) : base(fm) { }
+
+        public abstract Fragment GetItem(int position);
+        public virtual long GetItemId(int position) => position;
+
+        public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
+        {
+            cur = cur ?? fm.BeginTransaction();
+            var name = "android:switcher:" + container.Id + ":" + GetItemId(position);
+            var f = fm.FindFragmentByTag(name);
+            if (f != null) cur.Attach(f);
+            else { f = GetItem(position); cur.Add(container, f, name); }
+            if (f != primary) { f.SetMenuVisibility(false); f.UserVisibleHint = false; }
+            return f;
+        }
+
+        public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
+        {
+            cur = cur ?? fm.BeginTransaction();
+            cur.Detach((Fragment)@object);
+        }
+    }
+
+    public abstract partial class FragmentStatePagerAdapter : StandInFragmentPager
+    {
         protected internal readonly List<Fragment.SavedState> mSavedState = new List<Fragment.SavedState>();
         protected internal readonly List<Fragment> mFragments = new List<Fragment>();
 
-        public FragmentStatePagerAdapter(FragmentManager fm) { this.fm = fm; }
+        public FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
 
         public abstract Fragment GetItem(int position);
 
@@ -388,24 +392,6 @@ namespace Android.Support.V4.App
             }
             cur.Remove(f);
         }
-
-        public override void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object)
-        {
-            var f = @object as Fragment;
-            if (f == primary) return;
-            if (primary != null) { primary.SetMenuVisibility(false); primary.UserVisibleHint = false; }
-            if (f != null) { f.SetMenuVisibility(true); f.UserVisibleHint = true; }
-            primary = f;
-        }
-
-        public override void FinishUpdate(ViewGroup container)
-        {
-            if (cur == null) return;
-            var t = cur; cur = null;
-            t.CommitNowAllowingStateLoss();
-        }
-
-        public override bool IsViewFromObject(View view, Java.Lang.Object @object) => ((Fragment)@object).View == view;
     }
 }
 
