@@ -24,17 +24,7 @@ namespace Telmezo.Droid
 		int mHoverOriginalTop;
 		int mHoverTop;
 
-		public DraggableListView(Context context) : base(context)
-		{
-			Initialize();
-		}
-
 		public DraggableListView(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-			Initialize();
-		}
-
-		public DraggableListView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
 		{
 			Initialize();
 		}

@@ -15,15 +15,7 @@ namespace Telmezo.Droid
 		// Length of the fade-in, in milliseconds.
 		const long FadeDuration = 300;
 
-		public FadeImageView(Context context) : base(context)
-		{
-		}
-
 		public FadeImageView(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-
-		public FadeImageView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
 		{
 		}
 

@@ -37,11 +37,6 @@ namespace Telmezo.Droid
 		float mPrevDistance;
 		bool mIsScaling;
 
-		public ScaleImageView(Context context) : base(context)
-		{
-			Initialize(context);
-		}
-
 		public ScaleImageView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Initialize(context);

@@ -3,6 +3,7 @@ using Android.Support.V4.App;
 using Android.Views;
 using Android.OS;
 using Android.Runtime;
+using Telmezo;
 
 
 namespace Telmezo.Droid

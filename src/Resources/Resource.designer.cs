@@ -80,7 +80,6 @@ namespace Telmezo.Droid
 			public const int manage_categories = 0x7f040018;
 			public const int manage_category_feeds = 0x7f040019;
 			public const int manage_category_row = 0x7f04001a;
-			public const int ManageCategoriesDraggableRow = 0x7f04001b;
 			public const int PasswordReset = 0x7f04001c;
 			public const int RecentlyReadFeedItems = 0x7f04001d;
 			public const int RegisterLayout = 0x7f04001e;
@@ -199,8 +198,6 @@ namespace Telmezo.Droid
 			public const int AutoHideTools = 0x7f08001d;
 			public const int BlackoutThemeButton = 0x7f08001e;
 			public const int BulkImportButton = 0x7f08001f;
-			public const int buttonManageCategoryDelete = 0x7f080020;
-			public const int buttonManageCategoryEdit = 0x7f080021;
 			public const int ButtonMenu = 0x7f080022;
 			public const int CardContainer = 0x7f080023;
 			public const int CardSize = 0x7f080024;
@@ -307,7 +304,6 @@ namespace Telmezo.Droid
 			public const int SourceTitle = 0x7f080089;
 			public const int StickyFulltext = 0x7f08008a;
 			public const int tabs = 0x7f08008b;
-			public const int textCategoryTitle = 0x7f08008c;
 			public const int Time12 = 0x7f08008d;
 			public const int Time24 = 0x7f08008e;
 			public const int TimeFormat = 0x7f08008f;

@@ -121,12 +121,11 @@ static partial class Endpoints
         return AuthReply(user, NewSession(ctx, user));
     }
 
-    // A known session is extended (sliding expiry) and the same token returned. A session that ran
-    // out less than SessionLife ago is still renewed: the app only asks once its local expiry passed.
+    // A known session that has not run out is extended (sliding expiry) and the same token returned.
     static Reply AuthenticateToken(ApiContext ctx)
     {
         string token = ctx.S("Token");
-        if (token == null || !ctx.State.Sessions.TryGetValue(token, out var s) || s.ExpiresUtc + ServerState.SessionLife < DateTime.UtcNow)
+        if (token == null || !ctx.State.Sessions.TryGetValue(token, out var s) || s.ExpiresUtc < DateTime.UtcNow)
             return Fail("Your session has expired. Please sign in again.");
         var user = ctx.State.Users.FirstOrDefault(u => u.ID == s.UserID);
         if (user == null) return Fail("Your session has expired. Please sign in again.");
@@ -146,6 +145,8 @@ static partial class Endpoints
         if (token.StartsWith("google:", StringComparison.OrdinalIgnoreCase)) email = token[7..].Trim();
         if (!ValidEmail(email)) return Fail("Google sign-in failed: the token could not be read");
         var user = FindByEmail(ctx, email);
+        if (user != null && user.AuthProvider != "Google")
+            return Fail("An account with this email exists: sign in with its password");
         if (user == null)
         {
             user = new User { EmailAddress = email, AuthProvider = "Google" };
@@ -171,17 +172,16 @@ static partial class Endpoints
     }
 
     // The reset token would go out by mail; here the mail is written to the server's log instead
-    // (a plain stand-in for mail). The reply carries the token only in the test mode (ReturnResetToken).
+    // (a plain stand-in for mail).
     static Reply ForgotPassword(ApiContext ctx)
     {
-        var reply = new Reply { ["Success"] = true, ["ResetToken"] = null };
+        var reply = new Reply { ["Success"] = true };
         var user = FindByEmail(ctx, ctx.S("EmailAddress"));
         if (user == null || user.PasswordHash == null) return reply;   // no hint whether the address exists
         var r = new ResetRequest { Token = NewToken(), UserID = user.ID, ExpiresUtc = DateTime.UtcNow.AddHours(24) };
         ctx.State.Resets[r.Token] = r;
         ctx.Log.LogInformation("MAIL to {Email}: Telmezo password reset. Your reset code is {Token} (valid until {Expiry:u}).",
             user.EmailAddress, r.Token, r.ExpiresUtc);
-        if (ctx.ReturnResetToken) reply["ResetToken"] = r.Token;
         return reply;
     }
 
@@ -229,8 +229,8 @@ static partial class Endpoints
 
     static string Pretty(User user, DateTime utc)
     {
-        string time = (user.TimeFormat ?? "12") == "24" ? "HH:mm" : "h:mm tt";
-        return Local(user, utc).ToString((user.DateFormat ?? DateFormats[0]) + " " + time, CultureInfo.InvariantCulture);
+        string time = user.TimeFormat == "24" ? "HH:mm" : "h:mm tt";
+        return Local(user, utc).ToString(user.DateFormat + " " + time, CultureInfo.InvariantCulture);
     }
 
     static Reply UserProfile(ApiContext ctx)
@@ -239,7 +239,7 @@ static partial class Endpoints
         return new Reply
         {
             ["ID"] = u.ID, ["EmailAddress"] = u.EmailAddress, ["FirstName"] = u.FirstName, ["LastName"] = u.LastName,
-            ["Timezone"] = u.Timezone, ["DateFormat"] = u.DateFormat ?? DateFormats[0], ["TimeFormat"] = u.TimeFormat ?? TimeFormats[0],
+            ["Timezone"] = u.Timezone, ["DateFormat"] = u.DateFormat, ["TimeFormat"] = u.TimeFormat,
             ["AuthProvider"] = u.AuthProvider, ["ReceiveNews"] = u.ReceiveNews, ["StickyFulltext"] = u.StickyFulltext,
             ["HideReadArticles"] = u.HideReadArticles
         };

@@ -13,9 +13,8 @@ sealed class User
     public string AuthProvider;            // "Telmezo" or "Google"
     public string FirstName, LastName;
     public string Timezone = "UTC";        // a TimeZoneInfo id, the Key of the timezones list
-    public string DateFormat, TimeFormat;  // null until chosen
+    public string DateFormat = "M/d/yyyy", TimeFormat = "12";
     public bool ReceiveNews, StickyFulltext, HideReadArticles;
-    public DateTime DateCreated = DateTime.UtcNow;
 }
 
 sealed class Session

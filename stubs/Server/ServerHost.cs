@@ -11,8 +11,7 @@ public static class ServerHost
 {
     /// <summary>
     /// Builds a server with fresh state (its own ServerState singleton). Arguments as for the
-    /// command line, e.g. "--urls", "http://127.0.0.1:5080". "--ReturnResetToken=true" makes
-    /// forgotpassword return the reset token in its reply (a test mode; normally it is only logged).
+    /// command line, e.g. "--urls", "http://127.0.0.1:5080".
     /// </summary>
     public static WebApplication Build(string[] args)
     {
@@ -27,7 +26,6 @@ public static class ServerHost
         builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
         var app = builder.Build();
         app.Services.GetRequiredService<ServerState>();   // loads the catalogue now, not on the first request
-        bool returnResetToken = app.Configuration.GetValue<bool>("ReturnResetToken");
         var log = app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("Telmezo.Server");
         var json = new JsonSerializerOptions { PropertyNamingPolicy = null };
 
@@ -43,7 +41,6 @@ public static class ServerHost
                 State = http.RequestServices.GetRequiredService<ServerState>(),
                 Base = $"{http.Request.Scheme}://{http.Request.Host}",
                 Log = log,
-                ReturnResetToken = returnResetToken,
                 Req = await ReadRequest(http.Request)
             };
             Reply reply;
@@ -54,7 +51,6 @@ public static class ServerHost
         }
 
         app.MapPost("/api/v1/{endpoint}", Api);
-        app.MapPost("/v1/{endpoint}", Api);
         app.MapGet("/feeds/{name}", (HttpContext http, string name) =>
             ServeData(http, "feeds", name, name.EndsWith(".atom") ? "application/atom+xml" : "application/rss+xml"));
         app.MapGet("/articles/{name}", (HttpContext http, string name) => ServeData(http, "articles", name, "text/html; charset=utf-8"));
@@ -187,7 +183,6 @@ sealed class ApiContext
     public Dictionary<string, string> Req;
     public string Base;
     public ILogger Log;
-    public bool ReturnResetToken;
     User user;
 
     public string S(string key) => Req.TryGetValue(key, out var v) ? v : null;

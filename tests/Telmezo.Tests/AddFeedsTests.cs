@@ -39,8 +39,6 @@ namespace Telmezo.Tests
 
                 device.Back();
                 Wait(device, "[Tech] [Food*]");
-                device.Tab("Tech"); // the Feeds screen loads a tab other than the first only when it is chosen (issue 6)
-                device.Tab("Food");
                 Wait(device, "Title TextView \"The Slow Kitchen\"");
                 Assert.Empty(device.Crashes);
             }

@@ -26,8 +26,6 @@ namespace Telmezo.Tests
             Url = "http://127.0.0.1:" + port;
             server = ServerHost.Start(Url);
             Environment.SetEnvironmentVariable("TELMEZO_API_URL", Url + "/api");
-            foreach (var key in new[] { "TokenRecentlyChecked", "UserProfile", "ArticlesUnsaved" })
-                MemoryCache.Cache.Remove(key);
         }
 
         public Device Device => device ?? (device = Device.Start(typeof(GlobalApplication).Assembly));
