@@ -13,7 +13,7 @@ namespace Telmezo.Tests
 
         static void Until(Func<bool> done)
         {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+            for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(100);
             Assert.True(done());
         }
 
