@@ -16,7 +16,6 @@ namespace Telmezo.Tests
                 Assert.Contains("NoNetworkFound TextView \"No network connection", device.Screen());
                 device.Online = true;
                 Assert.True(device.WaitFor("[StartActivity]"), device.Screen());
-                device.Stop();
             }
         }
 
@@ -32,8 +31,6 @@ namespace Telmezo.Tests
                 Assert.True(Service.Instance.DeleteAccount(token, "secret1", "test").Result.Success);
                 device = device.Restart();
                 Assert.True(device.WaitFor("[StartActivity]"), device.Screen());
-                Assert.Empty(device.Crashes);
-                device.Stop();
             }
         }
 
@@ -54,7 +51,6 @@ namespace Telmezo.Tests
                 Assert.Contains("[StartActivity]", device.Screen());
 
                 app.SignIn("ann@example.com");
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -79,7 +75,6 @@ namespace Telmezo.Tests
                 device.Type("RegisterConfirmUserPassword", "secret1");
                 device.Tap("RegisterButton");
                 Assert.True(device.WaitFor("[FeedsActivity]"), device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -119,7 +114,6 @@ namespace Telmezo.Tests
                 device.GoogleAccount = "bob@gmail.com";
                 device.Tap("GoogleSignInButton");
                 Assert.True(device.WaitFor("[FeedsActivity]"), device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -137,8 +131,6 @@ namespace Telmezo.Tests
 
                 device = device.Restart();
                 Assert.True(device.WaitFor("[StartActivity]"), device.Screen());
-                Assert.Empty(device.Crashes);
-                device.Stop();
             }
         }
     }

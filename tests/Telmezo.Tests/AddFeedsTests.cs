@@ -9,9 +9,6 @@ namespace Telmezo.Tests
     {
         const string Digest = "/feeds/circuit-notes-digest.xml";
 
-        static string[] FeedTitles(string token) =>
-            Service.Instance.UserFeeds(token, null).Result.UserFeeds.Select(f => f.Title).ToArray();
-
         static void Wait(Device device, string text) => Assert.True(device.WaitFor(text), device.Screen());
 
         [Fact]
@@ -40,7 +37,6 @@ namespace Telmezo.Tests
                 device.Back();
                 Wait(device, "[Tech] [Food*]");
                 Wait(device, "Title TextView \"The Slow Kitchen\"");
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -82,7 +78,6 @@ namespace Telmezo.Tests
                 device.Up();
                 Wait(device, "UserFeedGridCellTitle TextView \"The Slow Kitchen\"");
                 Assert.Contains("[Tech] [Trips*]", device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -114,7 +109,7 @@ namespace Telmezo.Tests
                     + "A weekly round-up of Circuit Notes posts and reader projects.", screen);
                 device.Button("Yes, Add Existing Feed");
                 Wait(device, "[toast] The feed has been added and will begin processing soon.");
-                Assert.Equal(new[] { "Circuit Notes" }, FeedTitles(token));
+                Assert.Equal(new[] { "Circuit Notes" }, TestApp.UserFeeds(token).Select(f => f.Title));
             }
             using (var app = new TestApp())
             {
@@ -122,7 +117,7 @@ namespace Telmezo.Tests
                 var device = AskSimilar(app);
                 device.Button("No, Add My Feed");
                 Wait(device, "[toast] The feed has been added and will begin processing soon.");
-                Assert.Equal(new[] { "Circuit Notes Weekly Digest" }, FeedTitles(token));
+                Assert.Equal(new[] { "Circuit Notes Weekly Digest" }, TestApp.UserFeeds(token).Select(f => f.Title));
 
                 device.Type("SearchText", app.Url + "/nothing.xml");
                 device.Tap("SearchButton");
@@ -132,7 +127,6 @@ namespace Telmezo.Tests
                 device.Button("Add");
                 Wait(device, "[dialog] Error");
                 Assert.Contains("No RSS or Atom feed could be found at " + app.Url + "/nothing.xml", device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
     }

@@ -62,7 +62,6 @@ namespace Telmezo.Tests
                 var uf = Service.Instance.UserFeeds(token, null).Result.UserFeeds[0].ID;
                 var read = Service.Instance.UserFeedItems(token, uf, 1).Result.FeedItems.Select(i => i.IsRead).ToList();
                 Assert.Equal(new[] { true, true, true, true, false }, read.Take(5));
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -76,7 +75,6 @@ namespace Telmezo.Tests
                 var screen = device.Screen();
                 Assert.Contains("Title TextView \"Why your I2C bus needs pull-ups\"", screen);
                 Assert.DoesNotContain("Reading a datasheet", screen);
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -96,7 +94,6 @@ namespace Telmezo.Tests
                 Assert.True(device.WaitFor("The full post from Circuit Notes"), device.Screen());
                 Assert.DoesNotContain("What to look for", device.Screen());
                 Assert.DoesNotContain("article_fragment_webview_button ", device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -122,7 +119,6 @@ namespace Telmezo.Tests
                 device.Tap("imageviewer_close");
                 Assert.DoesNotContain("[dialog]", device.Screen());
                 Assert.Contains("\"Reading a datasheet in ten minutes\"", device.Screen());
-                Assert.Empty(device.Crashes);
             }
         }
 
@@ -140,7 +136,6 @@ namespace Telmezo.Tests
                 device.Menu("action_savearticle");
                 Assert.Contains("menu: Save [action_savearticle]", device.Screen());
                 Assert.Empty(Service.Instance.SavedFeedItems(token, 1).Result.FeedItems);
-                Assert.Empty(device.Crashes);
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Android.Graphics;
@@ -14,9 +13,6 @@ namespace Telmezo.Tests
 {
     public class FeedsTests
     {
-        static Guid UserFeed(string token, Guid? category, string title) =>
-            Service.Instance.UserFeeds(token, category).Result.UserFeeds.First(f => f.Title == title).ID;
-
         [Fact]
         public void TabsRowsCardsPagingAndTheNoFeedsLinkBackToItsTab()
         {
@@ -27,7 +23,7 @@ namespace Telmezo.Tests
                 var food = TestApp.Category(token, "Food");
                 app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
                 app.AddFeed(token, "/feeds/byte-sized.xml", tech);
-                Service.Instance.EditFeed(token, UserFeed(token, tech, "Circuit Notes"), null, "#AA3300", tech).Wait();
+                Service.Instance.EditFeed(token, TestApp.UserFeeds(token, tech).First(f => f.Title == "Circuit Notes").ID, null, "#AA3300", tech).Wait();
                 var d = app.SignIn("ann@example.com");
                 Assert.True(d.WaitFor("Big O in plain words"), d.Screen());
                 var screen = d.Screen();
@@ -62,7 +58,6 @@ namespace Telmezo.Tests
                     Assert.IsType(screenType, d.TopActivity);
                     d.Back();
                 }
-                Assert.Empty(d.Crashes);
             }
         }
 
@@ -101,7 +96,7 @@ namespace Telmezo.Tests
                 Assert.True(d.WaitFor("Reading a datasheet in ten minutes"), d.Screen());
 
                 // The server's Circuit Notes row takes in Byte Sized's items, whose newest is newer.
-                var ids = UserFeed(token, tech, "Circuit Notes") + "," + UserFeed(token, food, "Byte Sized");
+                var ids = TestApp.UserFeeds(token, tech).First(f => f.Title == "Circuit Notes").ID + "," + TestApp.UserFeeds(token, food).First(f => f.Title == "Byte Sized").ID;
                 Assert.True(Service.Instance.MergeUserFeeds(token, ids).Result.Success);
                 d.Refresh("main_feed_list_recyclerview");
                 Assert.True(d.WaitFor("Title TextView \"What a hash table really does\""), d.Screen());
@@ -109,7 +104,6 @@ namespace Telmezo.Tests
                 app.AddFeed(token, "/feeds/field-journal.atom", tech);
                 d.Menu("action_refreshfeeds");
                 Assert.True(d.WaitFor("Title TextView \"Field Science Journal\""), d.Screen());
-                Assert.Empty(d.Crashes);
             }
         }
 
@@ -131,23 +125,19 @@ namespace Telmezo.Tests
                 d.Tap("OptionsButton", 0);
                 d.Menu("Mark All Read");
                 Assert.True(d.WaitFor("CardContainer CardView [faded]"), d.Screen());
-                Assert.All(Service.Instance.UserFeedItems(token, UserFeed(token, tech, "Byte Sized"), 1).Result.FeedItems, i => Assert.True(i.IsRead));
+                Assert.All(Service.Instance.UserFeedItems(token, TestApp.UserFeeds(token, tech).First(f => f.Title == "Byte Sized").ID, 1).Result.FeedItems, i => Assert.True(i.IsRead));
 
                 d.Tap("ProcessingButton");
                 Assert.Contains("[dialog] Feed is Processing", d.Screen());
                 d.Button("OK");
                 Assert.DoesNotContain("[dialog]", d.Screen());
-                Assert.Empty(d.Crashes);
             }
         }
 
         // A feed with no articles yet, at an address of its own (the server reads it when it is added).
         static HttpListener EmptyFeed(out string url)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = TestApp.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();

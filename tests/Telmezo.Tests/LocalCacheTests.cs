@@ -2,8 +2,6 @@ using System;
 using Telmezo.Droid;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Telmezo.Tests
 {
     public class LocalCacheTests

@@ -8,9 +8,6 @@ namespace Telmezo.Tests
 {
     public class ManageFeedsTests
     {
-        static string[] Titles(string token, Guid? category) =>
-            Service.Instance.UserFeeds(token, category).Result.UserFeeds.Select(f => f.Title).ToArray();
-
         static void Until(Func<bool> done)
         {
             for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(100);
@@ -33,7 +30,7 @@ namespace Telmezo.Tests
                 Assert.True(device.WaitFor("Field Science Journal"), device.Screen());
 
                 device.Drag("list", 1, 0);
-                Until(() => Titles(token, first)[0] == "Field Science Journal");
+                Until(() => TestApp.UserFeeds(token, first)[0].Title == "Field Science Journal");
                 device.WaitIdle();
                 // A tab eleven pages away drops C0's view; coming back rebuilds it from what the tab last loaded.
                 device.Tab("C11");
@@ -72,7 +69,7 @@ namespace Telmezo.Tests
                 device.Tap("UserFeedGridCellActive", 1);
                 device.Tap("removeButton");
                 Assert.True(device.WaitFor("(1 rows)"), device.Screen());
-                Assert.Equal(new[] { "Circuit Notes" }, Titles(token, null));
+                Assert.Equal(new[] { "Circuit Notes" }, TestApp.UserFeeds(token, null).Select(f => f.Title));
 
                 device.Up();
                 Assert.True(device.WaitFor("[FeedsActivity]"), device.Screen());
@@ -117,7 +114,7 @@ namespace Telmezo.Tests
                 device.Button("OK");
                 Assert.True(device.WaitFor("\"Field Science Journal\""), device.Screen());
                 Assert.DoesNotContain("[dialog]", device.Screen());
-                Assert.Equal(new[] { "Bench", "Field Science Journal" }, Titles(token, away));
+                Assert.Equal(new[] { "Bench", "Field Science Journal" }, TestApp.UserFeeds(token, away).Select(f => f.Title));
             }
         }
 

@@ -56,7 +56,6 @@ namespace Telmezo.Tests
 
                 d.Up();
                 Assert.True(d.WaitFor("[FeedsActivity]"), d.Screen());
-                Assert.Empty(d.Crashes);
             }
         }
 
@@ -94,7 +93,6 @@ namespace Telmezo.Tests
 
                 d.Back();
                 Assert.True(d.WaitFor("[FeedsActivity]"), d.Screen());
-                Assert.Empty(d.Crashes);
             }
         }
     }

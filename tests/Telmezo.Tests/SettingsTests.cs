@@ -48,7 +48,6 @@ namespace Telmezo.Tests
                 var profile = Service.Instance.UserProfile(token).Result;
                 Assert.Equal(Service.Instance.Timezones().Result.Timezones[3].Key, profile.Timezone);
                 Assert.Equal(("dd/MM/yyyy", "24"), (profile.DateFormat, profile.TimeFormat));
-                Assert.Empty(d.Crashes);
             }
         }
 
@@ -88,7 +87,6 @@ namespace Telmezo.Tests
                 Assert.Contains("PullToRefresh Switch \"Pull To Refresh\" [off]", screen);
                 d.Tap("CardSize");
                 Assert.Contains("Size4 RadioButton \"Large\" [on]", d.Screen());
-                Assert.Empty(d.Crashes);
             }
         }
 
@@ -113,7 +111,6 @@ namespace Telmezo.Tests
                 d.Button("Delete My Account");
                 Assert.True(d.WaitFor("[StartActivity]"), d.Screen());
                 Assert.False(Service.Instance.Authenticate("ann@example.com", "secret1", "Android", "Telmezo", "1.0").Result.Success);
-                Assert.Empty(d.Crashes);
             }
         }
 

@@ -14,7 +14,6 @@ namespace Telmezo.Tests
                 Assert.Contains("[Sign In*] [Register]", screen);
                 Assert.Contains("UserEmailAddress EditText", screen);
                 Assert.Contains("UserPassword EditText", screen);
-                Assert.Empty(app.Device.Crashes);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -7,6 +8,8 @@ using Microsoft.AspNetCore.Builder;
 using Telmezo.Droid;
 using Telmezo.Server;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Telmezo.Tests
 {
@@ -19,13 +22,19 @@ namespace Telmezo.Tests
 
         public TestApp()
         {
+            Url = "http://127.0.0.1:" + FreePort();
+            server = ServerHost.Start(Url);
+            Environment.SetEnvironmentVariable("TELMEZO_API_URL", Url + "/api");
+        }
+
+        /// <summary>A port on the loopback address that nothing listens on now.</summary>
+        public static int FreePort()
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Url = "http://127.0.0.1:" + port;
-            server = ServerHost.Start(Url);
-            Environment.SetEnvironmentVariable("TELMEZO_API_URL", Url + "/api");
+            return port;
         }
 
         public Device Device => device ?? (device = Device.Start(typeof(GlobalApplication).Assembly));
@@ -53,6 +62,10 @@ namespace Telmezo.Tests
             return result;
         }
 
+        /// <summary>The user's feeds in a category (null: those in none), in the server's order.</summary>
+        public static IList<UserFeedView> UserFeeds(string token, Guid? category = null) =>
+            Service.Instance.UserFeeds(token, category).Result.UserFeeds;
+
         /// <summary>Signs the user in on the sign-in screen, as a user does, and waits for the Feeds screen.</summary>
         public Device SignIn(string email, string password = "secret1")
         {
@@ -63,11 +76,14 @@ namespace Telmezo.Tests
             return Device;
         }
 
+        /// <summary>Stops the device the test left running (its own, or one a restart put in its place) and the server; a crash on the device fails the test.</summary>
         public void Dispose()
         {
-            device?.Stop();
+            var shown = Device.Current;
+            shown?.Stop();
             server.StopAsync().Wait();
             server.DisposeAsync().AsTask().Wait();
+            if (shown != null) Assert.Empty(shown.Crashes);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Part of the Android stand-in: touch and key events, gesture detection, view configuration, tree observer, property animator.
+// Part of the Android stand-in: touch and key events, editor (IME) actions, gesture detection, view configuration, tree observer, property animator.
 using System;
 using Android.Content;
 
@@ -141,4 +141,9 @@ namespace Android.Views
             return handled;
         }
     }
+}
+
+namespace Android.Views.InputMethods
+{
+    public enum ImeAction { ImeNull = 0, Search = 3 }
 }
