@@ -332,6 +332,8 @@ namespace Telmezo.Droid
 
 		public bool Reset()
 		{
+			// A page the pager never created has no views to reset; it is built when its tab is chosen.
+			if (FeedsView == null) return false;
 			MainProgressBar.Visibility = ViewStates.Visible;
 			MainProgressBarArea.Visibility = ViewStates.Visible;
 			MainProgressNoFeeds.Visibility = ViewStates.Gone;

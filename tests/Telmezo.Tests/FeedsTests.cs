@@ -92,6 +92,9 @@ namespace Telmezo.Tests
                 var food = TestApp.Category(token, "Food");
                 app.AddFeed(token, "/feeds/circuit-notes.xml", tech);
                 app.AddFeed(token, "/feeds/byte-sized.xml", food);
+                // Twelve categories: the pager keeps ten pages either side of the shown one, so the last is never built before it is chosen.
+                for (int i = 3; i < 12; i++) TestApp.Category(token, "Topic " + i);
+                app.AddFeed(token, "/feeds/slow-kitchen.xml", TestApp.Category(token, "Kitchen"));
                 var d = app.SignIn("ann@example.com");
                 Assert.True(d.WaitFor("Reading a datasheet in ten minutes"), d.Screen());
 
@@ -104,6 +107,8 @@ namespace Telmezo.Tests
                 app.AddFeed(token, "/feeds/field-journal.atom", tech);
                 d.Menu("action_refreshfeeds");
                 Assert.True(d.WaitFor("Title TextView \"Field Science Journal\""), d.Screen());
+                d.Tab("Kitchen");
+                Assert.True(d.WaitFor("Title TextView \"The Slow Kitchen\""), d.Screen());
             }
         }
 
