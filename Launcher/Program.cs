@@ -34,6 +34,7 @@ namespace Telmezo.Launcher
                         case "button": device.Button(rest); break;
                         case "menu": device.Menu(rest); break;
                         case "back": device.Back(); break;
+                        case "home": device.Home(); break;
                         case "up": device.Up(); break;
                         case "scroll": device.Scroll(args[0], int.Parse(args[1])); break;
                         case "drag": device.Drag(args[0], int.Parse(args[1]), int.Parse(args[2])); break;

@@ -64,7 +64,10 @@ static partial class Endpoints
     {
         var user = ctx.User;
         var uf = OwnUserFeed(ctx, ctx.G("UserFeedID"));
-        var items = PageOf(ctx.State.ItemsOf(uf), ctx.Page).Select(item =>
+        var all = ctx.State.ItemsOf(uf);
+        // The user's "Hide Read Articles" setting: read items are left out of the pages.
+        if (user.HideReadArticles) all = all.Where(item => !ctx.State.IsRead(user.ID, item.ID)).ToList();
+        var items = PageOf(all, ctx.Page).Select(item =>
         {
             var v = ItemBase(ctx, user, item);
             v["IsRead"] = ctx.State.IsRead(user.ID, item.ID);

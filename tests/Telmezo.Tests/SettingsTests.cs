@@ -56,8 +56,17 @@ namespace Telmezo.Tests
         {
             using (var app = new TestApp())
             {
-                app.AddFeed(app.Register("ann@example.com"), "/feeds/circuit-notes.xml");
-                var d = OpenSettings(app.SignIn("ann@example.com"));
+                var token = app.Register("ann@example.com");
+                app.AddFeed(token, "/feeds/circuit-notes.xml");
+                var d = app.SignIn("ann@example.com");
+                foreach (var card in new[] { 0, 1 })
+                {
+                    Assert.True(d.WaitFor("Choosing a first oscilloscope"), d.Screen());
+                    d.Item("recycler_view_card_row", card);
+                    Assert.True(d.WaitFor("[ArticleActivity]"), d.Screen());
+                    d.Back();
+                }
+                OpenSettings(d).Tap("HideReadArticles");
                 var before = d.TopActivity;
                 d.Tap("ColorTheme"); d.Tap("DarkThemeButton"); d.Button("OK");
                 Assert.True(d.WaitFor("[SettingsActivity] (up) == theme AppTheme_Dark_NonToolbar"), d.Screen());
@@ -68,7 +77,11 @@ namespace Telmezo.Tests
                 foreach (var id in new[] { "RefreshOnStart", "DisplayImages", "AutoHideTools", "PullToRefresh" }) d.Tap(id);
 
                 d.Back();
+                Assert.True(d.WaitFor("A cheap bench supply from a laptop brick"), d.Screen());
                 var feeds = d.Screen();
+                // A freshly built screen: the two read articles are left out, with no empty slot in their place.
+                Assert.Matches("\\[0\\] CardContainer CardView\\s+MainContainer RelativeLayout\\s+Title TextView \"A cheap bench supply", feeds);
+                Assert.DoesNotContain("Why your I2C bus needs pull-ups", feeds);
                 Assert.Contains("[FeedsActivity] == theme AppTheme_Dark_Toolbar", feeds);
                 Assert.Contains("main_swipe_refresh_area SwipeRefreshLayout [disabled]", feeds);
                 Assert.DoesNotContain("PreviewImage", feeds);
@@ -81,10 +94,22 @@ namespace Telmezo.Tests
                 var content = d.Find<TextView>("article_fragment_content");
                 Assert.Equal((Typeface.Serif, 20f), (content.Typeface, content.TextSize));
                 d.Back();
+                // Refresh On Start: switching away and back refetches the feeds, and does not once it is off.
+                app.AddFeed(token, "/feeds/field-journal.atom");
+                d.Home();
+                Assert.True(d.WaitFor("Title TextView \"Field Science Journal\""), d.Screen());
 
                 var screen = OpenSettings(d).Screen();
                 Assert.Contains("RefreshOnStart Switch \"Refresh On Start\" [on]", screen);
                 Assert.Contains("PullToRefresh Switch \"Pull To Refresh\" [off]", screen);
+                d.Tap("RefreshOnStart");
+                d.Back();
+                Assert.True(d.WaitFor("Title TextView \"Field Science Journal\""), d.Screen());
+                app.AddFeed(token, "/feeds/rail-and-road.atom");
+                d.Home();
+                d.WaitIdle();
+                Assert.DoesNotContain("Rail and Road", d.Screen());
+                OpenSettings(d);
                 d.Tap("CardSize");
                 Assert.Contains("Size4 RadioButton \"Large\" [on]", d.Screen());
             }

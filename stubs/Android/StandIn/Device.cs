@@ -437,6 +437,15 @@ namespace Android.StandIn
             stack.LastOrDefault()?.OnBackPressed();
         });
 
+        /// <summary>The Home key, then back to the app at once: the top activity is paused and stopped, then restarted, started and resumed.</summary>
+        public void Home() => Do(() =>
+        {
+            var a = stack.LastOrDefault() ?? throw new InvalidOperationException("no activity");
+            Pause(a);
+            Stop(a);
+            ResumeTop();
+        });
+
         /// <summary>Taps the tab titled label of the visible TabLayout.</summary>
         public void Tab(string label) => Do(() =>
         {
