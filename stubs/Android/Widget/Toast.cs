@@ -12,7 +12,12 @@ namespace Android.Widget
 
     public partial class Toast : Java.Lang.Object
     {
-        public Toast(Context context) { View = new View(context); }
+        /// <summary>As on a device, a toast needs a looper: only the UI thread has one here.</summary>
+        public Toast(Context context)
+        {
+            if (Device.Current?.Ui.IsCurrent == false) throw new Java.Lang.RuntimeException("Can't toast on a thread that has not called Looper.prepare()");
+            View = new View(context);
+        }
 
         internal string StandInText;
         public View View { get; set; }
