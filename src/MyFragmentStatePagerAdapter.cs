@@ -102,14 +102,14 @@ namespace Telmezo.Droid
                             if (ss != null)
                             {
                                 // The list is padded with nulls up to slot j, and the entry is
-                                // inserted at j. Example: an empty list with j=1 becomes [null,
-                                // null], then [null, ss, null].
+                                // set at j. Example: an empty list with j=1 becomes [null,
+                                // null], then [null, ss].
                                 while (savedStates.Count <= j)
                                 {
                                     savedStates.Add(null);
                                 }
 
-                                savedStates.Insert(j, ss);
+                                savedStates[j] = ss;
 
                             }
                         }
@@ -125,7 +125,7 @@ namespace Telmezo.Droid
                                     fragments.Add(null);
                                 }
 
-                                fragments.Insert(j, f);
+                                fragments[j] = f;
                             }
                         }
                     }
@@ -184,7 +184,7 @@ namespace Telmezo.Droid
 
             // Menu items are hidden until SetPrimaryItem makes this page current.
             fragment.SetMenuVisibility(false);
-            mFragments.Insert(position, fragment);
+            mFragments[position] = fragment;
             mCurTransaction.Add(container.Id, fragment);
 
             return fragment;
@@ -215,11 +215,11 @@ namespace Telmezo.Droid
 
                 // The fragment's state is captured before the remove is queued, while it is still
                 // attached to the manager.
-                mSavedState.Insert(position, mFragmentManager.SaveFragmentInstanceState(fragment));
+                mSavedState[position] = mFragmentManager.SaveFragmentInstanceState(fragment);
 
                 if (position < mFragments.Count)
                 {
-                    mFragments.Insert(position, null);
+                    mFragments[position] = null;
                 }
             }
 
@@ -341,7 +341,7 @@ namespace Telmezo.Droid
                             }
 
                             f.SetMenuVisibility(false);
-                            mFragments.Insert(index, f);
+                            mFragments[index] = f;
                         }
                         else
                         {
