@@ -47,6 +47,7 @@ namespace Telmezo.Droid
         private Guid? UserCategoryID = null;
         private bool FeedsBuildOnce { get; set; }
         private bool FromSavedState { get; set; }
+        private bool PageSelectedSet { get; set; }
         public string token { get; set; }
         public bool FeedsBuilt { get; set; }
         public CategoriesAdaptor FragmentAdapter { get; set; }
@@ -137,21 +138,22 @@ namespace Telmezo.Droid
 
             // recheck token
             token = await Global.GetToken(false);
-            // Finish does not stop this method, so the code below still runs once after the
-            // sign-in screen is started.
-            if (token == null) { StartActivity(new Intent(this, typeof(StartActivity))); Finish(); }
+            // Without a token the sign-in screen takes over and nothing below runs.
+            if (token == null) { StartActivity(new Intent(this, typeof(StartActivity))); Finish(); return; }
 
-            // On restore the fragment manager has already recreated the category fragments, so
-            // they are re-added to the adapter instead of fetching categories again; any fragment
-            // that is not a FeedsListFragment throws on the cast and falls through to a fresh
-            // build.
+            // On the first start after a restore the fragment manager has already recreated the
+            // category fragments, so they are re-added to the adapter instead of fetching
+            // categories again; an entry that is null or not a FeedsListFragment is skipped. An
+            // error falls through to a fresh build.
             if (FromSavedState) // have existing saved data!
             {
+                FromSavedState = false;
                 try
                 {
                     foreach(Android.Support.V4.App.Fragment frag in SupportFragmentManager.Fragments)
                     {
-                        FeedsListFragment myfrag = (FeedsListFragment)frag;
+                        FeedsListFragment myfrag = frag as FeedsListFragment;
+                        if (myfrag == null) { continue; }
                         FragmentAdapter.AddFragment(myfrag);
                         Android.Util.Log.Debug("Telmezo", "Feeds Activity Adding " + myfrag.Title);
                     }
@@ -192,9 +194,8 @@ namespace Telmezo.Droid
                 }
             }
              
-            // SetFeeds runs on every OnStart and adds a new PageSelected handler each time, so
-            // after the activity has been stopped and started again a page change runs BuildFeeds
-            // once per added handler.
+            // SetFeeds runs on every OnStart but adds the PageSelected handler only the first time,
+            // so a page change runs BuildFeeds once however often the activity was started.
             SetFeeds();
         }
 
@@ -332,7 +333,7 @@ namespace Telmezo.Droid
 
         public void SetFeeds()
         {
-            Pager.PageSelected += (sender, e) =>
+            if (!PageSelectedSet) Pager.PageSelected += (sender, e) =>
             {
                 // Only the page the user switches to loads its articles; other pages stay unbuilt
                 // until chosen.
@@ -342,6 +343,7 @@ namespace Telmezo.Droid
                     CurrentCategoryFragment.BuildFeeds();
                 }
             };
+            PageSelectedSet = true;
 
             // Manual build of the page shown (the first, or the tab the intent chose) because special conditions
             FeedsListFragment FirstCategoryFragment = (FeedsListFragment)FragmentAdapter.GetItem(Pager.CurrentItem);
