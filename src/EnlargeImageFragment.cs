@@ -84,9 +84,8 @@ namespace Telmezo.Droid
         public Java.IO.File GetPublicAlbumStorageDir(string albumName)
         {
             Java.IO.File file = new Java.IO.File(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures), albumName);
-            // Mkdirs returns false when the folder already exists, so this returns null in that
-            // case too.
-            if (!file.Mkdirs())
+            // Mkdirs returns false when the folder already exists, so that case is checked too.
+            if (!file.Mkdirs() && !Directory.Exists(file.Path))
             {
                 return null;
             }
@@ -106,7 +105,7 @@ namespace Telmezo.Droid
                 this.RequestPermissions(new string[] { Android.Manifest.Permission.ReadExternalStorage, Android.Manifest.Permission.WriteExternalStorage },
                                         1);
             }
-            else
+            else if (ImageObj != null)
             {
                 string SDCardPath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures).Path;
                 string TelmeZoDirectory = SDCardPath + "/" + "Telmezo";
@@ -121,8 +120,8 @@ namespace Telmezo.Droid
 
                 using (var os = new FileStream(localPath, FileMode.Create))
                 {
-                    // ImageObj is the bitmap handed to the constructor, not the larger image
-                    // loaded from the URL. It is null when only a URL was given.
+                    // ImageObj is the image shown: the bitmap handed to the constructor until the
+                    // larger image from the URL replaces it. Nothing is saved while it is null.
                     ImageObj.Compress(Bitmap.CompressFormat.Jpeg, 100, os);
                 }
 
@@ -150,8 +149,8 @@ namespace Telmezo.Droid
 
             if (requestCode == 1)
             {
-                // Only the first result is checked, which is the read permission.
-                if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
+                // Both the read and the write permission must be granted.
+                if (grantResults.Length > 0 && Array.TrueForAll(grantResults, result => result == Permission.Granted))
                 {
                     this.SaveImage();
                 }
@@ -194,6 +193,7 @@ namespace Telmezo.Droid
                 Android.App.Application.SynchronizationContext.Post(_ =>
                 {
                     ItemContainer.SetImageBitmap(imageBitmap);
+                    ImageObj = imageBitmap;
                 }, null);
 
                 Log.Debug("Telmezo", "Loaded higher quality image: " + URL);

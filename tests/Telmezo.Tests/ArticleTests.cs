@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Android.StandIn;
 using Android.Support.V7.Widget;
 using Android.Text;
@@ -108,6 +112,10 @@ namespace Telmezo.Tests
                 device.DoubleTap("imageviewer_image");
                 Assert.Contains("imageviewer_image ScaleImageView [image 48x48] [zoom 3x]", device.Screen());
 
+                device.DeniedPermissions.Add(Android.Manifest.Permission.WriteExternalStorage);
+                device.Tap("imageviewer_saveimage");
+                Assert.Equal("Permission denied: the image could not be saved.", device.Toasts.LastOrDefault());
+                device.DeniedPermissions.Clear();
                 device.Tap("imageviewer_saveimage");
                 var toast = device.Toasts.Last();
                 Assert.StartsWith("Image Saved To: ", toast);
@@ -120,6 +128,46 @@ namespace Telmezo.Tests
                 Assert.DoesNotContain("[dialog]", device.Screen());
                 Assert.Contains("\"Reading a datasheet in ten minutes\"", device.Screen());
             }
+        }
+
+        [Fact]
+        public void AnImageThatCannotBeDownloadedIsNotSaved()
+        {
+            using (var app = new TestApp())
+            using (FeedWithMissingImage(out var url))
+            {
+                var token = app.Register("ann@example.com");
+                Assert.True(Service.Instance.AddFeed(token, url, false, null).Result.FeedAdded);
+                var device = app.SignIn("ann@example.com");
+                Assert.True(device.WaitFor("A picture gone missing"), device.Screen());
+                device.Item("recycler_view_card_row", 0);
+                Assert.True(device.WaitFor("article_fragment_title"), device.Screen());
+                device.WaitIdle();
+                device.Tap("article_fragment_main_image");
+                device.Tap("imageviewer_saveimage");
+                var id = Service.Instance.UserFeedItems(token, TestApp.UserFeeds(token)[0].ID, 1).Result.FeedItems[0].ID;
+                var pictures = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures).Path;
+                Assert.False(File.Exists(Path.Combine(pictures, "Telmezo", id + ".jpg")));
+                Assert.Contains("imageviewer_saveimage ImageButton", device.Screen());
+            }
+        }
+
+        // A feed of one article whose image its host no longer has (every other address answers 404).
+        static HttpListener FeedWithMissingImage(out string url)
+        {
+            var host = "http://127.0.0.1:" + TestApp.FreePort() + "/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(host);
+            listener.Start();
+            url = host + "lost.xml";
+            var body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Lost Pictures</title><link>" + host + "</link><item><title>A picture gone missing</title><link>" + host + "gone.html</link><description><![CDATA[<img src=\"" + host + "gone.png\"><p>The picture is gone.</p>]]></description></item></channel></rss>");
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                    try { var c = listener.GetContext(); if (c.Request.Url.AbsolutePath == "/lost.xml") c.Response.OutputStream.Write(body); else c.Response.StatusCode = 404; c.Response.Close(); }
+                    catch (Exception) { }
+            });
+            return listener;
         }
 
         [Fact]

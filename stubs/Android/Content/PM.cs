@@ -14,7 +14,7 @@ namespace Android.Content.PM
         Orientation = 128, ScreenSize = 1024,
     }
 
-    public enum Permission { Granted = 0 }
+    public enum Permission { Denied = -1, Granted = 0 }
 
     [Flags]
     public enum PackageInfoFlags { }

@@ -42,6 +42,8 @@ namespace Android.StandIn
         public UiThread Ui { get; private set; }
         public bool Online { get; set; } = true;
         public string GoogleAccount { get; set; }
+        /// <summary>Permissions the user denied for good ("don't ask again"): checks answer Denied and requests are answered Denied at once.</summary>
+        public ISet<string> DeniedPermissions { get; } = new HashSet<string>();
         public bool HasExited => Current != this || started && Ui.Invoke(() => stack.Count == 0 && pending.Count == 0);
         public Activity TopActivity => Ui.Invoke(() => stack.LastOrDefault());
         public IReadOnlyList<string> Toasts { get { lock (toasts) return toasts.ToList(); } }

@@ -68,7 +68,7 @@ namespace Android.Support.V4.App
 
         public void RequestPermissions(string[] permissions, int requestCode)
         {
-            var granted = permissions.Select(p => Permission.Granted).ToArray();
+            var granted = permissions.Select(p => Android.Support.V4.Content.ContextCompat.CheckSelfPermission(Activity, p)).ToArray();
             Device.Current.Ui.Enqueue(() => OnRequestPermissionsResult(requestCode, permissions, granted));
         }
 
@@ -401,7 +401,7 @@ namespace Android.Support.V4.Content
     {
         public static int GetColor(Context context, int id) => Android.Content.Res.Resources.ColorOf(id);
         public static Android.Graphics.Drawables.Drawable GetDrawable(Context context, int id) => Android.Content.Res.Resources.DrawableOf(id);
-        public static Permission CheckSelfPermission(Context context, string permission) => Permission.Granted;
+        public static Permission CheckSelfPermission(Context context, string permission) => Device.Current?.DeniedPermissions.Contains(permission) == true ? Permission.Denied : Permission.Granted;
     }
 
     public partial class FileProvider : Android.Content.ContentProvider
