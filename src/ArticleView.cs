@@ -117,7 +117,7 @@ namespace Telmezo.Droid
 				// same amount whatever its length.
 				var width = p.MeasureText("4.");
 
-				c.DrawText(index.ToString() + ".", (leadWidth + x - (width / 2)) * dir, bottom - p.Descent(), p);
+				c.DrawText(index.ToString() + ".", x + (leadWidth * dir) - (width / 2), bottom - p.Descent(), p);
 				p.SetStyle(style);
 			}
 		}

@@ -648,9 +648,9 @@ namespace Telmezo.Droid
             {
                 Log.Debug("Telmezo", "Fetching Full Text");
                 var FullText = await Service.Instance.FeedItemFullText(CurrentToken, FeedItemID);
-                Log.Debug("Telmezo", FullText.NetworkError.ToString());
                 if (FullText != null)
                 {
+                    Log.Debug("Telmezo", FullText.NetworkError.ToString());
                     // On a network error the existing content stays and false is returned.
                     if (!FullText.NetworkError)
                     {
