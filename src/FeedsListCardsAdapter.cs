@@ -56,9 +56,18 @@ namespace Telmezo.Droid
 			bool IsRead = Global.CheckArticleReadCache(item.UserFeedID, item.ID);
 			if (IsRead)
 			{
-				// A hidden read article returns before binding, so the holder keeps whatever it
-				// showed last.
-				if (this.HideReadArticles) { return; }
+				// A hidden read article is not bound: it leaves the strip once this layout pass is
+				// over, as CheckReads removes read articles, so no holder goes on showing another
+				// article in its place.
+				if (this.HideReadArticles)
+				{
+					Application.SynchronizationContext.Post(_ =>
+					{
+						int at = items.IndexOf(item);
+						if (at >= 0) { items.RemoveAt(at); NotifyItemRemoved(at); }
+					}, null);
+					return;
+				}
 				item.IsRead = true;
 			}
 

@@ -5,7 +5,9 @@ using System.Text;
 using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Graphics.Drawables;
+using Android.StandIn;
 using Android.Views;
+using Android.Widget;
 using Telmezo.Droid;
 using Xunit;
 
@@ -155,6 +157,36 @@ namespace Telmezo.Tests
                     catch (Exception) { }
             });
             return listener;
+        }
+
+        [Fact]
+        public void WithHideReadAnArticleReadWhileTheServerWasUnreachableLeavesTheRefreshedStrip()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("ann@example.com");
+                app.AddFeed(token, "/feeds/circuit-notes.xml");
+                Assert.True(Service.Instance.UpdateUserProfile(token, "Ann", "Lee", null, false, false, true, null, null).Result.Success);
+                var items = Service.Instance.UserFeedItems(token, TestApp.UserFeeds(token)[0].ID, 1).Result.FeedItems;
+                var d = app.SignIn("ann@example.com");
+                Assert.True(d.WaitFor("Choosing a first oscilloscope"), d.Screen());
+                d.Item("recycler_view_card_row", 0);
+                Assert.True(d.WaitFor("article_fragment_title"), d.Screen());
+                d.WaitIdle();
+
+                // The second article is read while the server can't be reached: read on the device only.
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://127.0.0.1:1/api");
+                d.Select("pager", 1);
+                d.WaitIdle();
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                d.Back();
+                d.Refresh("main_feed_list_recyclerview");
+                d.WaitIdle();
+                // The two read articles are gone and each card shows its own article.
+                var shown = d.Ui.Invoke(() => ViewTree.Visible(d.TopActivity.FindViewById(Resource.Id.recycler_view_card_row))
+                    .OfType<TextView>().Where(v => v.Id == Resource.Id.Title).Select(v => v.Text).ToList());
+                Assert.Equal(items.Skip(2).Take(5).Select(i => i.Title), shown);
+            }
         }
     }
 }
