@@ -34,6 +34,13 @@ namespace Telmezo.Droid
             return false;
         }
 
+        public override bool OnTouchEvent(MotionEvent ev)
+        {
+            // A touch that no child page consumed comes back to the pager; with swiping off it is
+            // not taken as a drag to another page.
+            return SwipePagingEnabled && base.OnTouchEvent(ev);
+        }
+
         public void SetSwipePagingEnabled(bool enabled)
         {
             SwipePagingEnabled = enabled;
