@@ -71,13 +71,18 @@ namespace Telmezo.Droid
 			Populating = true;
 			Android.Util.Log.Debug("Telmezo", "Populating page " + CurrentPage);
 
-			var FeedArticles = await Service.Instance.UserFeedItems(token, ID, CurrentPage);
+			int RequestedPage = CurrentPage;
+			var FeedArticles = await Service.Instance.UserFeedItems(token, ID, RequestedPage);
 			// Taken after the await so the insert range starts at the count from before this
 			// page's items are added.
 			int CurrentAdapterIndex = adapter.ItemCount;
 			int TotalItemsAdded = 0;
 
 			LoadCancellation.Cancel();
+
+			// A refresh while this page was loading emptied the strip and had its own reload
+			// skipped: this page is dropped and the reload from page 1 runs now.
+			if (CurrentPage != RequestedPage) { Populating = false; PopulateFeedItems(); return; }
 
 			if (FeedArticles.NetworkError == false && FeedArticles.NetworkUnavailable == false)
 			{
