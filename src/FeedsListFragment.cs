@@ -96,7 +96,7 @@ namespace Telmezo.Droid
 		{
 			// OnActivityCreated runs after OnCreateView, so FeedsView is already inflated when the
 			// lookups below run.
-			base.OnCreate(savedInstanceState);
+			base.OnActivityCreated(savedInstanceState);
 
 			MainProgressBar = FeedsView.FindViewById<ProgressBar>(Resource.Id.main_progress_bar);
 			MainRefresh = FeedsView.FindViewById<SwipeRefreshLayout>(Resource.Id.main_swipe_refresh_area);
@@ -265,6 +265,11 @@ namespace Telmezo.Droid
 							crashInformation.Add("Where", "Build Feeds");
 							crashInformation.Add("Issue", "Loop or adapter issue.");
 							Crashes.TrackError(ex, crashInformation);
+							// The rows built before the failing one are shown, and the progress bar
+							// goes, as after a whole build.
+							adapter.NotifyDataSetChanged();
+							MainProgressBar.Visibility = ViewStates.Gone;
+							MainProgressBarArea.Visibility = ViewStates.Gone;
 						}
 					}
 					else
