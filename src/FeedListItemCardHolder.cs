@@ -187,7 +187,8 @@ namespace Telmezo.Droid
 
 		/// <summary>
 		/// Shows the loading image, then uses the cached bitmap or downloads it, and displays it
-		/// only if this holder still has the same token.
+		/// (or the default image when the download failed) only if this holder still has the same
+		/// token.
 		/// </summary>
 		private async System.Threading.Tasks.Task BindImage(Guid CurrentToken, FeedListCardItem itemData)
 		{
@@ -264,6 +265,11 @@ namespace Telmezo.Droid
 					//Stale data, recycle it
 					itemData.PreviewImageBitmap = null;
 				}
+			}
+			else if (CurrentToken == PreviewDownloadToken)
+			{
+				// A failed download shows the default image in place of the loading image.
+				Application.SynchronizationContext.Post(_ => PreviewImage.SetImageBitmap(Global.DefaultPreviewImage), null);
 			}
 		}
 
