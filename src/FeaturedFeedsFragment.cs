@@ -83,7 +83,8 @@ namespace Telmezo.Droid
             this.adapter.items.Clear();
             this.MainProgressBar.Visibility = ViewStates.Gone;
 
-            foreach (FeaturedFeedView item in FeaturedFeedsRequest.FeaturedFeedResults) {
+            // A failed fetch (e.g. offline) brings no results, so the list stays empty.
+            foreach (FeaturedFeedView item in FeaturedFeedsRequest.FeaturedFeedResults ?? new List<FeaturedFeedView>()) {
                 SearchFeedItem result = new SearchFeedItem()
                 {
                     ID = item.ID,
@@ -139,6 +140,15 @@ namespace Telmezo.Droid
             else
                 description.Visibility = ViewStates.Gone;
             UserCategoryCollectionView UserCategoriesRequest = await Service.Instance.UserCategories(this.token);
+            // Without the user's categories (e.g. offline) no dialog opens; the network toast says why.
+            if (UserCategoriesRequest.UserCategories == null)
+            {
+                Toast toast = Android.Widget.Toast.MakeText(Application.Context, Resource.String.networkErrorString, ToastLength.Long);
+                toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
+                toast.Show();
+
+                return;
+            }
                 
 
             // With no categories, both the spinner and its title are hidden and the feed is added

@@ -156,14 +156,14 @@ namespace Telmezo.Droid
 
 			NoResults.Visibility = ViewStates.Gone;
 
-			// If the fetch returns null, the next call tries again, and the lists keep whatever
+			// If the fetch fails, the next call tries again, and the lists keep whatever
 			// visibility they had.
-			if (CategoriesResult == null) {
+			if (CategoriesResult == null || CategoriesResult.FeedCategoryResults == null) {
 
 				CategoriesResult = await Service.Instance.FeedCategories (this.token);
 			}
 
-			if (CategoriesResult != null)
+			if (CategoriesResult != null && CategoriesResult.FeedCategoryResults != null)
 			{
 				SearchResultsList.Visibility = ViewStates.Gone;
 
@@ -314,6 +314,20 @@ namespace Telmezo.Droid
 			UserCategoryCollectionView UserCategoriesRequest;
 
 			UserCategoriesRequest = await Service.Instance.UserCategories (this.token);
+
+			// Without the user's categories (e.g. offline) no dialog opens; the network toast says why.
+			if (UserCategoriesRequest.UserCategories == null)
+			{
+				try
+				{
+					Android.Widget.Toast toast = Android.Widget.Toast.MakeText(Android.App.Application.Context, Resource.String.network_error_toast, Android.Widget.ToastLength.Long);
+					toast.View.SetBackgroundResource(Resource.Drawable.ToastBorder);
+
+					toast.Show();
+				}
+				catch{}
+				return;
+			}
 
 			if(UserCategoriesRequest.UserCategories.Count > 0)
 			{

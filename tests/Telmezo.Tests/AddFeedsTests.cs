@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Android.StandIn;
 using Telmezo.Droid;
@@ -78,6 +79,41 @@ namespace Telmezo.Tests
                 device.Up();
                 Wait(device, "UserFeedGridCellTitle TextView \"The Slow Kitchen\"");
                 Assert.Contains("[Tech] [Trips*]", device.Screen());
+            }
+        }
+
+        [Fact]
+        public void WithoutTheServerAddFeedsShowsANetworkErrorInsteadOfCrashing()
+        {
+            using (var app = new TestApp())
+            {
+                app.Register("ann@example.com");
+                var device = app.SignIn("ann@example.com");
+                device.Tap("main_progress_no_feeds");
+                Wait(device, "featuredFeedList ListView (5 rows)");
+                device.Tab("Search");
+                device.Type("SearchText", "kitchen");
+                device.Tap("SearchButton");
+                Wait(device, "SearchResults ListView (1 rows)");
+
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://127.0.0.1:1/api");
+                device.Item("SearchResults", 0);
+                Wait(device, "[toast] A network error occurred. Please check your connection and try again.");
+                device.Tab("Popular");
+                device.Item("featuredFeedList", 0);
+                Wait(device, "[toast] A network error occurred. Please try again.");
+                Assert.DoesNotContain("[dialog]", device.Screen());
+
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                device.Back();
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://127.0.0.1:1/api");
+                device.Tap("main_progress_no_feeds");
+                Wait(device, "featuredFeedList ListView (0 rows)");
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                device.Tab("Search");
+                device.Type("SearchText", "x");
+                device.Type("SearchText", "");
+                Wait(device, "CategoryResults ListView (4 rows)");
             }
         }
 
