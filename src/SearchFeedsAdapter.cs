@@ -17,6 +17,8 @@ namespace Telmezo.Droid
 	{
 		public List<SearchFeedItem> items;
 		Activity context;
+		// The item each icon view was last bound to, so a late download skips a recycled view.
+		Dictionary<FadeImageView, SearchFeedItem> IconItems = new Dictionary<FadeImageView, SearchFeedItem>();
 
 		public SearchFeedsAdapter(Activity context, List<SearchFeedItem> items) : base()
 		{
@@ -145,6 +147,7 @@ namespace Telmezo.Droid
 				Reads.Visibility = ViewStates.Gone;
 			}
 
+			IconItems[Icon] = item;
 			// Without a URL, the app icon is shown and nothing is downloaded.
 			if (!string.IsNullOrEmpty(item.FavIconLargeURL)){
 				LoadImage(item, Icon);
@@ -184,7 +187,9 @@ namespace Telmezo.Droid
 				item.IconDownloading = true;
 				item.Icon = await Utilities.GetImageBitmapFromUrlAndCache(item.FavIconLargeURL);
 			}
-			ItemContainer.SetImageBitmap(item.Icon, false);
+			// A view rebound to another item while the download ran is left to that item.
+			if (IconItems[ItemContainer] == item)
+				ItemContainer.SetImageBitmap(item.Icon, false);
 		}
 	}
 
