@@ -145,8 +145,10 @@ namespace Telmezo.Droid
 						RemoveSavedFeedItemView unreadResult;
 						unreadResult = await Service.Instance.RemoveSavedFeedItem(token, itemData.ID);
 						
-						// The row is removed whatever the service returns.
-						adapter.RemoveItem(itemData.ID);
+						// The row is removed only when the server reports success.
+						if (unreadResult.Success) {
+							adapter.RemoveItem(itemData.ID);
+						}
 
 						menu.Dismiss();
 
@@ -162,7 +164,7 @@ namespace Telmezo.Droid
 			};
 			MenuButton.SetOnClickListener (cardClickMenu);
 
-			// When images are turned off, the image view keeps whatever a previous bind left in
+			// When images are turned off, the image view is cleared of what a previous bind left in
 			// it.
 			if (Global.GetImagesDisplay ()) {
 				if (!string.IsNullOrEmpty (itemData.PreviewImageURL)) {
@@ -171,6 +173,8 @@ namespace Telmezo.Droid
 				} else {
 					PreviewImage.SetImageBitmap (Global.DefaultPreviewImage);
 				}
+			} else {
+				PreviewImage.SetImageBitmap (null);
 			}
 		}
 
@@ -249,6 +253,9 @@ namespace Telmezo.Droid
 					//It's not necessary to relog the image
 					itemData.PreviewImageBitmap = null;
 				}
+			} else if (CurrentToken == PreviewDownloadToken) {
+				// A failed download shows the default image instead of the loading one.
+				PreviewImage.SetImageBitmap (Global.DefaultPreviewImage);
 			}
 		}
 
