@@ -89,6 +89,10 @@ namespace Telmezo.Droid
 			// ask for page 1 twice.
 			await PopulateItems();
 
+			// With no recently read articles the notice shows in place of the empty list.
+			if (adapter.ItemCount == 0)
+				EmptyNotice.Visibility = ViewStates.Visible;
+
 			var onScrollListener = new RecyclerOnScrollListener (mLayoutManager);
 
 			// This code will make the app automatically fetch more items when the user scrolls to the bottom.
