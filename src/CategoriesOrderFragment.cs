@@ -222,13 +222,13 @@ namespace Telmezo.Droid
                 return;
             }           
 
+            // The counter and the pending flag are set here on the calling (UI) thread, before the
+            // wait, so a request right behind this one already finds the wait pending.
+            PendingOrderSaveTimer++;
+            OrderUpdatePending = true;
+
             await Task.Run(() =>
             {
-                // The counter is raised on a worker thread, but it is read after the await on the
-                // calling context.
-                PendingOrderSaveTimer++;
-                OrderUpdatePending = true;
-
                 Thread.Sleep(500);
             });
 

@@ -283,12 +283,12 @@ namespace Telmezo.Droid
                 return;
             }
 
-            // The counter and pending flag are set on a worker thread and read back here after the
-            // await.
+            // The counter and pending flag are set on the calling (UI) thread before the wait, so a
+            // change right behind this one already finds the wait pending.
+            this.PendingOrderSaveTimer++;
+            this.OrderUpdatePending = true;
             await Task.Run(() =>
             {
-                this.PendingOrderSaveTimer++;
-                this.OrderUpdatePending = true;
                 Thread.Sleep(500);
 
             });

@@ -288,11 +288,13 @@ namespace Telmezo.Droid
             // Debounce: the first call bumps UserSaveTimer to 1 and waits 500 ms. A change during
             // that wait resets the timer to 0, so the check below fails and SaveProfile(false)
             // restarts the wait. Example: edits at 0 ms and 300 ms give timer 1, then 0; at 500 ms
-            // it sees 0, re-enters, gets 1 and saves at about 1000 ms.
+            // it sees 0, re-enters, gets 1 and saves at about 1000 ms. Timer and flag are set on
+            // the calling (UI) thread before the wait, so an edit right behind this one already
+            // finds the save pending.
+            UserSaveTimer++;
+            UserSavePending = true;
             await Task.Run(() =>
             {
-                UserSaveTimer++;
-                UserSavePending = true;
                 System.Threading.Thread.Sleep(500);
             });
 

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Android.Views;
+using Android.Widget;
 using Telmezo.Droid;
 using Xunit;
 
@@ -156,6 +158,38 @@ namespace Telmezo.Tests
                 Assert.True(device.WaitFor("TabLayout [Daily*] [Uncategorized]"), device.Screen());
                 device.Tab("Uncategorized");
                 Assert.True(device.WaitFor("\"Circuit Notes\""), device.Screen());
+            }
+        }
+
+        [Fact]
+        public void AQuickDragAcrossTwoRowsSavesTheOrder()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("quick@example.com");
+                foreach (var title in new[] { "A", "B", "C" }) TestApp.Category(token, title);
+                var device = app.SignIn("quick@example.com");
+                device.Menu("action_managecategories");
+                device.Menu("action_manage_categories");
+                Assert.True(device.WaitFor("\"C\""), device.Screen());
+
+                var list = device.Find<DraggableListView>("managecategories_listview");
+                // The finger crosses two rows in one move, so the list tells of two swaps at once.
+                void QuickDrag(int from, int to)
+                {
+                    device.Ui.Invoke(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 10, (from + 0.5f) * AdapterView.RowHeight, 0)));
+                    device.LongItem("managecategories_listview", from);
+                    device.Ui.Invoke(() =>
+                    {
+                        list.DispatchTouchEvent(MotionEvent.Obtain(0, 600, MotionEventActions.Move, 10, (to + 0.5f) * AdapterView.RowHeight, 0));
+                        list.DispatchTouchEvent(MotionEvent.Obtain(0, 620, MotionEventActions.Up, 10, (to + 0.5f) * AdapterView.RowHeight, 0));
+                    });
+                }
+                string Order() => string.Join(",", Service.Instance.UserCategories(token).Result.UserCategories.Select(c => c.Title));
+                QuickDrag(0, 2);
+                Until(() => Order() == "B,C,A");
+                QuickDrag(2, 0);
+                Until(() => Order() == "A,B,C");
             }
         }
     }

@@ -52,6 +52,23 @@ namespace Telmezo.Tests
         }
 
         [Fact]
+        public void FastTypingInANameFieldIsSavedOnce()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("ann@example.com");
+                var d = OpenSettings(app.SignIn("ann@example.com"));
+                // Three keys in one burst: each changes the text before the first save has begun its wait.
+                var first = d.Find<EditText>("FirstName");
+                d.Ui.Invoke(() => { first.Text = "A"; first.Text = "An"; first.Text = "Ann"; });
+                Assert.True(d.WaitFor("[toast] Account Details Updated"), d.Screen());
+                d.WaitIdle();
+                Assert.Single(d.Toasts, "Account Details Updated");
+                Assert.Equal("Ann", Service.Instance.UserProfile(token).Result.FirstName);
+            }
+        }
+
+        [Fact]
         public void DisplaySettingsAreStoredAndTheScreensFollowThem()
         {
             using (var app = new TestApp())
