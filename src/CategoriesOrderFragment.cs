@@ -155,13 +155,18 @@ namespace Telmezo.Droid
                 Log.Debug("Telmezo", "Fetching Feeds");
                 this.UserCategoryCollection = await Service.Instance.UserCategories(token);
 
-                // On a network error the method returns early and the list is left unchanged.
+                // On a network error the method returns early and the list is left unchanged. After
+                // an add, rename or remove this runs on a Task.Run thread, so the toast is posted to
+                // the UI thread.
                 if (UserCategoryCollection.NetworkError == true)
                 {
-                    var toast = Toast.MakeText(Android.App.Application.Context, Resource.String.networkerror, ToastLength.Long);
-                    toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
+                    Android.App.Application.SynchronizationContext.Post(_ =>
+                    {
+                        var toast = Toast.MakeText(Android.App.Application.Context, Resource.String.networkerror, ToastLength.Long);
+                        toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
 
-                    toast.Show();
+                        toast.Show();
+                    }, null);
                     return;
                 }
             }

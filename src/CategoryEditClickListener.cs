@@ -59,12 +59,15 @@ namespace Telmezo.Droid
 							{
 								Log.Debug("Telmezo", "Category Edit Failed");
 								// On failure only the first error is shown; with no errors the
-								// user sees nothing.
+								// user sees nothing. The toast is posted to the UI thread.
 								if (AddResult.Errors.Count > 0)
 								{
-									Toast toast = Toast.MakeText(Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
-									toast.View.SetBackgroundResource(Resource.Color.toast);
-									toast.Show();
+									Application.SynchronizationContext.Post(_ =>
+									{
+										Toast toast = Toast.MakeText(Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
+										toast.View.SetBackgroundResource(Resource.Color.toast);
+										toast.Show();
+									}, null);
 								}
 							}
 						});

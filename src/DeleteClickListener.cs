@@ -59,13 +59,16 @@ namespace Telmezo.Droid
                     {
                         Log.Debug("Telmezo", "Category Removal Failed");
 
-                        // Only the first error message is shown.
+                        // Only the first error message is shown, posted to the UI thread.
                         if (AddResult.Errors.Count > 0)
                         {
-                            var toast = Toast.MakeText(Android.App.Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
-                            toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
+                            Android.App.Application.SynchronizationContext.Post(_ =>
+                            {
+                                var toast = Toast.MakeText(Android.App.Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
+                                toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
 
-                            toast.Show();
+                                toast.Show();
+                            }, null);
                         }
                     }
                 });

@@ -208,11 +208,16 @@ namespace Telmezo.Droid
                 this.UserFeedCollection = await Service.Instance.UserFeeds(this.token, this.UserCategoryID);
             }
 
+            // After a remove, merge or edit this runs on a Task.Run thread, so the toast is posted
+            // to the UI thread.
             if (this.UserFeedCollection == null || this.UserFeedCollection.NetworkError || this.UserFeedCollection.UserFeeds == null)
             {
-                Toast toast = Android.Widget.Toast.MakeText(Application.Context, Resource.String.networkErrorString, ToastLength.Long);
-                toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
-                toast.Show();
+                Application.SynchronizationContext.Post(_ =>
+                {
+                    Toast toast = Android.Widget.Toast.MakeText(Application.Context, Resource.String.networkErrorString, ToastLength.Long);
+                    toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
+                    toast.Show();
+                }, null);
 
                 return;
             }

@@ -113,13 +113,16 @@ namespace Telmezo.Droid
 							else
 							{
 								Log.Debug("Telmezo", "Category Add Failed");
-								// Only the first returned error is shown; with none the failure is
-								// silent.
+								// Only the first returned error is shown, posted to the UI thread;
+								// with none the failure is silent.
 								if (AddResult.Errors.Count > 0)
 								{
-									Toast toast = Toast.MakeText(Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
-									toast.View.SetBackgroundResource(Resource.Color.toast);
-									toast.Show();
+									Application.SynchronizationContext.Post(_ =>
+									{
+										Toast toast = Toast.MakeText(Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
+										toast.View.SetBackgroundResource(Resource.Color.toast);
+										toast.Show();
+									}, null);
 								}
 							}
 						});

@@ -192,5 +192,34 @@ namespace Telmezo.Tests
                 Until(() => Order() == "A,B,C");
             }
         }
+
+        [Fact]
+        public void RefusedCategoryChangesShowTheServersMessage()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("refused@example.com");
+                TestApp.Category(token, "Old");
+                var gone = TestApp.Category(token, "Gone");
+                var device = app.SignIn("refused@example.com");
+                device.Menu("action_managecategories");
+                device.Menu("action_manage_categories");
+                Assert.True(device.WaitFor("\"Gone\""), device.Screen());
+
+                device.Menu("action_add_category");
+                device.Type("add_category_dialog_title", "Old");
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("You already have a category called Old"));
+                device.Tap("manage_category_row_ImageButtonEdit", 1);
+                device.Type("add_category_dialog_title", "OLD");
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("You already have a category called OLD"));
+                // Removed meanwhile on another device, while its row is still on this screen.
+                Assert.True(Service.Instance.RemoveUserCategories(token, gone.ToString()).Result.Success);
+                device.Tap("manage_category_row_ImageButtonRemove", 1);
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("Category not found"));
+            }
+        }
     }
 }
