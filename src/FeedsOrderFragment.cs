@@ -83,7 +83,7 @@ namespace Telmezo.Droid
             Android.Util.Log.Debug("Telmezo", "Order Fragment Created");
 
             // The collection is restored from JSON so that PopulateUserFeeds can show it without
-            // fetching again.
+            // fetching again; the category too, as the parameterless constructor leaves it null.
             if (savedInstanceState != null) {
                 String Collection = savedInstanceState.GetString("UserFeedCollection");
                 if (!string.IsNullOrEmpty(Collection))
@@ -91,6 +91,9 @@ namespace Telmezo.Droid
                     UserFeedCollection = JsonConvert.DeserializeObject<UserFeedCollectionView>(Collection);
                 }
                 token = savedInstanceState.GetString("Token");
+                String CategoryID = savedInstanceState.GetString("UserCategoryID");
+                if (!string.IsNullOrEmpty(CategoryID))
+                    UserCategoryID = Guid.Parse(CategoryID);
             }
 
             View view = inflater.Inflate(Resource.Layout.activity_feed_order, container, false);
@@ -194,6 +197,7 @@ namespace Telmezo.Droid
             base.OnSaveInstanceState(outState);
             outState.PutString("UserFeedCollection", JsonConvert.SerializeObject(this.UserFeedCollection));
             outState.PutString("Token", this.token);
+            outState.PutString("UserCategoryID", this.UserCategoryID.ToString());
         }
 
         /// <summary>
