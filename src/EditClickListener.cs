@@ -222,6 +222,10 @@ namespace Telmezo.Droid
                         if (UserCategoriesRequest.UserCategories != null && UserCategoriesRequest.UserCategories.Count > 0)
                         {
                             SelectedUserCategoryID = UserCategoriesRequest.UserCategories[CategoryList.SelectedItemPosition].ID;
+                            // A view whose category matched no entry keeps its category unless the
+                            // user chose another entry than the first.
+                            if (CategoryIndex == UserCategoriesRequest.UserCategories.Count && CategoryList.SelectedItemPosition == 0)
+                                SelectedUserCategoryID = CurrentFragment.UserCategoryID;
                         }
                     }
                     catch { }

@@ -162,6 +162,30 @@ namespace Telmezo.Tests
         }
 
         [Fact]
+        public void EditingAFeedWhoseCategoryIsGoneDoesNotMoveItIntoTheFirstCategory()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("gone@example.com");
+                var first = TestApp.Category(token, "First");
+                var gone = TestApp.Category(token, "Gone");
+                app.AddFeed(token, "/feeds/circuit-notes.xml", gone);
+                var device = app.SignIn("gone@example.com");
+                device.Menu("action_managecategories");
+                device.Tab("Gone");
+                Assert.True(device.WaitFor("\"Circuit Notes\""), device.Screen());
+                // The category is removed on another device while this screen still shows its tab.
+                Assert.True(Service.Instance.RemoveUserCategories(token, gone.ToString()).Result.Success);
+
+                device.Tap("UserFeedGridCellEdit");
+                Assert.True(device.WaitFor("[dialog] Edit Feed"), device.Screen());
+                device.Button("OK");
+                Thread.Sleep(1500);
+                Assert.Empty(TestApp.UserFeeds(token, first));
+            }
+        }
+
+        [Fact]
         public void AQuickDragAcrossTwoRowsSavesTheOrder()
         {
             using (var app = new TestApp())
