@@ -155,13 +155,18 @@ namespace Telmezo.Droid
                 Log.Debug("Telmezo", "Fetching Feeds");
                 this.UserCategoryCollection = await Service.Instance.UserCategories(token);
 
-                // On a network error the method returns early and the list is left unchanged.
+                // On a network error the method returns early and the list is left unchanged. After
+                // an add, rename or remove this runs on a Task.Run thread, so the toast is posted to
+                // the UI thread.
                 if (UserCategoryCollection.NetworkError == true)
                 {
-                    var toast = Toast.MakeText(Android.App.Application.Context, Resource.String.networkerror, ToastLength.Long);
-                    toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
+                    Android.App.Application.SynchronizationContext.Post(_ =>
+                    {
+                        var toast = Toast.MakeText(Android.App.Application.Context, Resource.String.networkerror, ToastLength.Long);
+                        toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
 
-                    toast.Show();
+                        toast.Show();
+                    }, null);
                     return;
                 }
             }
@@ -222,13 +227,13 @@ namespace Telmezo.Droid
                 return;
             }           
 
+            // The counter and the pending flag are set here on the calling (UI) thread, before the
+            // wait, so a request right behind this one already finds the wait pending.
+            PendingOrderSaveTimer++;
+            OrderUpdatePending = true;
+
             await Task.Run(() =>
             {
-                // The counter is raised on a worker thread, but it is read after the await on the
-                // calling context.
-                PendingOrderSaveTimer++;
-                OrderUpdatePending = true;
-
                 Thread.Sleep(500);
             });
 

@@ -83,7 +83,7 @@ namespace Telmezo.Droid
             Android.Util.Log.Debug("Telmezo", "Order Fragment Created");
 
             // The collection is restored from JSON so that PopulateUserFeeds can show it without
-            // fetching again.
+            // fetching again; the category too, as the parameterless constructor leaves it null.
             if (savedInstanceState != null) {
                 String Collection = savedInstanceState.GetString("UserFeedCollection");
                 if (!string.IsNullOrEmpty(Collection))
@@ -91,6 +91,9 @@ namespace Telmezo.Droid
                     UserFeedCollection = JsonConvert.DeserializeObject<UserFeedCollectionView>(Collection);
                 }
                 token = savedInstanceState.GetString("Token");
+                String CategoryID = savedInstanceState.GetString("UserCategoryID");
+                if (!string.IsNullOrEmpty(CategoryID))
+                    UserCategoryID = Guid.Parse(CategoryID);
             }
 
             View view = inflater.Inflate(Resource.Layout.activity_feed_order, container, false);
@@ -194,6 +197,7 @@ namespace Telmezo.Droid
             base.OnSaveInstanceState(outState);
             outState.PutString("UserFeedCollection", JsonConvert.SerializeObject(this.UserFeedCollection));
             outState.PutString("Token", this.token);
+            outState.PutString("UserCategoryID", this.UserCategoryID.ToString());
         }
 
         /// <summary>
@@ -208,11 +212,16 @@ namespace Telmezo.Droid
                 this.UserFeedCollection = await Service.Instance.UserFeeds(this.token, this.UserCategoryID);
             }
 
+            // After a remove, merge or edit this runs on a Task.Run thread, so the toast is posted
+            // to the UI thread.
             if (this.UserFeedCollection == null || this.UserFeedCollection.NetworkError || this.UserFeedCollection.UserFeeds == null)
             {
-                Toast toast = Android.Widget.Toast.MakeText(Application.Context, Resource.String.networkErrorString, ToastLength.Long);
-                toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
-                toast.Show();
+                Application.SynchronizationContext.Post(_ =>
+                {
+                    Toast toast = Android.Widget.Toast.MakeText(Application.Context, Resource.String.networkErrorString, ToastLength.Long);
+                    toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
+                    toast.Show();
+                }, null);
 
                 return;
             }
@@ -283,12 +292,12 @@ namespace Telmezo.Droid
                 return;
             }
 
-            // The counter and pending flag are set on a worker thread and read back here after the
-            // await.
+            // The counter and pending flag are set on the calling (UI) thread before the wait, so a
+            // change right behind this one already finds the wait pending.
+            this.PendingOrderSaveTimer++;
+            this.OrderUpdatePending = true;
             await Task.Run(() =>
             {
-                this.PendingOrderSaveTimer++;
-                this.OrderUpdatePending = true;
                 Thread.Sleep(500);
 
             });

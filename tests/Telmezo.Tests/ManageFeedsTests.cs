@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading;
+using Android.Views;
+using Android.Widget;
 using Telmezo.Droid;
 using Xunit;
 
@@ -156,6 +158,91 @@ namespace Telmezo.Tests
                 Assert.True(device.WaitFor("TabLayout [Daily*] [Uncategorized]"), device.Screen());
                 device.Tab("Uncategorized");
                 Assert.True(device.WaitFor("\"Circuit Notes\""), device.Screen());
+            }
+        }
+
+        [Fact]
+        public void EditingAFeedWhoseCategoryIsGoneDoesNotMoveItIntoTheFirstCategory()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("gone@example.com");
+                var first = TestApp.Category(token, "First");
+                var gone = TestApp.Category(token, "Gone");
+                app.AddFeed(token, "/feeds/circuit-notes.xml", gone);
+                var device = app.SignIn("gone@example.com");
+                device.Menu("action_managecategories");
+                device.Tab("Gone");
+                Assert.True(device.WaitFor("\"Circuit Notes\""), device.Screen());
+                // The category is removed on another device while this screen still shows its tab.
+                Assert.True(Service.Instance.RemoveUserCategories(token, gone.ToString()).Result.Success);
+
+                device.Tap("UserFeedGridCellEdit");
+                Assert.True(device.WaitFor("[dialog] Edit Feed"), device.Screen());
+                device.Button("OK");
+                Thread.Sleep(1500);
+                Assert.Empty(TestApp.UserFeeds(token, first));
+            }
+        }
+
+        [Fact]
+        public void AQuickDragAcrossTwoRowsSavesTheOrder()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("quick@example.com");
+                foreach (var title in new[] { "A", "B", "C" }) TestApp.Category(token, title);
+                var device = app.SignIn("quick@example.com");
+                device.Menu("action_managecategories");
+                device.Menu("action_manage_categories");
+                Assert.True(device.WaitFor("\"C\""), device.Screen());
+
+                var list = device.Find<DraggableListView>("managecategories_listview");
+                // The finger crosses two rows in one move, so the list tells of two swaps at once.
+                void QuickDrag(int from, int to)
+                {
+                    device.Ui.Invoke(() => list.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 10, (from + 0.5f) * AdapterView.RowHeight, 0)));
+                    device.LongItem("managecategories_listview", from);
+                    device.Ui.Invoke(() =>
+                    {
+                        list.DispatchTouchEvent(MotionEvent.Obtain(0, 600, MotionEventActions.Move, 10, (to + 0.5f) * AdapterView.RowHeight, 0));
+                        list.DispatchTouchEvent(MotionEvent.Obtain(0, 620, MotionEventActions.Up, 10, (to + 0.5f) * AdapterView.RowHeight, 0));
+                    });
+                }
+                string Order() => string.Join(",", Service.Instance.UserCategories(token).Result.UserCategories.Select(c => c.Title));
+                QuickDrag(0, 2);
+                Until(() => Order() == "B,C,A");
+                QuickDrag(2, 0);
+                Until(() => Order() == "A,B,C");
+            }
+        }
+
+        [Fact]
+        public void RefusedCategoryChangesShowTheServersMessage()
+        {
+            using (var app = new TestApp())
+            {
+                var token = app.Register("refused@example.com");
+                TestApp.Category(token, "Old");
+                var gone = TestApp.Category(token, "Gone");
+                var device = app.SignIn("refused@example.com");
+                device.Menu("action_managecategories");
+                device.Menu("action_manage_categories");
+                Assert.True(device.WaitFor("\"Gone\""), device.Screen());
+
+                device.Menu("action_add_category");
+                device.Type("add_category_dialog_title", "Old");
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("You already have a category called Old"));
+                device.Tap("manage_category_row_ImageButtonEdit", 1);
+                device.Type("add_category_dialog_title", "OLD");
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("You already have a category called OLD"));
+                // Removed meanwhile on another device, while its row is still on this screen.
+                Assert.True(Service.Instance.RemoveUserCategories(token, gone.ToString()).Result.Success);
+                device.Tap("manage_category_row_ImageButtonRemove", 1);
+                device.Button("OK");
+                Until(() => device.Toasts.Contains("Category not found"));
             }
         }
     }
