@@ -206,11 +206,11 @@ namespace Telmezo.Droid
 					}
 					else if (auth.Success)
 					{
-						// This is fire-and-forget. It reports with the token as it was before the
-						// server refresh, not with auth.Token.
+						Token = auth.Token;
+						// This is fire-and-forget. It reports with the token the server handed back.
 						GlobalApplication.RecordAnalytics(Token);
 						// The server may hand back a new token and expiry. Both replace the stored
-						// ones, yet the token returned from this call is still the old one.
+						// ones, and the token returned from this call is the new one.
 						Global.SetToken(auth.Token);
 						Global.SetTokenExpireDate(auth.TokenExpireDate);
 						if (MemoryCache.Cache.Exists("TokenRecentlyChecked"))
