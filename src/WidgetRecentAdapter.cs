@@ -12,8 +12,8 @@ using Android.Support.V4.Graphics.Drawable;
 namespace Telmezo.Droid
 {
     /// <summary>
-    /// Supplies the rows of the recent-articles widget list. The whole list is fetched once, in the
-    /// constructor, and never refreshed because OnDataSetChanged does nothing.
+    /// Supplies the rows of the recent-articles widget list. The whole list is fetched in
+    /// OnDataSetChanged, which the widget host calls off the main thread before it asks for rows.
     /// </summary>
     public class WidgetRecentAdapter : Java.Lang.Object, RemoteViewsService.IRemoteViewsFactory
     {
@@ -25,11 +25,6 @@ namespace Telmezo.Droid
         {
             
             context = contextNew;
-
-            // Blocks the constructor until the feed has been fetched, so Count is final before the
-            // widget asks for it. If there is no token the list stays empty and the widget shows
-            // no rows.
-            Task.Run(async () => { await populateListItem(); }).Wait();
 
         }
 
@@ -81,8 +76,8 @@ namespace Telmezo.Droid
 
         public long GetItemId(int position)
         {
-            // The position serves as the ID. This only fits HasStableIds because the list never
-            // changes after the constructor.
+            // The position serves as the ID. This only fits HasStableIds because the list only
+            // changes in OnDataSetChanged.
             return position;
         }
 
@@ -165,7 +160,10 @@ namespace Telmezo.Droid
 
         public void OnDataSetChanged()
         {
-            // no-op
+            // Blocks until the feed has been fetched, so Count is final before the widget asks for
+            // it. If there is no token the list stays empty and the widget shows no rows.
+            listItemList.Clear();
+            Task.Run(async () => { await populateListItem(); }).Wait();
         }
 
         public void OnDestroy()

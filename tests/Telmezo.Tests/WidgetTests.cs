@@ -1,4 +1,8 @@
+using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Telmezo.Droid;
 using Xunit;
 
@@ -43,6 +47,26 @@ namespace Telmezo.Tests
                 device.Back();
                 Assert.True(device.WaitFor("[FeedsActivity]"), device.Screen());
                 Assert.Equal("FeedsActivity", device.TopActivity.GetType().Name);
+            }
+        }
+
+        /// <summary>Job 25 on a slow network: the widget's rows are fetched off the main thread, so the app still answers meanwhile.</summary>
+        [Fact]
+        public void WidgetFetchWaitingOnTheNetworkLeavesTheAppAnswering()
+        {
+            using (var app = new TestApp())
+            {
+                app.Register("widget@example.com");
+                var device = app.SignIn("widget@example.com");
+                var slow = new TcpListener(IPAddress.Loopback, 0);   // takes requests and answers none yet
+                slow.Start();
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://" + slow.LocalEndpoint + "/api");
+                var widget = Task.Run(() => device.Widget());
+                bool answered = Task.Run(() => device.Screen()).Wait(3000);
+                slow.Stop();
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                Assert.Contains("widget_recent_list ListView (0 rows)", widget.Result);
+                Assert.True(answered, "the main thread waited for the widget's fetch");
             }
         }
     }
