@@ -34,8 +34,8 @@ namespace Telmezo.Droid
         private string token;
 
         /// <summary>
-        /// The method is async void so it can await the token. Android regains control at the first
-        /// await, before the layout is set.
+        /// The method is async void so it can await the token. Android regains control at the
+        /// await, after the layout and its pages are set.
         /// </summary>
         protected async override void OnCreate(Bundle bundle)
         {
@@ -44,9 +44,6 @@ namespace Telmezo.Droid
             // The theme must be set before SetContentView so the inflated views pick it up.
             SetTheme(TelmezoTheme.Instance.GlobalToolbarTheme);
 
-            // The view is only inflated after this await completes, so until then the activity
-            // shows no layout.
-            token = await Global.GetToken(false);
             SetContentView(Resource.Layout.StartPagerLayout);
             Tools = FindViewById<Android.Support.V7.Widget.Toolbar>
                 (Resource.Id.tools);
@@ -80,6 +77,9 @@ namespace Telmezo.Droid
             // The tab layout needs ViewPager for scrolling tabs
             // ViewPager needs a FragmentManager to load the fragments in to the pages
             this.Tabs.SetupWithViewPager(this.Pager);
+
+            // The token is awaited last, so the layout is shown while it is checked.
+            token = await Global.GetToken(false);
         }
 
         /// <summary>
