@@ -44,6 +44,8 @@ namespace Telmezo.Droid
 								GoogleApiClient.IConnectionCallbacks,
 								GoogleApiClient.IOnConnectionFailedListener
 	{		
+		CancellationTokenSource networkWait;
+
 		protected override void OnCreate(Bundle bundle)
 		{
 			base.OnCreate(bundle);
@@ -56,6 +58,8 @@ namespace Telmezo.Droid
 		protected override void OnStop ()
 		{
 			base.OnStop ();
+			// OnStart starts the wait again when the screen comes back.
+			networkWait.Cancel ();
 		}
 		/// <summary>
 		/// The work runs in OnStart, so coming back to this screen repeats the network check and
@@ -69,6 +73,7 @@ namespace Telmezo.Droid
 			NoNetworkFound.Visibility = ViewStates.Gone;
 
 			// Check for internet connectivity
+			var cancel = networkWait = new CancellationTokenSource ();
 			while(Global.IsOnline () == false){
 				NoNetworkFound.Visibility = ViewStates.Visible;
 
@@ -77,6 +82,8 @@ namespace Telmezo.Droid
 					Log.Debug ("Telmezo", "Waiting for network");
 					Thread.Sleep( 5000 );
 				});
+				if (cancel.IsCancellationRequested)
+					return;
 			}
 			NoNetworkFound.Visibility = ViewStates.Gone;
 
