@@ -42,7 +42,7 @@ namespace Telmezo.Droid
                 Android.Util.Log.Debug("Telmezo", "Cache database already exists at " + dbPath);
             }
 
-            var connection = new SqliteConnection("Data Source=" + dbPath);
+            using var connection = new SqliteConnection("Data Source=" + dbPath);
 
             // Uses IF NOT EXISTS so the same statements can run at every start. The table has no
             // key, so adding the same pair twice stores two rows.
@@ -132,7 +132,7 @@ namespace Telmezo.Droid
             lock (locker)
             {
 
-                var connection = new SqliteConnection("Data Source=" + dbPath);
+                using var connection = new SqliteConnection("Data Source=" + dbPath);
 
                 connection.Open();
 
@@ -158,7 +158,7 @@ namespace Telmezo.Droid
             lock (locker)
             {
 
-                var connection = new SqliteConnection("Data Source=" + dbPath);
+                using var connection = new SqliteConnection("Data Source=" + dbPath);
 
                 connection.Open();
 
