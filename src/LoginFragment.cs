@@ -79,7 +79,7 @@ namespace Telmezo.Droid
             };
 
             // If Google sign-in setup throws, mGoogleApiClient stays null and the Google button
-            // gets no click handler.
+            // only tells the user that Google sign-in is unavailable.
             try
             {
                 SignInButton GoogleSignInButton = rootView.FindViewById<SignInButton>(Resource.Id.GoogleSignInButton);
@@ -95,6 +95,10 @@ namespace Telmezo.Droid
             catch (Exception)
             {
                 //Error setting up sign in.
+                rootView.FindViewById<SignInButton>(Resource.Id.GoogleSignInButton).Click += delegate
+                {
+                    Toast.MakeText(this.Activity, "Google sign-in is not available.", ToastLength.Long).Show();
+                };
             }
 
             SignInProgress = new ProgressDialog(this.Activity);
@@ -145,6 +149,7 @@ namespace Telmezo.Droid
                     }
                     MemoryCache.Cache.Store("TokenRecentlyChecked", (object)true);
 
+                    SignInProgress.Dismiss();
                     Intent Feeds = new Intent(this.Activity, typeof(FeedsActivity));
                     // NewTask together with ClearTop, followed by Finish, keeps the sign-in screen
                     // out of the back stack.
@@ -215,17 +220,18 @@ namespace Telmezo.Droid
         }
 
         /// <summary>
-        /// The "Email Sent" message is shown whatever the service returns, because the result is
-        /// never checked.
+        /// The "Email Sent" message is shown unless the request fails to reach the service or the
+        /// service returns errors.
         /// </summary>
         public async void InitiatePasswordReset(string EmailAddress)
         {
             ForgotPasswordView result = await Service.Instance.ForgotPassword(EmailAddress);
+            bool sent = !result.NetworkError && !result.NetworkUnavailable && result.Errors.Count == 0;
 
             AlertDialog.Builder builder = new AlertDialog.Builder(Context);
 
-            builder.SetTitle("Email Sent");
-            builder.SetMessage("An email has been sent to the email address you provided with a link to reset your password.\n\nPlease follow the link in the message to set your new password.");
+            builder.SetTitle(sent ? "Email Sent" : "Password Reset Failed");
+            builder.SetMessage(sent ? "An email has been sent to the email address you provided with a link to reset your password.\n\nPlease follow the link in the message to set your new password." : "The password reset could not be requested. Please check the email address and your network connection, and try again.");
             builder.SetPositiveButton("OK", delegate (object b, DialogClickEventArgs c)
             {
                 builder.Dispose();
