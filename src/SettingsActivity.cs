@@ -216,7 +216,8 @@ namespace Telmezo.Droid
             }
 
             // Finds the position of the profile's timezone key. If none matches, the spinner keeps
-            // its first entry.
+            // its first entry, which then counts as the current zone so that its selection event
+            // during setup saves nothing.
             int TimezoneIndex = 0;
             foreach (var timezone in AvailableTimezones.Timezones)
             {
@@ -227,6 +228,7 @@ namespace Telmezo.Droid
                 }
                 TimezoneIndex++;
             }
+            if (TimezoneIndex > 0 && TimezoneIndex == AvailableTimezones.Timezones.Count) { CurrentTimezone = TimezoneValue; }
 
             UserSavePending = false;
             UserSaving = false;
