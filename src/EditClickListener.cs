@@ -72,6 +72,15 @@ namespace Telmezo.Droid
             TextView CategoryListTitle = inputView.FindViewById<TextView>(Resource.Id.EditFeedCategoryListTitle);
 
             UserCategoryCollectionView UserCategoriesRequest = await Service.Instance.UserCategories(token);
+            // Without the feed or the user's categories (e.g. offline) no dialog opens; the network
+            // toast says why.
+            if (result.Feeds == null || UserCategoriesRequest.UserCategories == null)
+            {
+                Toast toast = Toast.MakeText(Android.App.Application.Context, Resource.String.networkErrorString, ToastLength.Long);
+                toast.View.SetBackgroundResource(Resource.Drawable.toast_background);
+                toast.Show();
+                return;
+            }
             // With no categories the spinner and its title are hidden and no category ID is sent
             // when saving.
             if (UserCategoriesRequest.UserCategories.Count > 0)

@@ -182,6 +182,13 @@ namespace Telmezo.Tests
                 device.Button("OK");
                 Thread.Sleep(1500);
                 Assert.Empty(TestApp.UserFeeds(token, first));
+
+                // Without the server the edit button tells of the network error and opens nothing.
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", "http://127.0.0.1:1/api");
+                device.Tap("UserFeedGridCellEdit");
+                Assert.True(device.WaitFor("[toast] A network error occurred. Please try again."), device.Screen());
+                Environment.SetEnvironmentVariable("TELMEZO_API_URL", app.Url + "/api");
+                Assert.DoesNotContain("[dialog]", device.Screen());
             }
         }
 
