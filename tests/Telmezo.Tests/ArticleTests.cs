@@ -1,10 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Threading.Tasks;
 using Android.StandIn;
 using Android.Support.V7.Widget;
 using Android.Text;
@@ -134,7 +130,7 @@ namespace Telmezo.Tests
         public void AnImageThatCannotBeDownloadedIsNotSaved()
         {
             using (var app = new TestApp())
-            using (FeedWithMissingImage(out var url))
+            using (TestApp.ServeFeed("lost.xml", host => "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Lost Pictures</title><link>" + host + "</link><item><title>A picture gone missing</title><link>" + host + "gone.html</link><description><![CDATA[<img src=\"" + host + "gone.png\"><p>The picture is gone.</p>]]></description></item></channel></rss>", out var url))   // its image is gone (404)
             {
                 var token = app.Register("ann@example.com");
                 Assert.True(Service.Instance.AddFeed(token, url, false, null).Result.FeedAdded);
@@ -150,24 +146,6 @@ namespace Telmezo.Tests
                 Assert.False(File.Exists(Path.Combine(pictures, "Telmezo", id + ".jpg")));
                 Assert.Contains("imageviewer_saveimage ImageButton", device.Screen());
             }
-        }
-
-        // A feed of one article whose image its host no longer has (every other address answers 404).
-        static HttpListener FeedWithMissingImage(out string url)
-        {
-            var host = "http://127.0.0.1:" + TestApp.FreePort() + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(host);
-            listener.Start();
-            url = host + "lost.xml";
-            var body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Lost Pictures</title><link>" + host + "</link><item><title>A picture gone missing</title><link>" + host + "gone.html</link><description><![CDATA[<img src=\"" + host + "gone.png\"><p>The picture is gone.</p>]]></description></item></channel></rss>");
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                    try { var c = listener.GetContext(); if (c.Request.Url.AbsolutePath == "/lost.xml") c.Response.OutputStream.Write(body); else c.Response.StatusCode = 404; c.Response.Close(); }
-                    catch (Exception) { }
-            });
-            return listener;
         }
 
         [Fact]

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Text;
-using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.StandIn;
@@ -118,7 +115,7 @@ namespace Telmezo.Tests
         public void MarkAllReadFadesTheReloadedStripAndAnEmptyRowExplainsProcessing()
         {
             using (var app = new TestApp())
-            using (var quiet = EmptyFeed(out var quietUrl))
+            using (var quiet = TestApp.ServeFeed("quiet.xml", host => "<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Quiet Blog</title><link>" + host + "</link><description>Nothing yet.</description></channel></rss>", out var quietUrl))   // no articles yet
             {
                 var token = app.Register("ann@example.com");
                 var tech = TestApp.Category(token, "Tech");
@@ -139,24 +136,6 @@ namespace Telmezo.Tests
                 d.Button("OK");
                 Assert.DoesNotContain("[dialog]", d.Screen());
             }
-        }
-
-        // A feed with no articles yet, at an address of its own (the server reads it when it is added).
-        static HttpListener EmptyFeed(out string url)
-        {
-            int port = TestApp.FreePort();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            url = "http://127.0.0.1:" + port + "/quiet.xml";
-            var body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><rss version=\"2.0\"><channel><title>Quiet Blog</title><link>http://127.0.0.1/</link><description>Nothing yet.</description></channel></rss>");
-            Task.Run(() =>
-            {
-                while (listener.IsListening)
-                    try { var c = listener.GetContext(); c.Response.ContentType = "application/rss+xml"; c.Response.OutputStream.Write(body); c.Response.Close(); }
-                    catch (Exception) { }
-            });
-            return listener;
         }
 
         [Fact]

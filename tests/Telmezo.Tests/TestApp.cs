@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Android.StandIn;
 using Microsoft.AspNetCore.Builder;
 using Telmezo.Droid;
@@ -35,6 +37,24 @@ namespace Telmezo.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        /// <summary>Serves one feed document, made from its host's address, at host + path; every other address there answers 404. The server reads it when the feed is added.</summary>
+        public static HttpListener ServeFeed(string path, Func<string, string> document, out string url)
+        {
+            var host = "http://127.0.0.1:" + FreePort() + "/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(host);
+            listener.Start();
+            url = host + path;
+            var body = Encoding.UTF8.GetBytes(document(host));
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                    try { var c = listener.GetContext(); if (c.Request.Url.AbsolutePath == "/" + path) c.Response.OutputStream.Write(body); else c.Response.StatusCode = 404; c.Response.Close(); }
+                    catch (Exception) { }
+            });
+            return listener;
         }
 
         public Device Device => device ?? (device = Device.Start(typeof(GlobalApplication).Assembly));
