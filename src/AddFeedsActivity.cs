@@ -112,8 +112,8 @@ namespace Telmezo.Droid
 			SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 			FeaturedFeedsFragment FeaturedFeedsFrag = new FeaturedFeedsFragment(token, UserCategoryID);
 			Adapter.AddFragment("PopularFeedsFrag", "Popular", FeaturedFeedsFrag);
-			SearchFeedsFragment AddFeedsFrag = new SearchFeedsFragment(token, UserCategoryID);
-			Adapter.AddFragment("SearchFeedsFrag", "Search", AddFeedsFrag);
+			SearchFeedsFragment SearchFeedsFrag = new SearchFeedsFragment(token, UserCategoryID);
+			Adapter.AddFragment("SearchFeedsFrag", "Search", SearchFeedsFrag);
 			Pager.Adapter = Adapter;
 			Tabs.SetupWithViewPager(Pager);
 			// Leaving the Search tab for Popular hides the keyboard; with no focused view the

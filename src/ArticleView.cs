@@ -94,9 +94,9 @@ namespace Telmezo.Droid
 	public class NumberIndentSpan : Java.Lang.Object, ILeadingMarginSpan, IParagraphStyle
 	{
 		private int gapWidth, leadWidth, index;
-		public NumberIndentSpan(int leadGap, int gapWidth, int index)
+		public NumberIndentSpan(int leadWidth, int gapWidth, int index)
 		{
-			leadWidth = leadGap;
+			this.leadWidth = leadWidth;
 			this.gapWidth = gapWidth;
 			this.index = index;
 		}

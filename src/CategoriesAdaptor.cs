@@ -98,12 +98,12 @@ namespace Telmezo.Droid
 			}
 		}
 
-		public void AddFragment(string Tag, string Title, string Token, Guid? UserCateogryID)
+		public void AddFragment(string Tag, string Title, string Token, Guid? UserCategoryID)
 		{
 			// A tag already in the list is ignored, so adding the same tag twice keeps the first
 			// fragment.
 			if (_fragmentList.Where(f=>f.MyFragTag == Tag).Count () <= 0) {
-				FeedsListFragment fragment = new FeedsListFragment(UserCateogryID, Token, Title, Tag);
+				FeedsListFragment fragment = new FeedsListFragment(UserCategoryID, Token, Title, Tag);
 				_fragmentList.Add (fragment);
 			}
 		}

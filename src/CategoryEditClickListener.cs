@@ -47,8 +47,8 @@ namespace Telmezo.Droid
 				if( !string.IsNullOrEmpty(title.Text.Trim()))
 				  Task.Run(async () => 
          {
-							EditUserCategoryView AddResult = await Service.Instance.EditUserCategory(token, Item.ID.Value, title.Text.Trim());
-							if (AddResult.Success)
+							EditUserCategoryView EditResult = await Service.Instance.EditUserCategory(token, Item.ID.Value, title.Text.Trim());
+							if (EditResult.Success)
 							{
 								Log.Debug("Telmezo", "Category Edited");
 								// Passing true reloads the category list so the new title shows.
@@ -60,11 +60,11 @@ namespace Telmezo.Droid
 								Log.Debug("Telmezo", "Category Edit Failed");
 								// On failure only the first error is shown; with no errors the
 								// user sees nothing. The toast is posted to the UI thread.
-								if (AddResult.Errors.Count > 0)
+								if (EditResult.Errors.Count > 0)
 								{
 									Application.SynchronizationContext.Post(_ =>
 									{
-										Toast toast = Toast.MakeText(Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
+										Toast toast = Toast.MakeText(Application.Context, EditResult.Errors[0].Message, ToastLength.Long);
 										toast.View.SetBackgroundResource(Resource.Color.toast);
 										toast.Show();
 									}, null);

@@ -45,9 +45,9 @@ namespace Telmezo.Droid
                 // back to the UI thread.
                 System.Threading.Tasks.Task.Run(async () =>
                 {
-                    RemoveUserCategoryView AddResult = await Service.Instance.RemoveUserCategories(this.token, this.Item.ID.Value.ToString());
+                    RemoveUserCategoryView RemoveResult = await Service.Instance.RemoveUserCategories(this.token, this.Item.ID.Value.ToString());
 
-                    if (AddResult.Success == true)
+                    if (RemoveResult.Success == true)
                     {
                         Log.Debug("Telmezo", "Category Removed");
                         // The list is refetched from the server so the removed category drops out
@@ -60,11 +60,11 @@ namespace Telmezo.Droid
                         Log.Debug("Telmezo", "Category Removal Failed");
 
                         // Only the first error message is shown, posted to the UI thread.
-                        if (AddResult.Errors.Count > 0)
+                        if (RemoveResult.Errors.Count > 0)
                         {
                             Android.App.Application.SynchronizationContext.Post(_ =>
                             {
-                                var toast = Toast.MakeText(Android.App.Application.Context, AddResult.Errors[0].Message, ToastLength.Long);
+                                var toast = Toast.MakeText(Android.App.Application.Context, RemoveResult.Errors[0].Message, ToastLength.Long);
                                 toast.View.SetBackgroundResource(Resource.Color.telmezoorange);
 
                                 toast.Show();

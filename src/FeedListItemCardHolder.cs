@@ -77,25 +77,25 @@ namespace Telmezo.Droid
 			CardContainer.LayoutParameters = lp;
 
 			//Set Title View Margins
-			var newp1 = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
+			var TitleViewParams = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
 												Utilities.DpsToPixels(65, true, context));
-			newp1.BottomMargin = Utilities.DpsToPixels(20, true, context);
-			newp1.AddRule(LayoutRules.AlignParentBottom);
-			Title.LayoutParameters = newp1;
+			TitleViewParams.BottomMargin = Utilities.DpsToPixels(20, true, context);
+			TitleViewParams.AddRule(LayoutRules.AlignParentBottom);
+			Title.LayoutParameters = TitleViewParams;
 			Title.SetPadding(Utilities.DpsToPixels(3, true, context), Utilities.DpsToPixels(3, true, context), Utilities.DpsToPixels(3, true, context), Utilities.DpsToPixels(3, true, context));
 
 			//Set Source View Margins
-			var newp2 = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
+			var SourceViewParams = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
 												Utilities.DpsToPixels(20, true, context));
-			newp2.BottomMargin = Utilities.DpsToPixels(20, true, context);
-			newp2.AddRule(LayoutRules.AlignParentBottom);
-			SourceTitle.LayoutParameters = newp2;
+			SourceViewParams.BottomMargin = Utilities.DpsToPixels(20, true, context);
+			SourceViewParams.AddRule(LayoutRules.AlignParentBottom);
+			SourceTitle.LayoutParameters = SourceViewParams;
 			SourceTitle.SetPadding(Utilities.DpsToPixels(3, true, context), Utilities.DpsToPixels(5, true, context), 0, 0);
 
-			var newp3 = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
+			var DateViewParams = new RelativeLayout.LayoutParams(RelativeLayout.LayoutParams.MatchParent,
 												Utilities.DpsToPixels(20, true, context));
-			newp3.AddRule(LayoutRules.AlignParentBottom);
-			DatePublished.LayoutParameters = newp3;
+			DateViewParams.AddRule(LayoutRules.AlignParentBottom);
+			DatePublished.LayoutParameters = DateViewParams;
 			DatePublished.SetPadding(Utilities.DpsToPixels(3, true, context), 0, 0, 0);
 
 			try

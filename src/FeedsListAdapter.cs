@@ -43,9 +43,9 @@ namespace Telmezo.Droid
 		public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
 		{
 			var item = items[position];
-			var helper = holder as FeedListItemHolder;
-			item.HolderView = helper;
-			helper.BindDataWithViewHolder(item);
+			var rowHolder = holder as FeedListItemHolder;
+			item.HolderView = rowHolder;
+			rowHolder.BindDataWithViewHolder(item);
 		}
 
 		/// <summary>
@@ -64,11 +64,11 @@ namespace Telmezo.Droid
 
 		public override void OnViewRecycled(Java.Lang.Object holder)
 		{
-			var fmholder = holder as FeedListItemHolder;
-			var pos = fmholder.LayoutPosition;
+			var rowHolder = holder as FeedListItemHolder;
+			var pos = rowHolder.LayoutPosition;
 			// Saves the row's horizontal scroll position so the next bind of this item restores
 			// it.
-			items[pos].ScrollState = fmholder.mRecyclerView.GetLayoutManager().OnSaveInstanceState();
+			items[pos].ScrollState = rowHolder.mRecyclerView.GetLayoutManager().OnSaveInstanceState();
 
 			Log.Debug("Telmezo", "Recycling Row");
 

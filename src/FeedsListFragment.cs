@@ -81,10 +81,10 @@ namespace Telmezo.Droid
 				MyFragTag = savedInstanceState.GetString("MyFragTagVal");
 				// Only a string that parses as a Guid is restored. Otherwise UserCategoryID keeps
 				// whatever value it already held.
-				Guid ReostreUserCatID;
-				var result = Guid.TryParse(savedInstanceState.GetString("UserCategoryID"), out ReostreUserCatID);
+				Guid RestoredUserCategoryID;
+				var result = Guid.TryParse(savedInstanceState.GetString("UserCategoryID"), out RestoredUserCategoryID);
 				if (result)
-					UserCategoryID = ReostreUserCatID;
+					UserCategoryID = RestoredUserCategoryID;
 				Log.Debug("Telmezo", "Restored " + Title);
 			}
 
@@ -168,14 +168,14 @@ namespace Telmezo.Droid
 
 		public void AddFeeds()
         {
-            Intent AddFeedsActivity = new Intent(Activity, typeof(AddFeedsActivity));
-            AddFeedsActivity.AddFlags(ActivityFlags.NewTask);
+            Intent AddFeedsAct = new Intent(Activity, typeof(AddFeedsActivity));
+            AddFeedsAct.AddFlags(ActivityFlags.NewTask);
             if (UserCategoryID.HasValue)
             {
-                AddFeedsActivity.PutExtra("UserCategoryID", UserCategoryID.Value.ToString());
+                AddFeedsAct.PutExtra("UserCategoryID", UserCategoryID.Value.ToString());
             }
-            AddFeedsActivity.PutExtra("FromActivity", "Feeds");
-            this.StartActivity(AddFeedsActivity);
+            AddFeedsAct.PutExtra("FromActivity", "Feeds");
+            this.StartActivity(AddFeedsAct);
         }
 
 		public override void OnStart()
@@ -233,14 +233,14 @@ namespace Telmezo.Droid
 					{
 						// Gives InternalIDs 1..n in the order the service returned them. For
 						// example, 3 feeds get 1, 2 and 3.
-						int FeedCount = 1;
+						int NextInternalID = 1;
 						try
 						{
 							foreach (var UserFeed in CategoryFeeds.UserFeeds)
 							{
 								var feed = new FeedListRowItem()
 								{
-									InternalID = FeedCount,
+									InternalID = NextInternalID,
 									ID = UserFeed.ID,
 									Title = UserFeed.Title,
 									FeedColor = UserFeed.Color,
@@ -250,7 +250,7 @@ namespace Telmezo.Droid
                                     CurrentPage = 1
 								};
 								adapter.items.Add(feed);
-								FeedCount++;
+								NextInternalID++;
 								Log.Debug("Telmezo", "Adding " + UserFeed.Title);
 							}
 							// A single full notify after the loop, rather than one per added row.

@@ -7,7 +7,7 @@ namespace Telmezo.Droid
     [Application(Debuggable=false)]
 	public class GlobalApplication : Application
 	{
-		public GlobalApplication(System.IntPtr handle, JniHandleOwnership ownerShip) : base(handle, ownerShip)
+		public GlobalApplication(System.IntPtr handle, JniHandleOwnership transfer) : base(handle, transfer)
 		{
 
 		}

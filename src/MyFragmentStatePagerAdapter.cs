@@ -278,10 +278,9 @@ namespace Telmezo.Droid
 
             if (mSavedState.Count > 0)
             {
-                Android.Support.V4.App.Fragment.SavedState[] test = new Android.Support.V4.App.Fragment.SavedState[mSavedState.Count];
-                test = mSavedState.ToArray();
+                Android.Support.V4.App.Fragment.SavedState[] states = mSavedState.ToArray();
 
-                state.PutParcelableArray("states", test);
+                state.PutParcelableArray("states", states);
             }
 
             for (int i = 0; i < mFragments.Count; i++)

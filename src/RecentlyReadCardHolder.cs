@@ -142,11 +142,11 @@ namespace Telmezo.Droid
 					menu.MenuItemClick += async (s1, arg1) => {
 
 						// perform the Remove
-						RemoveSavedFeedItemView unreadResult;
-						unreadResult = await Service.Instance.RemoveSavedFeedItem(token, itemData.ID);
+						RemoveSavedFeedItemView removeResult;
+						removeResult = await Service.Instance.RemoveSavedFeedItem(token, itemData.ID);
 						
 						// The row is removed only when the server reports success.
-						if (unreadResult.Success) {
+						if (removeResult.Success) {
 							adapter.RemoveItem(itemData.ID);
 						}
 

@@ -21,12 +21,12 @@ namespace Telmezo.Droid
 
             var visibleItemCount = recyclerView.ChildCount;
             var totalItemCount = recyclerView.GetAdapter().ItemCount;
-            var pastVisiblesItems = LayoutManager.FindFirstVisibleItemPosition();
+            var firstVisibleItem = LayoutManager.FindFirstVisibleItemPosition();
 
             // Fires once the visible rows reach within 4 of the end. For example, 10 visible plus
             // first index 36 is 46, which is at least 50 - 4 = 46. It fires on every scroll event
             // inside that zone.
-            if (visibleItemCount + pastVisiblesItems >= (totalItemCount - 4))
+            if (visibleItemCount + firstVisibleItem >= (totalItemCount - 4))
             {
                 // Throws if no handler has subscribed. Handlers also receive null as the
                 // EventArgs.

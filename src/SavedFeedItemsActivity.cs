@@ -119,7 +119,7 @@ namespace Telmezo.Droid
 
 			loading = true;
 
-			var RecentItemsRequest = await Service.Instance.SavedFeedItems(token, currentPage);
+			var SavedItemsRequest = await Service.Instance.SavedFeedItems(token, currentPage);
 
 			// New rows are appended after the current ones; e.g. 20 rows plus 10 fetched gives
 			// NotifyItemRangeInserted(20, 10).
@@ -127,8 +127,8 @@ namespace Telmezo.Droid
 			int TotalItemsAdded = 0;
 
 			// Populate items
-			if (RecentItemsRequest.FeedItems != null) {
-				foreach (var item in RecentItemsRequest.FeedItems) {
+			if (SavedItemsRequest.FeedItems != null) {
+				foreach (var item in SavedItemsRequest.FeedItems) {
 					adapter.items.Add (new RecentlyReadItem () {
 						ID = item.ID, // Can't context switch, so need to pass the ID here
 						Title = item.Title,

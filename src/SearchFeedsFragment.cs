@@ -394,12 +394,12 @@ namespace Telmezo.Droid
 
 
 		/// <summary>
-		/// Asks the service to add the feed. When PerformSimilariyCheck is true, the service may
+		/// Asks the service to add the feed. When PerformSimilarityCheck is true, the service may
 		/// report a similar feed instead of adding this one.
 		/// </summary>
-		public async void AddFeed(string FeedURL, bool PerformSimilariyCheck, Guid? UserCategoryID)
+		public async void AddFeed(string FeedURL, bool PerformSimilarityCheck, Guid? UserCategoryID)
 		{
-			var result = await Service.Instance.AddFeed (this.token, FeedURL, PerformSimilariyCheck, UserCategoryID);
+			var result = await Service.Instance.AddFeed (this.token, FeedURL, PerformSimilarityCheck, UserCategoryID);
 
 			if (result == null || result.NetworkError)
 			{

@@ -261,11 +261,11 @@ namespace Telmezo.Droid
         /// </summary>
         public void Logout()
         {
-            var SplashActivity = new Intent(this, typeof(SplashActivity));
-            SplashActivity.PutExtra("Logout", true);
-            SplashActivity.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            var Splash = new Intent(this, typeof(SplashActivity));
+            Splash.PutExtra("Logout", true);
+            Splash.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 
-            StartActivity(SplashActivity);
+            StartActivity(Splash);
         }
 
         public async void SaveProfile(bool FirstRun)
@@ -356,11 +356,11 @@ namespace Telmezo.Droid
 			// 16908332 is the platform id of the action bar home (up) item, enabled in OnCreate.
 			if (item.ItemId  == 16908332) 
 			{
-                var FeedsActivity = new Intent(this, typeof(FeedsActivity));
+                var Feeds = new Intent(this, typeof(FeedsActivity));
                 // ClearTop reuses an existing feeds screen on the stack instead of stacking a new
                 // one on top of settings.
-                FeedsActivity.SetFlags(ActivityFlags.ClearTop);
-                StartActivity(FeedsActivity);
+                Feeds.SetFlags(ActivityFlags.ClearTop);
+                StartActivity(Feeds);
 
                 Finish();
 
@@ -375,9 +375,9 @@ namespace Telmezo.Droid
 		/// </summary>
 		public override void OnBackPressed()
 		{            
-            var FeedsActivity = new Intent(this, typeof(FeedsActivity));
-            FeedsActivity.SetFlags(ActivityFlags.ClearTop);
-            StartActivity(FeedsActivity);
+            var Feeds = new Intent(this, typeof(FeedsActivity));
+            Feeds.SetFlags(ActivityFlags.ClearTop);
+            StartActivity(Feeds);
 
             Finish();
 		}

@@ -30,9 +30,9 @@ namespace Telmezo.Droid
 			get
 			{
 				List<Guid?> allCategoriesIDs = new List<Guid?>();
-				foreach (var UserCategoryViewDraggable in Items)
+				foreach (var category in Items)
 				{
-					allCategoriesIDs.Add(UserCategoryViewDraggable.ID);
+					allCategoriesIDs.Add(category.ID);
 				}
 				return string.Join(",", allCategoriesIDs.Select(g => g.ToString()).ToArray());
 			}

@@ -140,15 +140,15 @@ namespace Telmezo.Droid
 
 		public static int DpsToPixels(double dps, bool scale, Android.Content.Context context)
 		{
-			int MyInt = DpsToPixels(dps, context);
+			int Pixels = DpsToPixels(dps, context);
 			if (scale)
 			{
 				// Math.Round rounds halves to even: 5 px times 1.5 is 7.5, giving 8, while 3 px
 				// times 1.5 is 4.5, giving 4.
-				return Convert.ToInt32(Math.Round(MyInt * Global.GetCardSizeValue()));
+				return Convert.ToInt32(Math.Round(Pixels * Global.GetCardSizeValue()));
 			} else
 			{
-				return MyInt;
+				return Pixels;
 			}
 		}
 		#endregion
