@@ -48,8 +48,7 @@ namespace Telmezo.Droid
                     // An out-of-range position returns null instead of throwing.
                     if (position >= 0 && position <= _fragmentList.Count - 1)
                     {
-                        Android.Support.V4.App.Fragment fragment = _fragmentList[position];
-                        return fragment;
+                        return _fragmentList[position];
                     }
                 }
             }
@@ -75,7 +74,7 @@ namespace Telmezo.Droid
                 return _fragmentList.IndexOf(fragment);
             }
             else
-                return (int)PositionNone;
+                return PositionNone;
 
         }
 

@@ -23,9 +23,7 @@ namespace Telmezo.Droid
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            var view = inflater.Inflate(Resource.Layout.article_fragment, container, false);
-
-            return view;
+            return inflater.Inflate(Resource.Layout.article_fragment, container, false);
 
         }
 

@@ -30,7 +30,6 @@ namespace Telmezo.Droid
 		public void OnClick(View V) {
 			View view = LayoutInflater.From(context).Inflate(Resource.Layout.add_category_dialog, null);
 			EditText title = (EditText)view.FindViewById(Resource.Id.add_category_dialog_title);
-			LinearLayout layout = view.FindViewById<LinearLayout>(Resource.Id.add_category_dialog_linearlayout);
 			title.Text = Item.Title;
 
 			Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(context);

@@ -184,8 +184,7 @@ namespace Telmezo.Droid
         /// </summary>
         public async void LoadImage(string URL, ScaleImageView ItemContainer)
         {
-            var thumbnail = await Utilities.GetImageBitmapFromUrl(URL);
-            Bitmap imageBitmap = thumbnail;
+            Bitmap imageBitmap = await Utilities.GetImageBitmapFromUrl(URL);
 
             if (imageBitmap != null)
             {

@@ -255,7 +255,7 @@ namespace Telmezo.Droid
                                 FeedsListFragment CurrentCategoryFragment = (FeedsListFragment)FragmentAdapter.GetItem(Pager.CurrentItem);
                                 if (CurrentCategoryFragment != null)
                                 {
-                                    Boolean results = await CurrentCategoryFragment.CheckReads(UserFeedID);
+                                    await CurrentCategoryFragment.CheckReads(UserFeedID);
                                 }
                             }
                             catch (Exception e)
@@ -367,8 +367,7 @@ namespace Telmezo.Droid
                     // reset all
                     foreach (FeedsListFragment CategoryFragment in FragmentAdapter.FragmentList)
                     {
-                        FeedsListFragment CurrentFragment = CategoryFragment;
-                        Boolean results = CurrentFragment.Reset();
+                        CategoryFragment.Reset();
                     }
 
                     // rebuild visible

@@ -34,8 +34,7 @@ namespace Telmezo.Droid
 		public override RecyclerView.ViewHolder OnCreateViewHolder (ViewGroup parent, int viewType)
 		{
 			var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.feed_list_item, parent, false);
-			var holder = new FeedListItemHolder(itemView, token, context);
-			return holder;
+			return new FeedListItemHolder(itemView, token, context);
 		}
 
 

@@ -44,8 +44,7 @@ namespace Telmezo.Droid
 			Log.Debug("Telmezo", "Creating view holder");
 
 			var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.feed_list_item_card, parent, false);
-			var holder = new FeedListItemCardHolder(itemView, context);
-			return holder;
+			return new FeedListItemCardHolder(itemView, context);
 		}
 
 		public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)

@@ -58,10 +58,10 @@ namespace Telmezo.Droid
             switch (slopConstant)
             {
 
-                case (int)MRecyclerView.TouchSlopDefault:
+                case MRecyclerView.TouchSlopDefault:
                     mTouchSlop = vc.ScaledTouchSlop;
                     break;
-                case (int)MRecyclerView.TouchSlopPagingFlag:
+                case MRecyclerView.TouchSlopPagingFlag:
                     mTouchSlop = ViewConfigurationCompat.GetScaledPagingTouchSlop(vc);
                     break;
 
@@ -110,7 +110,7 @@ namespace Telmezo.Droid
 
                         int x = (int)(MotionEventCompat.GetX(ev, index) + 0.5f);
                         int y = (int)(MotionEventCompat.GetY(ev, index) + 0.5f);
-                        if (ScrollState != ((int)MRecyclerView.ScrollStateDragging))
+                        if (ScrollState != MRecyclerView.ScrollStateDragging)
                         {
                             int dx = x - mInitialTouchX;
                             int dy = y - mInitialTouchY;

@@ -179,7 +179,7 @@ namespace Telmezo.Droid
                 Android.Util.Log.Debug("Telmezo", "Order changed!");
                 SaveFeedOrder(true);
             });
-            ((IListAdapter)List.Adapter).RegisterDataSetObserver(observer);
+            List.Adapter.RegisterDataSetObserver(observer);
             List.Divider = TelmezoTheme.Instance.Divider;
             PopulateUserFeeds(false);
             return view;

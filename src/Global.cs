@@ -45,8 +45,7 @@ namespace Telmezo.Droid
 
 		public static long StartTimer()
 		{
-			long t0 = DateTime.Now.Ticks;
-			return t0;
+			return DateTime.Now.Ticks;
 		}
 
 		public static int EndTimer(long TimerStart)
@@ -178,7 +177,7 @@ namespace Telmezo.Droid
 				// call can still verify it.
 				Token = null;
 			}
-			else if (Token != null && TokenExpireDate != null && TokenExpireDate is DateTime)
+			else if (Token != null && TokenExpireDate != null)
 			{
 				
 				// Check if token expired and verify it with the server first before submitting a request

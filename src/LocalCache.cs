@@ -58,7 +58,7 @@ namespace Telmezo.Droid
                 using (SqliteCommand c = connection.CreateCommand())
                 {
                     c.CommandText = command;
-                    var i = c.ExecuteNonQuery();
+                    c.ExecuteNonQuery();
                 }
             }
 
@@ -72,7 +72,7 @@ namespace Telmezo.Droid
         public void AddFeedItemRead(Guid UserFeedID, Guid FeedItemID)
         {
             string query = "INSERT INTO FeedItemReads (UserFeedID, FeedItemID) VALUES (@p0, @p1)";
-            var result = ExecuteNonQuery(query, UserFeedID.ToString(), FeedItemID.ToString());
+            ExecuteNonQuery(query, UserFeedID.ToString(), FeedItemID.ToString());
         }
 
         public bool RemoveFeedItemRead(Guid UserFeedID, Guid FeedItemID)

@@ -147,7 +147,7 @@ namespace Telmezo.Droid
                     {
                         MemoryCache.Cache.Remove("TokenRecentlyChecked");
                     }
-                    MemoryCache.Cache.Store("TokenRecentlyChecked", (object)true);
+                    MemoryCache.Cache.Store("TokenRecentlyChecked", true);
 
                     SignInProgress.Dismiss();
                     Intent Feeds = new Intent(this.Activity, typeof(FeedsActivity));
@@ -253,7 +253,7 @@ namespace Telmezo.Droid
                 {
                     MemoryCache.Cache.Remove("TokenRecentlyChecked");
                 }
-                MemoryCache.Cache.Store("TokenRecentlyChecked", (object) true);
+                MemoryCache.Cache.Store("TokenRecentlyChecked", true);
 
                 Intent Feeds = new Intent(this.Activity, typeof(FeedsActivity));
                 Feeds.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);

@@ -88,7 +88,6 @@ namespace Telmezo.Droid
 		public void ShowAddCategoryWindow() {
 			View view = LayoutInflater.From(BaseContext).Inflate(Resource.Layout.add_category_dialog, null);
 			EditText title = (EditText)view.FindViewById(Resource.Id.add_category_dialog_title);
-			LinearLayout layout = view.FindViewById<LinearLayout>(Resource.Id.add_category_dialog_linearlayout);
 
 			Android.Support.V7.App.AlertDialog.Builder builder = new Android.Support.V7.App.AlertDialog.Builder(this);
 			builder.SetTitle("Add Category");

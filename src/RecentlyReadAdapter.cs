@@ -41,8 +41,7 @@ namespace Telmezo.Droid
 			//Setup your layout here
 			View itemView = LayoutInflater.From(parent.Context)
 							.Inflate(Resource.Layout.ExtendedFeedCardItem, parent, false);
-			var viewHolder = new RecentlyReadCardHolder(itemView, context, token, this);
-			return viewHolder;
+			return new RecentlyReadCardHolder(itemView, context, token, this);
 		}
 
 		// Replace the contents of a view (invoked by the layout manager)

@@ -58,7 +58,7 @@ namespace Telmezo.Droid
 			// built with the empty constructor.
 			if(savedInstanceState != null)
 			{
-				this.token = savedInstanceState.GetString("Token", null) as string;
+				this.token = savedInstanceState.GetString("Token", null);
 			}
 
 			Android.Views.View view = inflater.Inflate (Resource.Layout.SearchFeedsFragment, container, false);

@@ -818,7 +818,7 @@ namespace Telmezo.Droid {
                     // exactly as added, e.g. {"Token":"abc","Page":"2"}. Every value is sent as a
                     // string. With Newtonsoft's default settings a null value is still written as
                     // "Key":null rather than left out, so the server sees the field in every case.
-                    var postBody = JsonConvert.SerializeObject(PostData).ToString();
+                    var postBody = JsonConvert.SerializeObject(PostData);
                     // The body is declared as UTF-8 "application/json". The reply is handled
                     // inside its own using block so it is disposed before the validity check
                     // below.
@@ -893,7 +893,7 @@ namespace Telmezo.Droid {
                 try
                 {
                     // The parsed token is discarded; only whether parsing throws matters.
-                    var obj = JToken.Parse(strInput);
+                    JToken.Parse(strInput);
                     return true;
                 }
                 catch

@@ -110,7 +110,6 @@ namespace Telmezo.Droid
 		{
 			// grab a temp variable of one of the items
 			UserCategoryViewDraggable tempItem = Items[indexOne];
-			UserCategoryViewDraggable tempItemTwo = Items[indexTwo];
 
 			Items[indexOne] = Items[indexTwo];
 			Items[indexTwo] = tempItem;

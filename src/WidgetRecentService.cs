@@ -19,9 +19,7 @@ namespace Telmezo.Droid
 		{
 			// A new factory is built for each bind, using the application context rather than the
 			// service itself.
-			WidgetRecentAdapter RecentArticles = new WidgetRecentAdapter(ApplicationContext);
-
-			return RecentArticles;
+			return new WidgetRecentAdapter(ApplicationContext);
 		}
 	}
 }
