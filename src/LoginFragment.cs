@@ -60,7 +60,7 @@ namespace Telmezo.Droid
             LoginButton.Click += delegate
             {
                 InputMethodManager inputManager = (InputMethodManager)this.Activity.GetSystemService(Context.InputMethodService);
-                inputManager.HideSoftInputFromWindow(EmailAddress.WindowToken, 0);
+                inputManager.HideSoftInputFromWindow(EmailAddress.WindowToken, HideSoftInputFlags.None);
 
                 Login(EmailAddress.Text, Password.Text);
             };

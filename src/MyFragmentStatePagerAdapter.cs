@@ -81,9 +81,9 @@ namespace Telmezo.Droid
 
                 for (int i = 0; i < mItemIds.Length; i++)
                 {
-                    // A value of -2 marks an old id that is missing from the new set; its state
+                    // PositionNone marks an old id that is missing from the new set; its state
                     // and fragment are dropped.
-                    int j = -2;
+                    int j = PositionNone;
 
                     for (int k = 0; k < newItemIds.Length; k++)
                     {

@@ -49,7 +49,7 @@ namespace Telmezo.Droid
 			Registerbutton.Click += delegate
             {
 				InputMethodManager inputManager = (InputMethodManager)this.Activity.GetSystemService(Context.InputMethodService);
-				inputManager.HideSoftInputFromWindow(EmailAddress.WindowToken, 0);
+				inputManager.HideSoftInputFromWindow(EmailAddress.WindowToken, HideSoftInputFlags.None);
 
 				Register(EmailAddress.Text, Password.Text, ConfirmPassword.Text);
 			};

@@ -353,8 +353,8 @@ namespace Telmezo.Droid
 
 		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
-			// 16908332 is the platform id of the action bar home (up) item, enabled in OnCreate.
-			if (item.ItemId  == 16908332) 
+			// Home is the platform id of the action bar home (up) item, enabled in OnCreate.
+			if (item.ItemId == Android.Resource.Id.Home)
 			{
                 var Feeds = new Intent(this, typeof(FeedsActivity));
                 // ClearTop reuses an existing feeds screen on the stack instead of stacking a new
