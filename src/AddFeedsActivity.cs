@@ -61,7 +61,7 @@ namespace Telmezo.Droid
 				ReturnToOriginatorIntent = new Intent(this,typeof(ManageCategoryFeedsActivity));
 			}
 			ReturnToOriginatorIntent.SetFlags(ActivityFlags.ClearTop);
-			if (UserCategoryID.HasValue && UserCategoryID.HasValue)
+			if (UserCategoryID.HasValue)
 				ReturnToOriginatorIntent.PutExtra("UserCategoryID", UserCategoryID.Value.ToString());
 			StartActivity(ReturnToOriginatorIntent);
 			Finish();

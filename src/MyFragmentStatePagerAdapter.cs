@@ -342,9 +342,6 @@ namespace Telmezo.Droid
                             f.SetMenuVisibility(false);
                             mFragments[index] = f;
                         }
-                        else
-                        {
-                        }
                     }
                 }
             }
