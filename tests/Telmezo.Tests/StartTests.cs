@@ -20,7 +20,7 @@ namespace Telmezo.Tests
             }
         }
 
-        /// <summary>Job 1 on a poor network: the stored session's check fails once, then waits; the sign-in screen shows its layout meanwhile.</summary>
+        /// <summary>Start on a poor network: the stored session's check fails once, then waits; the sign-in screen shows its layout meanwhile.</summary>
         [Fact]
         public void SignInScreenShowsWhileTheSessionCheckWaitsOnTheNetwork()
         {

@@ -10,7 +10,7 @@ namespace Telmezo.Tests
 {
     public class WidgetTests
     {
-        /// <summary>Job 25: the widget lists the recently read articles; a row opens its article, and back goes to Feeds.</summary>
+        /// <summary>The widget lists the recently read articles; a row opens its article, and back goes to Feeds.</summary>
         [Fact]
         public void WidgetShowsRecentlyReadArticlesAndATapOpensOne()
         {
@@ -50,7 +50,7 @@ namespace Telmezo.Tests
             }
         }
 
-        /// <summary>Job 25 on a slow network: the widget's rows are fetched off the main thread, so the app still answers meanwhile.</summary>
+        /// <summary>On a slow network the widget's rows are fetched off the main thread, so the app still answers meanwhile.</summary>
         [Fact]
         public void WidgetFetchWaitingOnTheNetworkLeavesTheAppAnswering()
         {
