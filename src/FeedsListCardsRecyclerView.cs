@@ -4,7 +4,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Util;
 using Android.Support.V4.View;
-using MRecyclerView = Android.Support.V7.Widget.RecyclerView;
 
 namespace Telmezo.Droid
 {

@@ -4,7 +4,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Util;
 using Android.Support.V4.View;
-using MRecyclerView = Android.Support.V7.Widget.RecyclerView;
 
 namespace Telmezo.Droid
 {
@@ -13,7 +12,7 @@ namespace Telmezo.Droid
     /// slop along an axis it can scroll. This lets a swipe along the other axis reach the enclosing
     /// pager.
     /// </summary>
-    public class FeedsListRecyclerView : MRecyclerView
+    public class FeedsListRecyclerView : RecyclerView
     {
 
         public FeedsListRecyclerView(Context context) : base(context)
@@ -58,10 +57,10 @@ namespace Telmezo.Droid
             switch (slopConstant)
             {
 
-                case MRecyclerView.TouchSlopDefault:
+                case RecyclerView.TouchSlopDefault:
                     mTouchSlop = vc.ScaledTouchSlop;
                     break;
-                case MRecyclerView.TouchSlopPagingFlag:
+                case RecyclerView.TouchSlopPagingFlag:
                     mTouchSlop = ViewConfigurationCompat.GetScaledPagingTouchSlop(vc);
                     break;
 
@@ -110,7 +109,7 @@ namespace Telmezo.Droid
 
                         int x = (int)(MotionEventCompat.GetX(ev, index) + 0.5f);
                         int y = (int)(MotionEventCompat.GetY(ev, index) + 0.5f);
-                        if (ScrollState != MRecyclerView.ScrollStateDragging)
+                        if (ScrollState != RecyclerView.ScrollStateDragging)
                         {
                             int dx = x - mInitialTouchX;
                             int dy = y - mInitialTouchY;
