@@ -67,7 +67,6 @@ namespace Telmezo.Droid
             TextView IncludedFeeds = (TextView)(inputView.FindViewById(Resource.Id.EditFeedIncludedFeeds));
             Button colorPickerButton = inputView.FindViewById<Button>(Resource.Id.EditFeedColorPickerButton);
             Button splitFeedsButton = inputView.FindViewById<Button>(Resource.Id.EditFeedSplitFeed);
-            LinearLayout wrapper = inputView.FindViewById<LinearLayout>(Resource.Id.EditFeedParentLayout);
             Spinner CategoryList = inputView.FindViewById<Spinner>(Resource.Id.EditFeedCategoryList);
             TextView CategoryListTitle = inputView.FindViewById<TextView>(Resource.Id.EditFeedCategoryListTitle);
 

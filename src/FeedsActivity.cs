@@ -97,7 +97,6 @@ namespace Telmezo.Droid
             Pager.SetSwipePagingEnabled(false);
 
             var toolsParams = (AppBarLayout.LayoutParams)Tools.LayoutParameters;
-            var tabsParams = (AppBarLayout.LayoutParams)Tabs.LayoutParameters;
 
             // When auto-hide is enabled the toolbar scrolls away with the content and reappears as
             // soon as the user scrolls back up.

@@ -60,7 +60,7 @@ namespace Telmezo.Droid
 		/// The spinner position indexes AvailableTimezones.Timezones directly. This holds only
 		/// because the adapter is built from that collection in the same order.
 		/// </summary>
-		public string TimezoneValue { get { Spinner TimezoneView = FindViewById<Spinner>(Resource.Id.UserTimezone); return AvailableTimezones.Timezones[TimezoneView.SelectedItemPosition].Key; } }
+		public string TimezoneValue { get { Spinner UserTimezone = FindViewById<Spinner>(Resource.Id.UserTimezone); return AvailableTimezones.Timezones[UserTimezone.SelectedItemPosition].Key; } }
         public bool ReceiveNewsValue { get { return FindViewById<Switch>(Resource.Id.ReceiveNews).Checked; } }
         public bool StickyFulltextValue { get { return FindViewById<Switch>(Resource.Id.StickyFulltext).Checked; } }
         public bool HideReadArticlesValue { get { return FindViewById<Switch>(Resource.Id.HideReadArticles).Checked; } }
